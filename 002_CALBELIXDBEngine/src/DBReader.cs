@@ -207,6 +207,7 @@ namespace CALBELIX.DBEngine
 			bool erg = hasRows;
 			if(filter != null)
 			{
+				erg = false;
 				for(int i = index + 1; i < this.table.Table.Rows.Count; i++)
 				{
 					DataRow r = this.table.Table.Rows[i];
@@ -256,8 +257,7 @@ namespace CALBELIX.DBEngine
 							}
 						}
 						// hasRows is always true inside the loop, so erg reduces to whether this
-						// row matched. If every later row is deleted, erg keeps its starting
-						// value.
+						// row matched. If every later row is deleted, erg stays false.
 						erg = hasRows && flt == filter.Length;
 						if(erg)
 						{

@@ -11,13 +11,6 @@ using DevExpress.XtraEditors.Controls;
 
 namespace CALBELIX.DBEngine
 {
-    public enum DatabaseType
-    {
-        Access,
-        Excel,
-        dBASE,
-    }
-
     /// <summary>
     /// Holds one OLE DB connection, a shared DataSet and one DBTable per table of the file. The
     /// connection is opened only while reading or writing.

@@ -1,19 +1,5 @@
 namespace CALBELIX.DBEngine
 {
-	/// <summary>
-	/// Bigger and Smaller variants compare values as dates; Equal and NotEqual compare string
-	/// forms.
-	/// </summary>
-	public enum DBFilterType
-	{
-		Bigger,
-		BiggerEqual,
-		Smaller,
-		SmallerEqual,
-		Equal,
-		NotEqual
-	}
-
 	public struct DBFilter
 	{
 		public string Fieldname;

@@ -848,8 +848,8 @@ namespace CALBELIX.DBEngine
 			string fileName = "";
 			if(comboAssignments.SelectedIndex > -1)
 			{
-				// No separator is inserted here, so assignmentPath must already end with one.
-				fileName = assignmentPath+comboAssignments.Properties.Items[comboAssignments.SelectedIndex].ToString()+".af";
+				// Path.Combine inserts the separator that assignmentPath (Core's DataPath) lacks.
+				fileName = System.IO.Path.Combine(assignmentPath, comboAssignments.Properties.Items[comboAssignments.SelectedIndex].ToString()+".af");
 			}
 			if(fileName.Length > 0 && System.IO.File.Exists(fileName))
 			{

@@ -9,7 +9,7 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
 using CALBELIX.Bücherei.Engine;
-using BooksApi;
+using Jalbebex.BooksApi;
 
 #endregion
 

@@ -18,7 +18,7 @@ namespace CALBELIX.Bücherei {
     using Microsoft.Win32;
 
     using CALBELIX.DBEngine;
-    using BooksApi;
+    using Jalbebex.BooksApi;
     using DevExpress.XtraEditors.Controls;
 
     public partial class FormMain : Form {

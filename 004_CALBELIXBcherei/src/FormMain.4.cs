@@ -11,7 +11,7 @@ namespace CALBELIX.Bücherei
   using System.Threading;
   using System.Windows.Forms;
 
-  using BooksApi;
+  using Jalbebex.BooksApi;
 
   using combit.ListLabel14;
 
@@ -28,7 +28,6 @@ namespace CALBELIX.Bücherei
   using Microsoft.Win32;
 
   using CALBELIX.Bücherei.Engine;
-  using CALBELIX.Chart;
 
   using c = System.Configuration;
 

@@ -31,7 +31,7 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 
 
-using BooksApi;
+using Jalbebex.BooksApi;
 
 using CALBELIX.Bücherei.Engine;
 using CALBELIX.DBEngine;

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
-using BooksApi;
-using DBEngine;
+using Jalbebex.BooksApi;
+using CALBELIX.DBEngine;
 using DevExpress.LookAndFeel;
 using DevExpress.Skins;
 using DevExpress.XtraEditors;

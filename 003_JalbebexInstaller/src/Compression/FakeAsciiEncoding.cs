@@ -26,7 +26,10 @@ namespace Jalbebex.Installer.Compression
         /// </param>
         public override byte[] GetBytes(string text)
         {
-            Contract.Requires<ArgumentNullException>(text != null);
+            if (text == null)
+            {
+                throw new ArgumentNullException("text");
+            }
 
             // Only this overload and GetString(byte[]) use the code page; every other overload
             // keeps the 7-bit behavior inherited from ASCIIEncoding.
@@ -46,7 +49,10 @@ namespace Jalbebex.Installer.Compression
         /// </param>
         public override string GetString(byte[] data)
         {
-            Contract.Requires<ArgumentNullException>(data != null);
+            if (data == null)
+            {
+                throw new ArgumentNullException("data");
+            }
 
             string text = this.encoding.GetString(data);
 

@@ -25,13 +25,19 @@ namespace Jalbebex.Installer.Exceptions
         public InvalidStateException(string message)
             : base(message)
         {
-            Contract.Requires<ArgumentNullException>(message != null);
+            if (message == null)
+            {
+                throw new ArgumentNullException("message");
+            }
         }
 
         public InvalidStateException(string message, Exception innerException)
             : base(message, innerException)
         {
-            Contract.Requires<ArgumentNullException>(message != null);
+            if (message == null)
+            {
+                throw new ArgumentNullException("message");
+            }
         }
     }
 }

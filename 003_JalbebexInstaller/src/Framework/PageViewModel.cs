@@ -30,7 +30,10 @@ namespace Jalbebex.Installer.Framework
             MainWindowViewModel mainWindowViewModel)
         {
             // Every page needs its host for navigation, closing and shared configuration.
-            Contract.Requires<ArgumentNullException>(mainWindowViewModel != null);
+            if (mainWindowViewModel == null)
+            {
+                throw new ArgumentNullException("mainWindowViewModel");
+            }
 
             // Set once here; the private setter keeps the host fixed for the page's lifetime.
             this.MainWindowViewModel = mainWindowViewModel;

@@ -20,7 +20,10 @@ namespace Jalbebex.Installer.ViewModels
             : base(mainWindowViewModel)
         {
             // Repeats the base class precondition for this constructor.
-            Contract.Requires<ArgumentNullException>(mainWindowViewModel != null);
+            if (mainWindowViewModel == null)
+            {
+                throw new ArgumentNullException("mainWindowViewModel");
+            }
         }
     }
 }

@@ -21,7 +21,10 @@ namespace Jalbebex.Installer.ViewModels
         {
             // Repeats the base class precondition; Close sets this page's PreviousPage so back
             // returns to the page left.
-            Contract.Requires<ArgumentNullException>(mainWindowViewModel != null);
+            if (mainWindowViewModel == null)
+            {
+                throw new ArgumentNullException("mainWindowViewModel");
+            }
         }
     }
 }

@@ -26,7 +26,10 @@ namespace Jalbebex.Installer.ViewModels
         {
             // Repeats the base class precondition; this page is the last in the chain and has no
             // NextPage.
-            Contract.Requires<ArgumentNullException>(mainWindowViewModel != null);
+            if (mainWindowViewModel == null)
+            {
+                throw new ArgumentNullException("mainWindowViewModel");
+            }
         }
 
         /// <summary>

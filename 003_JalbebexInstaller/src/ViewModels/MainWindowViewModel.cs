@@ -222,6 +222,24 @@ namespace Jalbebex.Installer.ViewModels
         }
 
         /// <summary>
+        /// Occurs when the window is asked to close without further confirmation.
+        /// </summary>
+        public event EventHandler RequestClose;
+
+        /// <summary>
+        /// Asks the window to close.
+        /// </summary>
+        public void RaiseRequestClose()
+        {
+            EventHandler handler = this.RequestClose;
+
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
         /// Closes this instance.
         /// </summary>
         public void Close()

@@ -20,7 +20,10 @@ namespace Jalbebex.Installer.ViewModels
             : base(mainWindowViewModel)
         {
             // Repeats the base class precondition; while this page is current, CanClose is false.
-            Contract.Requires<ArgumentNullException>(mainWindowViewModel != null);
+            if (mainWindowViewModel == null)
+            {
+                throw new ArgumentNullException("mainWindowViewModel");
+            }
         }
     }
 }

@@ -35,7 +35,10 @@ namespace Jalbebex.Installer.ViewModels
         public TargetFolderViewModel(MainWindowViewModel mainWindowViewModel)
             : base(mainWindowViewModel)
         {
-            Contract.Requires<ArgumentNullException>(mainWindowViewModel != null);
+            if (mainWindowViewModel == null)
+            {
+                throw new ArgumentNullException("mainWindowViewModel");
+            }
 
             this.SetDefaultTargetFolder();
         }

@@ -15,7 +15,10 @@ namespace Jalbebex.Installer.ViewModels
         public WelcomeViewModel(MainWindowViewModel mainWindowViewModel)
             : base(mainWindowViewModel)
         {
-            Contract.Requires<ArgumentNullException>(mainWindowViewModel != null);
+            if (mainWindowViewModel == null)
+            {
+                throw new ArgumentNullException("mainWindowViewModel");
+            }
         }
     }
 }

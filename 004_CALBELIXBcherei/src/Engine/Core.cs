@@ -1316,8 +1316,8 @@ namespace CALBELIX.Bücherei.Engine
 						// Only loans whose return date is today or later pass this filter; the
 						// same two filters must be used in HasNext and Next so that both calls
 						// walk the same set of rows.
-						if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL),
-							new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.GREATER_THAN_OR_EQUAL)))
+						if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
+							new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.BiggerEqual)))
 						{
 							if (!print)
 							{
@@ -1337,11 +1337,11 @@ namespace CALBELIX.Bücherei.Engine
 							{
 							} while (!LL.Core.LlPrint());
 
-							while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL),
-								new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.GREATER_THAN_OR_EQUAL)))
+							while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
+								new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.BiggerEqual)))
 							{
-								drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL),
-									new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.GREATER_THAN_OR_EQUAL));
+								drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
+									new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.BiggerEqual));
 								if (drl.RowState != DataRowState.Deleted)
 								{
 									LL.Fields.Add("Titel", BookTable.Reader.Find("nummer", drl["buchnummer"].ToString())["titel"].ToString());
@@ -1464,7 +1464,7 @@ namespace CALBELIX.Bücherei.Engine
 				if (dr != null && (bool)dr["teilnahme"])
 				{
 					LendTable.Reader.Reset();
-					if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL)))
+					if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal)))
 					{
 						if (!print)
 						{
@@ -1479,7 +1479,7 @@ namespace CALBELIX.Bücherei.Engine
 						LL.Variables.Add("Klasse", dr["klasse"].ToString());
 
 						int row = 0;
-						int count = LendTable.Reader.Count(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL));
+						int count = LendTable.Reader.Count(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal));
 
 						// new address card
 						do
@@ -1487,9 +1487,9 @@ namespace CALBELIX.Bücherei.Engine
 						} while (!LL.Core.LlPrint());
 						decimal neupreis = 0;
 						decimal leihpreis = 0;
-						while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL)))
+						while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal)))
 						{
-							drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL));
+							drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal));
 							if (drl.RowState != DataRowState.Deleted)
 							{
 								decimal n = 0;
@@ -1642,7 +1642,7 @@ namespace CALBELIX.Bücherei.Engine
 						if (classes == null || classes.Contains(dr["klasse"].ToString()))
 						{
 							LendTable.Reader.Reset();
-							if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL)))
+							if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal)))
 							{
 								if (!print)
 								{
@@ -1663,9 +1663,9 @@ namespace CALBELIX.Bücherei.Engine
 								} while (!LL.Core.LlPrint());                        
 								decimal neupreis = 0;
 								decimal leihpreis = 0;
-								while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL)))
+								while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal)))
 								{
-									drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL));
+									drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal));
 									if (drl.RowState != DataRowState.Deleted)
 									{
 										decimal n = 0;
@@ -1793,8 +1793,8 @@ namespace CALBELIX.Bücherei.Engine
 					if (dr.RowState != DataRowState.Deleted && (bool)dr["teilnahme"])
 					{
 						LendTable.Reader.Reset();
-						if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL),
-							new DBFilter("paket", packet, DBFilterType.EQUAL)))
+						if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
+							new DBFilter("paket", packet, DBFilterType.Equal)))
 						{
 							DataRow drl = null;
 							LL.Variables.Add("Klasse", dr["klasse"].ToString());
@@ -1811,11 +1811,11 @@ namespace CALBELIX.Bücherei.Engine
 							{
 							} while (!LL.Core.LlPrint());
 
-							while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL),
-								new DBFilter("paket", packet, DBFilterType.EQUAL)))
+							while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
+								new DBFilter("paket", packet, DBFilterType.Equal)))
 							{
-								drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.EQUAL),
-									new DBFilter("paket", packet, DBFilterType.EQUAL));
+								drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
+									new DBFilter("paket", packet, DBFilterType.Equal));
 								if (drl.RowState != DataRowState.Deleted)
 								{
 									DataRow drBook = BookTable.Reader.Find("nummer", drl["buchnummer"].ToString());

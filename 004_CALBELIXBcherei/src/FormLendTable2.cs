@@ -1,0 +1,23 @@
+using System.Windows.Forms;
+
+using CALBELIX.Bücherei.Engine;
+
+namespace CALBELIX.Bücherei
+{
+    /// <summary>
+    /// Ausleihtabelle des Bücherfensters: alle Ausleihen mit Schüler, Klasse, Buch, Ausleih- und
+    /// Rückgabedatum. Das ist die Ausleihtabelle des Hauptfensters ohne den Filter auf überzogene Bücher.
+    /// </summary>
+    public class FormLendTable2 : FormLendTable
+    {
+        public FormLendTable2(Core core) : base(core)
+        {
+        }
+
+        public new DialogResult ShowDialog()
+        {
+            this.ShowDialog(false);
+            return this.DialogResult;
+        }
+    }
+}
