@@ -180,7 +180,7 @@ namespace CALBELIX.Bücherei {
             this.panelTop.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelTop.Location = new System.Drawing.Point(0, 0);
             this.panelTop.Name = "panelTop";
-            this.panelTop.Size = new System.Drawing.Size(1016, 64);
+            this.panelTop.Size = new System.Drawing.Size(996, 64);
             this.panelTop.TabIndex = 3;
             // 
             // pictureAppIcon
@@ -389,7 +389,7 @@ namespace CALBELIX.Bücherei {
             this.panelGrayLine.BackColor = System.Drawing.Color.Gray;
             this.panelGrayLine.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelGrayLine.Name = "panelGrayLine";
-            this.panelGrayLine.Size = new System.Drawing.Size(1016, 1);
+            this.panelGrayLine.Size = new System.Drawing.Size(996, 1);
             this.panelGrayLine.TabIndex = 4;
             // 
             // panelWhiteLine
@@ -397,14 +397,14 @@ namespace CALBELIX.Bücherei {
             this.panelWhiteLine.BackColor = System.Drawing.Color.White;
             this.panelWhiteLine.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelWhiteLine.Name = "panelWhiteLine";
-            this.panelWhiteLine.Size = new System.Drawing.Size(1016, 1);
+            this.panelWhiteLine.Size = new System.Drawing.Size(996, 1);
             this.panelWhiteLine.TabIndex = 5;
             // 
             // panelTopSpace
             // 
             this.panelTopSpace.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelTopSpace.Name = "panelTopSpace";
-            this.panelTopSpace.Size = new System.Drawing.Size(1016, 6);
+            this.panelTopSpace.Size = new System.Drawing.Size(996, 6);
             this.panelTopSpace.TabIndex = 6;
             // 
             // panelSelection
@@ -1224,16 +1224,14 @@ namespace CALBELIX.Bücherei {
             // 
             // linkBooks
             // 
-            this.linkBooks.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.linkBooks.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.linkBooks.LinkColor = System.Drawing.Color.Red;
-            this.linkBooks.Location = new System.Drawing.Point(578, 8);
+            this.linkBooks.Location = new System.Drawing.Point(440, 8);
             this.linkBooks.Name = "linkBooks";
             this.linkBooks.Size = new System.Drawing.Size(200, 16);
             this.linkBooks.TabIndex = 3;
             this.linkBooks.TabStop = true;
             this.linkBooks.Text = "Überzogene Bücher: 0";
-            this.linkBooks.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.linkBooks.Visible = false;
             this.linkBooks.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkBooks_LinkClicked);
             // 
@@ -1241,7 +1239,7 @@ namespace CALBELIX.Bücherei {
             // 
             this.panelBottomSpace.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panelBottomSpace.Name = "panelBottomSpace";
-            this.panelBottomSpace.Size = new System.Drawing.Size(1016, 6);
+            this.panelBottomSpace.Size = new System.Drawing.Size(996, 6);
             this.panelBottomSpace.TabIndex = 8;
             // 
             // panelToolbar
@@ -1259,14 +1257,14 @@ namespace CALBELIX.Bücherei {
             this.panelToolbar.Controls.Add(this.simpleButton6);
             this.panelToolbar.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panelToolbar.Name = "panelToolbar";
-            this.panelToolbar.Size = new System.Drawing.Size(1016, 48);
+            this.panelToolbar.Size = new System.Drawing.Size(996, 48);
             this.panelToolbar.TabIndex = 2;
             // 
             // buttonEditStudents
             // 
-            this.buttonEditStudents.Location = new System.Drawing.Point(6, 2);
+            this.buttonEditStudents.Location = new System.Drawing.Point(4, 2);
             this.buttonEditStudents.Name = "buttonEditStudents";
-            this.buttonEditStudents.Size = new System.Drawing.Size(88, 42);
+            this.buttonEditStudents.Size = new System.Drawing.Size(86, 42);
             this.buttonEditStudents.TabIndex = 0;
             this.buttonEditStudents.Text = "Schüler";
             this.buttonEditStudents.ToolTip = "Schüler bearbeiten";
@@ -1275,9 +1273,9 @@ namespace CALBELIX.Bücherei {
             // 
             // buttonEditBooks
             // 
-            this.buttonEditBooks.Location = new System.Drawing.Point(98, 2);
+            this.buttonEditBooks.Location = new System.Drawing.Point(94, 2);
             this.buttonEditBooks.Name = "buttonEditBooks";
-            this.buttonEditBooks.Size = new System.Drawing.Size(88, 42);
+            this.buttonEditBooks.Size = new System.Drawing.Size(86, 42);
             this.buttonEditBooks.TabIndex = 1;
             this.buttonEditBooks.Text = "Bücher";
             this.buttonEditBooks.ToolTip = "Bücher bearbeiten";
@@ -1286,9 +1284,9 @@ namespace CALBELIX.Bücherei {
             // 
             // buttonPrint
             // 
-            this.buttonPrint.Location = new System.Drawing.Point(190, 2);
+            this.buttonPrint.Location = new System.Drawing.Point(184, 2);
             this.buttonPrint.Name = "buttonPrint";
-            this.buttonPrint.Size = new System.Drawing.Size(88, 42);
+            this.buttonPrint.Size = new System.Drawing.Size(86, 42);
             this.buttonPrint.TabIndex = 2;
             this.buttonPrint.Text = "Drucken";
             this.buttonPrint.ToolTip = "Ausweise, Etiketten, Quittungen und Erinnerungen drucken";
@@ -1297,20 +1295,20 @@ namespace CALBELIX.Bücherei {
             // 
             // buttonDesigner
             // 
-            this.buttonDesigner.Location = new System.Drawing.Point(282, 2);
+            this.buttonDesigner.Location = new System.Drawing.Point(274, 2);
             this.buttonDesigner.Name = "buttonDesigner";
-            this.buttonDesigner.Size = new System.Drawing.Size(88, 42);
+            this.buttonDesigner.Size = new System.Drawing.Size(86, 42);
             this.buttonDesigner.TabIndex = 3;
-            this.buttonDesigner.Text = "Formulare gestalten";
+            this.buttonDesigner.Text = "Formulare\ngestalten";
             this.buttonDesigner.ToolTip = "Druckvorlagen bearbeiten";
             this.buttonDesigner.ToolTipController = this.toolTipController1;
             this.buttonDesigner.Click += new System.EventHandler(this.buttonDesigner_Click);
             // 
             // buttonPrintDate
             // 
-            this.buttonPrintDate.Location = new System.Drawing.Point(374, 2);
+            this.buttonPrintDate.Location = new System.Drawing.Point(364, 2);
             this.buttonPrintDate.Name = "buttonPrintDate";
-            this.buttonPrintDate.Size = new System.Drawing.Size(88, 42);
+            this.buttonPrintDate.Size = new System.Drawing.Size(86, 42);
             this.buttonPrintDate.TabIndex = 4;
             this.buttonPrintDate.Text = "Druckdatum";
             this.buttonPrintDate.ToolTip = "Druckdatum für sämtliche Formulare auswählen";
@@ -1319,64 +1317,64 @@ namespace CALBELIX.Bücherei {
             // 
             // simpleButton4
             // 
-            this.simpleButton4.Location = new System.Drawing.Point(466, 2);
+            this.simpleButton4.Location = new System.Drawing.Point(454, 2);
             this.simpleButton4.Name = "simpleButton4";
-            this.simpleButton4.Size = new System.Drawing.Size(88, 42);
+            this.simpleButton4.Size = new System.Drawing.Size(86, 42);
             this.simpleButton4.TabIndex = 5;
-            this.simpleButton4.Text = "Rückgabe-daten ändern";
+            this.simpleButton4.Text = "Rückgabedaten\nändern";
             this.simpleButton4.ToolTip = "Ausleih- und Rückgabedaten ändern";
             this.simpleButton4.ToolTipController = this.toolTipController1;
             this.simpleButton4.Click += new System.EventHandler(this.simpleButton4_Click);
             // 
             // simpleButton1
             // 
-            this.simpleButton1.Location = new System.Drawing.Point(558, 2);
+            this.simpleButton1.Location = new System.Drawing.Point(544, 2);
             this.simpleButton1.Name = "simpleButton1";
-            this.simpleButton1.Size = new System.Drawing.Size(88, 42);
+            this.simpleButton1.Size = new System.Drawing.Size(86, 42);
             this.simpleButton1.TabIndex = 6;
-            this.simpleButton1.Text = "Paket ausleihen";
+            this.simpleButton1.Text = "Paket\nausleihen";
             this.simpleButton1.ToolTip = "Die markierten Bücher als Paket ausleihen";
             this.simpleButton1.ToolTipController = this.toolTipController1;
             this.simpleButton1.Click += new System.EventHandler(this.simpleButton1_Click);
             // 
             // buttonPrintPacket
             // 
-            this.buttonPrintPacket.Location = new System.Drawing.Point(650, 2);
+            this.buttonPrintPacket.Location = new System.Drawing.Point(634, 2);
             this.buttonPrintPacket.Name = "buttonPrintPacket";
-            this.buttonPrintPacket.Size = new System.Drawing.Size(88, 42);
+            this.buttonPrintPacket.Size = new System.Drawing.Size(86, 42);
             this.buttonPrintPacket.TabIndex = 7;
-            this.buttonPrintPacket.Text = "Paket-quittungen";
+            this.buttonPrintPacket.Text = "Paket-\nquittungen";
             this.buttonPrintPacket.ToolTip = "Pakete verwalten und Paketquittungen drucken";
             this.buttonPrintPacket.ToolTipController = this.toolTipController1;
             this.buttonPrintPacket.Click += new System.EventHandler(this.buttonPrintPacket_Click);
             // 
             // buttonReturnPackage
             // 
-            this.buttonReturnPackage.Location = new System.Drawing.Point(742, 2);
+            this.buttonReturnPackage.Location = new System.Drawing.Point(724, 2);
             this.buttonReturnPackage.Name = "buttonReturnPackage";
-            this.buttonReturnPackage.Size = new System.Drawing.Size(88, 42);
+            this.buttonReturnPackage.Size = new System.Drawing.Size(86, 42);
             this.buttonReturnPackage.TabIndex = 8;
-            this.buttonReturnPackage.Text = "Alle Bücher zurück";
+            this.buttonReturnPackage.Text = "Alle Bücher\nzurück";
             this.buttonReturnPackage.ToolTip = "Alle ausgeliehenen Bücher sämtlicher Schüler zurücknehmen";
             this.buttonReturnPackage.ToolTipController = this.toolTipController1;
             this.buttonReturnPackage.Click += new System.EventHandler(this.buttonReturnPackage_Click);
             // 
             // simpleSaveMdb
             // 
-            this.simpleSaveMdb.Location = new System.Drawing.Point(834, 2);
+            this.simpleSaveMdb.Location = new System.Drawing.Point(814, 2);
             this.simpleSaveMdb.Name = "simpleSaveMdb";
-            this.simpleSaveMdb.Size = new System.Drawing.Size(88, 42);
+            this.simpleSaveMdb.Size = new System.Drawing.Size(86, 42);
             this.simpleSaveMdb.TabIndex = 9;
-            this.simpleSaveMdb.Text = "Daten-sicherung";
+            this.simpleSaveMdb.Text = "Daten-\nsicherung";
             this.simpleSaveMdb.ToolTip = "Datensicherung, Export und Import der Datenbank";
             this.simpleSaveMdb.ToolTipController = this.toolTipController1;
             this.simpleSaveMdb.Click += new System.EventHandler(this.simpleSaveMdb_Click);
             // 
             // simpleButton6
             // 
-            this.simpleButton6.Location = new System.Drawing.Point(926, 2);
+            this.simpleButton6.Location = new System.Drawing.Point(904, 2);
             this.simpleButton6.Name = "simpleButton6";
-            this.simpleButton6.Size = new System.Drawing.Size(84, 42);
+            this.simpleButton6.Size = new System.Drawing.Size(86, 42);
             this.simpleButton6.TabIndex = 10;
             this.simpleButton6.Text = "Aussehen";
             this.simpleButton6.ToolTip = "Farbschema und Aussehen auswählen";
@@ -1412,7 +1410,7 @@ namespace CALBELIX.Bücherei {
             // FormMain
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
-            this.ClientSize = new System.Drawing.Size(1016, 720);
+            this.ClientSize = new System.Drawing.Size(996, 720);
             this.Controls.Add(this.panelTopMain);
             this.Controls.Add(this.panel1);
             this.Controls.Add(this.panelSelection);

@@ -90,6 +90,10 @@ namespace CALBELIX.Bücherei
             this.buttonPrint.Visible = print;
             this.buttonPreview.Visible = print;
             this.buttonDesigner.Visible = !print;
+            if (!print)
+            {
+                this.listForms.Width = 0x1a0;
+            }
             this.listForms.SelectedIndex = 0;
         }
 

@@ -340,7 +340,11 @@ namespace DevExpress.XtraGrid.Views.Base
                 focusedHandle = rows.Count == 0 ? GridControl.InvalidRowHandle : Math.Max(0, Math.Min(focusedHandle, rows.Count - 1));
                 focusedRow = focusedHandle >= 0 ? rows[focusedHandle] : null;
             }
-            if (focusedRow != prevRow) RaiseFocusedRowChanged(prev, focusedHandle);
+            if (focusedRow != prevRow)
+            {
+                if (focusedRow != null && selected.Count == 0) selected.Add(focusedRow);
+                RaiseFocusedRowChanged(prev, focusedHandle);
+            }
         }
 
         void SortRows(List<DataRow> list)

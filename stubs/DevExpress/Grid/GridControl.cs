@@ -45,6 +45,7 @@ namespace DevExpress.XtraGrid
         object dataSource;
         string dataMember = "";
         int updateCount;
+        DevExpress.Utils.ToolTipController toolTipController;
 
         public GridControl()
         {
@@ -80,6 +81,18 @@ namespace DevExpress.XtraGrid
                     if (value.GridControl != this) value.GridControl = this;
                 }
                 UpdateView();
+            }
+        }
+
+        /// <summary>Shows hints over the grid: raises its GetActiveObjectInfo as the mouse moves over the grid.</summary>
+        public DevExpress.Utils.ToolTipController ToolTipController
+        {
+            get { return toolTipController; }
+            set
+            {
+                if (toolTipController != null) toolTipController.RemoveClientControl(this);
+                toolTipController = value;
+                if (value != null) value.AddClientControl(this);
             }
         }
 

@@ -48,7 +48,7 @@ namespace DevExpress.XtraGrid.Design
         public string FileName { get; private set; }
 
         /// <summary>The names of the schemes, in the file's order.</summary>
-        public string[] SchemeNames { get { return names.ToArray(); } }
+        public string[] FormatNames { get { return names.ToArray(); } }
 
         /// <summary>Gives the view the colours and fonts of the scheme; an unknown name leaves the view as it is.</summary>
         public void LoadScheme(string name, BaseView view)

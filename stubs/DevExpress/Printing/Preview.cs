@@ -44,7 +44,7 @@ namespace DevExpress.XtraReports.UI
             for (int i = 0; i < link.PageCount; i++)
             {
                 PictureBox p = new PictureBox();
-                p.Image = link.RenderPage(i, 1f);
+                p.Image = link.RenderPage(i, Math.Min(1f, 820f / link.PageSize.Width));
                 p.Size = p.Image.Size;
                 p.Margin = new Padding(20, 10, 20, 10);
                 pages.Controls.Add(p);
