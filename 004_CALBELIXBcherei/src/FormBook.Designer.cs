@@ -290,7 +290,7 @@ namespace CALBELIX.Bücherei
             this.gridColumn1.OptionsColumn.AllowEdit = false;
             this.gridColumn1.Visible = true;
             this.gridColumn1.VisibleIndex = 0;
-            this.gridColumn1.Width = 70;
+            this.gridColumn1.Width = 85;
             this.columnCategory.Caption = "Kategorie";
             this.columnCategory.ColumnEdit = this.comboColumnCategory;
             this.columnCategory.FieldName = "kategorie";

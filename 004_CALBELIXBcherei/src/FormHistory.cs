@@ -108,7 +108,7 @@ namespace CALBELIX.Bücherei
             this.columnNumber.Name = "columnNumber";
             this.columnNumber.Visible = true;
             this.columnNumber.VisibleIndex = 0;
-            this.columnNumber.Width = 70;
+            this.columnNumber.Width = 85;
             this.columnCategory.Caption = "Kategorie";
             this.columnCategory.FieldName = "kategorie";
             this.columnCategory.Name = "columnCategory";

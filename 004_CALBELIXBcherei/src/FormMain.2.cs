@@ -535,7 +535,7 @@ namespace CALBELIX.Bücherei {
 
                                 // Bestand um 1 erhöhen
                                 /* Internes Feld anzahl_ausgeliehen in der Tabelle bücher fehlt. */
-                                if (importedData["bücher"]["anzahl_ausgeliehen"] == null && dest.Name == "leihstatus") {
+                                if (importedData["bücher"].Table.Columns["anzahl_ausgeliehen"] == null && dest.Name == "leihstatus") {
 
                                     DataRow r = internalData["bücher"].Reader.Find("nummer", newRow["buchnummer"].ToString());
 

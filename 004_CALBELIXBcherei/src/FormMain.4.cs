@@ -235,6 +235,14 @@ namespace CALBELIX.Bücherei
               }
             }
 
+            // The demo limit is checked before the counters are raised, so a refused book is not
+            // counted as lent.
+            if (ask && !core.Registred && dataBooks.Tables["bücherliste"].Rows.Count >= 2)
+            {
+              core.Info("In der Demoversion können Sie nur zwei Bücher ausleihen.");
+              continue;
+            }
+
             if (ask)
             {
               // increase "ausleihstatus" field for this book in books dataset
@@ -271,14 +279,6 @@ namespace CALBELIX.Bücherei
               }
 
               UpdateRabatt();
-
-              // In this path the demo limit is checked after the counters were already raised, so
-              // a refused book still counts as lent.
-              if (!core.Registred && dataBooks.Tables["bücherliste"].Rows.Count >= 2)
-              {
-                core.Info("In der Demoversion können Sie nur zwei Bücher ausleihen.");
-                continue;
-              }
 
               // add book data to list
               DataRow currow = dataBooks.Tables["bücherliste"].NewRow();

@@ -153,6 +153,9 @@ namespace combit.ListLabel14 {
             using (form) {
                 form.ShowDialog();
             }
+            // The sample values are the designer's only: a print job defines its own.
+            variables.Clear();
+            fields.Clear();
         }
     }
 }

@@ -137,6 +137,7 @@ namespace combit.ListLabel14 {
             text.Text = File.ReadAllText(fileName + ".txt").Replace("\r\n", "\n").Replace("\n", "\r\n");
             preview.Controls.Add(text);
             preview.Show();
+            text.Select(0, 0);
         }
 
         /// <summary>The stand-in's preview keeps no files of its own: the text file is the job's

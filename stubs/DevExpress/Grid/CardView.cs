@@ -124,6 +124,7 @@ namespace DevExpress.XtraGrid.Views.Card
         public int GetRowHandleAt(Point pt)
         {
             if (GridControl == null) return GridControl.InvalidRowHandle;
+            GridControl.EnsureLayout();
             Rectangle bounds = GridControl.ViewBounds;
             int first = FirstCard(bounds);
             for (int h = first; h < RowCount; h++)

@@ -122,6 +122,8 @@ namespace DevExpress.XtraGrid.Views.Base
         DataRow focusedRow;
         int focusedHandle = GridControl.InvalidRowHandle;
         readonly HashSet<DataRow> selected = new HashSet<DataRow>();
+        int[] selectedCache;
+        bool cacheMulti;
         DataRowView newRow;
         GridColumn focusedColumn;
 
@@ -327,6 +329,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 }
             }
             rows = list;
+            selectedCache = null;
             handles = new Dictionary<DataRow, int>(list.Count);
             for (int i = 0; i < list.Count; i++) handles[list[i]] = i;
             selected.RemoveWhere(r => !handles.ContainsKey(r));
@@ -538,6 +541,7 @@ namespace DevExpress.XtraGrid.Views.Base
             DataRow prevRow = focusedRow;
             focusedHandle = rowHandle;
             focusedRow = GetDataRow(rowHandle);
+            selectedCache = null;
             if (selectIt && focusedRow != null) { selected.Clear(); selected.Add(focusedRow); }
             if (prev != focusedHandle || prevRow != focusedRow) { OnFocusedRowMoved(); RaiseFocusedRowChanged(prev, focusedHandle); }
             LayoutChanged();
@@ -554,6 +558,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public int[] GetSelectedRows()
         {
             EnsureRows();
+            if (selectedCache != null && cacheMulti == optionsSelection.MultiSelect) return (int[])selectedCache.Clone();
             List<int> list = new List<int>();
             if (!optionsSelection.MultiSelect)
             {
@@ -564,7 +569,9 @@ namespace DevExpress.XtraGrid.Views.Base
                 foreach (DataRow r in selected) list.Add(handles[r]);
                 list.Sort();
             }
-            return list.ToArray();
+            selectedCache = list.ToArray();
+            cacheMulti = optionsSelection.MultiSelect;
+            return (int[])selectedCache.Clone();
         }
 
         public int SelectedRowsCount { get { return GetSelectedRows().Length; } }
@@ -583,13 +590,14 @@ namespace DevExpress.XtraGrid.Views.Base
             if (r == null) return;
             if (!optionsSelection.MultiSelect) { SetFocusedRow(rowHandle, false); return; }
             selected.Add(r);
+            selectedCache = null;
             LayoutChanged();
         }
 
         public void UnselectRow(int rowHandle)
         {
             DataRow r = GetDataRow(rowHandle);
-            if (r != null && selected.Remove(r)) LayoutChanged();
+            if (r != null && selected.Remove(r)) { selectedCache = null; LayoutChanged(); }
         }
 
         /// <summary>Selects the rows from one handle to another (both included).</summary>
@@ -603,12 +611,14 @@ namespace DevExpress.XtraGrid.Views.Base
             EnsureRows();
             if (!optionsSelection.MultiSelect) return;
             foreach (DataRow r in rows) selected.Add(r);
+            selectedCache = null;
             LayoutChanged();
         }
 
         public void ClearSelection()
         {
             selected.Clear();
+            selectedCache = null;
             LayoutChanged();
         }
         #endregion
@@ -648,6 +658,7 @@ namespace DevExpress.XtraGrid.Views.Base
             if (newRow != null) CommitNewRow();
             newRow = source.AddNew();
             focusedHandle = GridControl.NewItemRowHandle;
+            selectedCache = null;
             focusedRow = newRow.Row;
             if (InitNewRow != null) InitNewRow(this, new DevExpress.XtraGrid.Views.Grid.InitNewRowEventArgs(GridControl.NewItemRowHandle));
             CommitNewRow();

@@ -45,6 +45,7 @@ namespace DevExpress.XtraGrid
         object dataSource;
         string dataMember = "";
         int updateCount;
+        bool layoutPending = true;
         DevExpress.Utils.ToolTipController toolTipController;
 
         public GridControl()
@@ -75,6 +76,7 @@ namespace DevExpress.XtraGrid
                 if (mainView == value) return;
                 if (mainView != null) mainView.OnHidden();
                 mainView = value;
+                VScroll.Value = HScroll.Value = 0;
                 if (value != null)
                 {
                     views.Add(value);
@@ -130,7 +132,7 @@ namespace DevExpress.XtraGrid
         public void EndUpdate()
         {
             if (updateCount > 0) updateCount--;
-            if (updateCount == 0) foreach (BaseView v in views) v.RefreshData();
+            if (updateCount == 0) { foreach (BaseView v in views) v.RefreshData(); UpdateView(); }
         }
 
         internal bool IsUpdateLocked { get { return updateCount > 0; } }
@@ -147,11 +149,18 @@ namespace DevExpress.XtraGrid
             }
         }
 
+        /// <summary>Marks the view's layout (rows, scroll bars) for renewal at the next paint or hit test.</summary>
         internal void UpdateView()
         {
-            if (updateCount > 0) return;
-            if (mainView != null && IsHandleCreated) mainView.UpdateScrollBars(ClientRectangle);
-            Invalidate();
+            layoutPending = true;
+            if (updateCount == 0) Invalidate();
+        }
+
+        internal void EnsureLayout()
+        {
+            if (!layoutPending || updateCount > 0 || mainView == null || !IsHandleCreated) return;
+            layoutPending = false;
+            mainView.UpdateScrollBars(ClientRectangle);
         }
 
         /// <summary>Shows or hides a scroll bar along the right or bottom edge.</summary>
@@ -186,6 +195,7 @@ namespace DevExpress.XtraGrid
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            EnsureLayout();
             if (mainView != null) mainView.Draw(e.Graphics, ViewBounds);
             else e.Graphics.Clear(BackColor);
             base.OnPaint(e);

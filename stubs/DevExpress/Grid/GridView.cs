@@ -278,7 +278,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         public void MakeRowVisible(int rowHandle)
         {
             GridControl grid = GridControl;
-            if (grid == null || !grid.VScroll.Visible) return;
+            if (grid == null) return;
+            grid.EnsureLayout();
+            if (!grid.VScroll.Visible) return;
             int d = DisplayIndexOf(rowHandle);
             if (d < 0) return;
             Rectangle b = grid.ViewBounds;
@@ -302,6 +304,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             hi.HitPoint = pt;
             if (GridControl == null) return hi;
             EnsureRows();
+            GridControl.EnsureLayout();
             ViewLayout l = CalcLayout(GridControl.ViewBounds);
             if (!l.Bounds.Contains(pt)) return hi;
             if (pt.Y < l.Bounds.Y + l.HeaderHeight)
