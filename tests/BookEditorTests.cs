@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using CALBELIX.Bücherei;
@@ -15,65 +14,6 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>
-    /// Hands the modal windows that open, one after another, to the given steps (run outside the
-    /// timer, so a step may open further windows); message boxes get the answer and their texts are
-    /// kept; a window without a step left is closed.
-    /// </summary>
-    internal sealed class Steps : IDisposable
-    {
-        public readonly List<string> Texts = new List<string>();
-        private readonly Queue<Action<Form>> steps;
-        private readonly List<Form> seen = new List<Form>();
-        private readonly Timer timer = new Timer { Interval = 50 };
-        private Exception error;
-
-        public Steps(DialogResult answer, params Action<Form>[] steps)
-        {
-            this.steps = new Queue<Action<Form>>(steps);
-            timer.Tick += delegate
-            {
-                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !seen.Contains(f));
-                if (top == null)
-                    return;
-                seen.Add(top);
-                if (top.GetType().Name == "MessageBoxForm")
-                {
-                    Texts.Add(Get<string>(top, "msgbox_text"));
-                    top.DialogResult = answer;
-                    return;
-                }
-                Action<Form> step = this.steps.Count > 0 ? this.steps.Dequeue() : f => f.Close();
-                top.BeginInvoke((MethodInvoker)delegate
-                {
-                    try { step(top); }
-                    catch (Exception ex) { error = error ?? ex; top.Close(); }
-                });
-            };
-            timer.Start();
-        }
-
-        public static T Get<T>(object owner, string field)
-        {
-            Type type = owner.GetType();
-            while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance) == null)
-                type = type.BaseType;
-            return (T)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        public static void Call(object owner, string method)
-        {
-            owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, new object[] { null, null });
-        }
-
-        public void Dispose()
-        {
-            timer.Dispose();
-            if (error != null)
-                throw new InvalidOperationException("Ein Schritt im Dialog ist fehlgeschlagen.", error);
-        }
-    }
-
     /// <summary>The book editor (FormBook) opened over the main grid as FormMain opens it. Needs a DISPLAY.</summary>
     public class BookEditorTests : IDisposable
     {
@@ -87,17 +27,17 @@ namespace Tests
         /// <summary>Opens the editor from a shown main window, runs the step on it, then the further steps on the windows it opens, and closes it (which saves).</summary>
         private List<string> Edit(Action<FormBook, GridView> step, params Action<Form>[] more)
         {
-            Action<Form> edit = f => { step((FormBook)f, Steps.Get<GridView>(f, "gridView")); f.Close(); };
+            Action<Form> edit = f => { step((FormBook)f, Boxes.Get<GridView>(f, "gridView")); f.Close(); };
             using (FormMain main = new FormMain("demoversion", false))
             {
-                fx.Adopt(Steps.Get<Core>(main, "core"));
+                fx.Adopt(Boxes.Get<Core>(main, "core"));
                 main.Show();
                 Application.DoEvents();
-                using (Steps steps = new Steps(DialogResult.Yes, new[] { edit }.Concat(more).ToArray()))
+                using (Boxes boxes = new Boxes(DialogResult.Yes, 0, new[] { edit }.Concat(more).ToArray()))
                 {
-                    Steps.Get<SimpleButton>(main, "buttonEditBooks").PerformClick();
+                    Boxes.Get<SimpleButton>(main, "buttonEditBooks").PerformClick();
                     main.Close();
-                    return steps.Texts;
+                    return boxes.Texts;
                 }
             }
         }
@@ -134,7 +74,7 @@ namespace Tests
                 view.ClearSelection();
                 view.SelectRow(Row(view, "BN00000001"));
                 view.SelectRow(Row(view, "BN00000002"));
-                Steps.Get<SimpleButton>(f, "buttonDelete").PerformClick();
+                Boxes.Get<SimpleButton>(f, "buttonDelete").PerformClick();
             });
             Assert.Single(texts);
             Assert.Equal(new[] { "BN00000001", "BN00000003" }, fx.Reopen().Books.Rows.Cast<DataRow>().Select(r => (string)r["nummer"]).OrderBy(n => n));
@@ -159,8 +99,8 @@ namespace Tests
                 Assert.Empty(Edit((f, view) =>
                 {
                     view.FocusedRowHandle = Row(view, "BN00000001");
-                    Steps.Get<TextEdit>(f, "textISBN").Text = "978-3-16-148410-0";
-                    Steps.Call(f, "linkAmazon_LinkClicked");
+                    Boxes.Get<TextEdit>(f, "textISBN").Text = "978-3-16-148410-0";
+                    Boxes.Call(f, "linkAmazon_LinkClicked");
                 }));
             }
             finally
@@ -178,14 +118,14 @@ namespace Tests
             string[] files = new[] { "b.html", "b.xml", "b.xls", "b.txt" }.Select(n => Path.Combine(fx.Folder, n)).ToArray();
             Action<Form>[] saves = Enumerable.Range(0, 4).Select(i => (Action<Form>)(f =>
             {
-                Steps.Get<ComboBoxEdit>(f, "comboFormat").SelectedIndex = i;
-                Steps.Get<TextEdit>(f, "textFile").Text = files[i];
-                Steps.Call(f, "buttonSave_Click");
+                Boxes.Get<ComboBoxEdit>(f, "comboFormat").SelectedIndex = i;
+                Boxes.Get<TextEdit>(f, "textFile").Text = files[i];
+                Boxes.Call(f, "buttonSave_Click");
             })).ToArray();
             List<string> texts = Edit((f, view) =>
             {
                 for (int i = 0; i < 4; i++)
-                    Steps.Get<SimpleButton>(f, "simpleButton6").PerformClick();
+                    Boxes.Get<SimpleButton>(f, "simpleButton6").PerformClick();
             }, saves);
             Assert.Equal(files.Select(p => "Die Tabelle wurde in der Datei '" + p + "' gespeichert."), texts);
             Assert.StartsWith("<!DOCTYPE html>", File.ReadAllText(files[0]));
@@ -214,19 +154,19 @@ namespace Tests
             }
             db.Connection.Close();
             Form wizard = null;
-            List<string> texts = Edit((f, view) => Steps.Get<SimpleButton>(f, "buttonImport").PerformClick(), f =>
+            List<string> texts = Edit((f, view) => Boxes.Get<SimpleButton>(f, "buttonImport").PerformClick(), f =>
             {
                 wizard = f;
-                Steps.Get<OpenFileDialog>(f, "openDatabase").FilterIndex = 1;
-                Steps.Call(f, "editDatabase_ButtonPressed");
-                Steps.Call(f, "simpleButton1_Click");
-                Steps.Call(f, "buttonImport_Click");
+                Boxes.Get<OpenFileDialog>(f, "openDatabase").FilterIndex = 1;
+                Boxes.Call(f, "editDatabase_ButtonPressed");
+                Boxes.Call(f, "simpleButton1_Click");
+                Boxes.Call(f, "buttonImport_Click");
                 f.Close();
             }, dialog =>
             {
-                OpenFileDialog open = Steps.Get<OpenFileDialog>(wizard, "openDatabase");
-                Steps.Get<ComboBox>(open, "fileNameComboBox").Text = source;
-                Steps.Get<Button>(open, "openSaveButton").PerformClick();
+                OpenFileDialog open = Boxes.Get<OpenFileDialog>(wizard, "openDatabase");
+                Boxes.Get<ComboBox>(open, "fileNameComboBox").Text = source;
+                Boxes.Get<Button>(open, "openSaveButton").PerformClick();
             });
             Assert.Equal(new[] { "Der Import der Daten aus \"quelle.mdb\" ist abgeschlossen." }, texts);
             DataRow emil = Saved("Emil"), momo = Saved("Momo");

@@ -35,21 +35,21 @@ namespace Tests
         private List<string> Options(Action<Form> step)
         {
             GridControl grid = new GridControl();
-            using (Steps steps = new Steps(DialogResult.OK, step))
+            using (Boxes boxes = new Boxes(steps: step))
             using (FormOptions form = new FormOptions(ref grid, fx.Core))
             {
                 form.ShowDialog();
-                return steps.Texts;
+                return boxes.Texts;
             }
         }
 
         private static void Set(Form f, string days, string rabatt2)
         {
-            Steps.Get<TextEdit>(f, "textDays").Text = days;
-            Steps.Get<TextEdit>(f, "textRabatt2").Text = rabatt2;
-            Steps.Get<TextEdit>(f, "textBackupPath").Text = "";
-            Steps.Get<TextEdit>(f, "textSchool").Text = "Schule am See";
-            Steps.Call(f, "buttonSave_Click");
+            Boxes.Get<TextEdit>(f, "textDays").Text = days;
+            Boxes.Get<TextEdit>(f, "textRabatt2").Text = rabatt2;
+            Boxes.Get<TextEdit>(f, "textBackupPath").Text = "";
+            Boxes.Get<TextEdit>(f, "textSchool").Text = "Schule am See";
+            Boxes.Call(f, "buttonSave_Click");
         }
 
         [Fact]
@@ -58,7 +58,7 @@ namespace Tests
             bool direct = (bool)Setting("Direktausleihe", DataType.Bool);
             Assert.Empty(Options(f =>
             {
-                Steps.Get<CheckEdit>(f, "checkDirect").Checked = !direct;
+                Boxes.Get<CheckEdit>(f, "checkDirect").Checked = !direct;
                 Set(f, "21", "12,5");
             }));
             Assert.Equal(21, Setting("Leihfrist", DataType.Int));
@@ -88,20 +88,20 @@ namespace Tests
             DateTime due = DateTime.Today.AddDays(3), changed = new DateTime(2031, 7, 1);
             fx.Lend("SN00000001", "BN00000001", due);
             fx.Lend("SN00000004", "BN00000002", due);
-            using (Steps steps = new Steps(DialogResult.OK, f =>
+            using (Boxes boxes = new Boxes(steps: f =>
             {
-                GridView view = Steps.Get<GridView>(f, "gridView");
+                GridView view = Boxes.Get<GridView>(f, "gridView");
                 view.ClearSelection();
                 view.SelectRow(Enumerable.Range(0, view.RowCount).Single(h => (string)view.GetDataRow(h)["nachname"] == "Dorn"));
-                Steps.Get<DateEdit>(f, "dateReturn").DateTime = changed;
-                Steps.Get<SimpleButton>(f, "buttonReturnDate").PerformClick();
+                Boxes.Get<DateEdit>(f, "dateReturn").DateTime = changed;
+                Boxes.Get<SimpleButton>(f, "buttonReturnDate").PerformClick();
                 f.Close();
             }))
             using (FormChangeDates form = new FormChangeDates(fx.Core))
             {
                 fx.Core.RentTable.Reload();
                 form.ShowDialog();
-                Assert.Empty(steps.Texts);
+                Assert.Empty(boxes.Texts);
             }
             DataRow[] loans = fx.Reopen().LendStatus.Select("", "schülernummer");
             Assert.Equal(new object[] { due, changed }, loans.Select(r => r["rückgabedatum"]));

@@ -120,8 +120,9 @@ namespace Tests
 
     /// <summary>
     /// Answers the modal windows that open while it lives: message boxes get the answer (their texts
-    /// are kept), the first other window goes to the step, any further one is closed. With patience,
-    /// it only closes windows left open that long, and its Dispose fails if it closed any.
+    /// are kept), other windows go to the steps one after another (run outside the timer, so a step
+    /// may open further windows), any further one is closed. With patience, it only closes windows
+    /// left open that long, and its Dispose fails if it closed any.
     /// </summary>
     public sealed class Boxes : IDisposable
     {
@@ -129,12 +130,12 @@ namespace Tests
         private readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
         private readonly Timer timer = new Timer { Interval = 50 };
         private readonly int patience;
-        private Action<Form> step;
+        private readonly Queue<Action<Form>> steps;
         private Exception error;
 
-        public Boxes(DialogResult answer = DialogResult.OK, Action<Form> step = null, int patience = 0)
+        public Boxes(DialogResult answer = DialogResult.OK, int patience = 0, params Action<Form>[] steps)
         {
-            this.step = step;
+            this.steps = new Queue<Action<Form>>(steps);
             this.patience = patience;
             timer.Tick += delegate
             {
@@ -152,8 +153,7 @@ namespace Tests
                     top.DialogResult = answer;
                     return;
                 }
-                Action<Form> run = this.step ?? (f => f.Close());
-                this.step = null;
+                Action<Form> run = this.steps.Count > 0 ? this.steps.Dequeue() : f => f.Close();
                 top.BeginInvoke((MethodInvoker)delegate
                 {
                     try { run(top); }
@@ -161,6 +161,19 @@ namespace Tests
                 });
             };
             timer.Start();
+        }
+
+        public static T Get<T>(object owner, string field)
+        {
+            Type type = owner.GetType();
+            while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance) == null)
+                type = type.BaseType;
+            return (T)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        public static void Call(object owner, string method)
+        {
+            owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, new object[] { null, null });
         }
 
         public void Dispose()

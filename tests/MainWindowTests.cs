@@ -170,7 +170,7 @@ namespace Tests
             fx.Lend("SN00000001", "BN00000001", DateTime.Today.AddDays(-1));
             fx.Lend("SN00000004", "BN00000002", DateTime.Today.AddDays(3));
             Start();
-            using (new Boxes(step: f => { Assert.IsType<FormConfirmation>(f); f.DialogResult = DialogResult.OK; }))
+            using (new Boxes(steps: f => { Assert.IsType<FormConfirmation>(f); f.DialogResult = DialogResult.OK; }))
                 Click("buttonReturnPackage");
             Assert.Empty(fx.Reopen().LendStatus.Rows);
             Assert.False(Get<LinkLabel>(main, "linkBooks").Visible);
@@ -185,7 +185,7 @@ namespace Tests
             Books.ClearSelection();
             Books.SelectRow(Row(Books, "BN00000001"));
             Books.SelectRow(Row(Books, "BN00000003"));
-            using (Boxes boxes = new Boxes(step: f =>
+            using (Boxes boxes = new Boxes(steps: f =>
             {
                 Get<TextEdit>(f, "textName").Text = "Paket 5a";
                 Get<SpinEdit>(f, "spinPrice").Value = 12m;

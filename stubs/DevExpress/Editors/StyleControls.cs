@@ -189,6 +189,7 @@ namespace DevExpress.XtraEditors
     public class ListBoxControl : ListBox, ISupportInitialize
     {
         readonly AppearanceObject appearance = new AppearanceObject();
+        bool repainting, repaintQueued;
 
         public new event ListBoxDrawItemEventHandler DrawItem;
 
@@ -214,7 +215,19 @@ namespace DevExpress.XtraEditors
             a.BackColor = selected ? SystemColors.Highlight : appearance.GetBackColor(BackColor);
             object item = Items[e.Index];
             ListBoxDrawItemEventArgs args = new ListBoxDrawItemEventArgs(e.Graphics, a, e.Bounds, item, e.Index, e.State);
-            if (DrawItem != null) DrawItem(this, args);
+            // The real control paints after an item change has been handled; Mono's ListBox paints
+            // inside Items.Add, before the caller has set up what its DrawItem handler reads. Such
+            // an early paint is dropped and done again once the caller is through.
+            try { if (DrawItem != null) DrawItem(this, args); repainting = false; }
+            catch (Exception) when (IsHandleCreated && !repainting)
+            {
+                if (!repaintQueued)
+                {
+                    repaintQueued = true;
+                    BeginInvoke((MethodInvoker)delegate { repaintQueued = false; repainting = true; Invalidate(); });
+                }
+                return;
+            }
             if (args.Handled) return;
             a.FillBackground(e.Graphics, e.Bounds, BackColor);
             TextRenderer.DrawText(e.Graphics, GetItemText(item), a.GetFont(Font), e.Bounds, a.GetForeColor(ForeColor),

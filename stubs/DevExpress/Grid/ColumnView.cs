@@ -56,7 +56,7 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>Repaints the view when it is shown.</summary>
         public virtual void LayoutChanged()
         {
-            if (gridControl != null && gridControl.MainView == this && !IsLocked) gridControl.UpdateView();
+            if (gridControl != null && gridControl.MainView == this) gridControl.UpdateView();
         }
 
         public bool IsMainView { get { return gridControl != null && gridControl.MainView == this; } }
@@ -226,10 +226,6 @@ namespace DevExpress.XtraGrid.Views.Base
             }
         }
 
-        public void ClearSorting()
-        {
-            foreach (GridColumn c in new List<GridColumn>(sortedColumns)) c.SortOrder = ColumnSortOrder.None;
-        }
         #endregion
 
         #region data source
@@ -293,9 +289,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public void BeginSort() { sortLock = true; }
 
         public void EndSort() { sortLock = false; MarkDirty(true); }
-
-        public void BeginDataUpdate() { BeginSort(); BeginUpdate(); }
-        public void EndDataUpdate() { EndUpdate(); EndSort(); }
 
         /// <summary>Brings the shown rows up to date with the data source.</summary>
         internal void EnsureRows()
@@ -403,12 +396,6 @@ namespace DevExpress.XtraGrid.Views.Base
         #region rows and cells
         public int RowCount { get { EnsureRows(); return rows.Count; } }
 
-        public bool IsValidRowHandle(int rowHandle)
-        {
-            EnsureRows();
-            return (rowHandle >= 0 && rowHandle < rows.Count) || (rowHandle == GridControl.NewItemRowHandle && newRow != null);
-        }
-
         /// <summary>The data row of a handle; null for a handle that shows no row.</summary>
         public DataRow GetDataRow(int rowHandle)
         {
@@ -418,14 +405,8 @@ namespace DevExpress.XtraGrid.Views.Base
             return null;
         }
 
-        public object GetRow(int rowHandle)
-        {
-            DataRow r = GetDataRow(rowHandle);
-            return r == null ? null : (object)r;
-        }
-
         /// <summary>The handle that shows this data row, or InvalidRowHandle.</summary>
-        public int GetRowHandle(DataRow row)
+        internal int GetRowHandle(DataRow row)
         {
             EnsureRows();
             int h;
@@ -576,7 +557,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public int SelectedRowsCount { get { return GetSelectedRows().Length; } }
 
-        public bool IsRowSelected(int rowHandle)
+        internal bool IsRowSelected(int rowHandle)
         {
             EnsureRows();
             DataRow r = GetDataRow(rowHandle);
@@ -594,14 +575,14 @@ namespace DevExpress.XtraGrid.Views.Base
             LayoutChanged();
         }
 
-        public void UnselectRow(int rowHandle)
+        internal void UnselectRow(int rowHandle)
         {
             DataRow r = GetDataRow(rowHandle);
             if (r != null && selected.Remove(r)) { selectedCache = null; LayoutChanged(); }
         }
 
         /// <summary>Selects the rows from one handle to another (both included).</summary>
-        public void SelectRange(int startRowHandle, int endRowHandle)
+        internal void SelectRange(int startRowHandle, int endRowHandle)
         {
             for (int h = Math.Min(startRowHandle, endRowHandle); h <= Math.Max(startRowHandle, endRowHandle); h++) SelectRow(h);
         }
@@ -617,6 +598,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public void ClearSelection()
         {
+            EnsureRows();
             selected.Clear();
             selectedCache = null;
             LayoutChanged();

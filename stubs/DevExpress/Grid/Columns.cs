@@ -127,13 +127,6 @@ namespace DevExpress.XtraGrid.Columns
 
         public GridColumn Add(GridColumn column) { List.Add(column); return column; }
 
-        public GridColumn AddField(string fieldName)
-        {
-            GridColumn c = new GridColumn();
-            c.FieldName = fieldName;
-            return Add(c);
-        }
-
         public void AddRange(GridColumn[] columns) { foreach (GridColumn c in columns) Add(c); }
 
         public void Remove(GridColumn column) { List.Remove(column); }
@@ -147,12 +140,6 @@ namespace DevExpress.XtraGrid.Columns
         {
             foreach (GridColumn c in this) if (c.FieldName == fieldName) return c;
             foreach (GridColumn c in this) if (string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase)) return c;
-            return null;
-        }
-
-        public GridColumn ColumnByName(string name)
-        {
-            foreach (GridColumn c in this) if (c.Name == name) return c;
             return null;
         }
 

@@ -103,10 +103,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event MasterRowGetRelationNameEventHandler MasterRowGetRelationName;
         public event MasterRowGetChildListEventHandler MasterRowGetChildList;
         public event MasterRowCanExpandEventHandler MasterRowCollapsing;
-        public event MasterRowCanExpandEventHandler MasterRowExpanding;
         public event MasterRowGetLevelDefaultViewEventHandler MasterRowGetLevelDefaultView;
         public event CustomMasterRowEventHandler MasterRowExpanded;
-        public event CustomMasterRowEventHandler MasterRowCollapsed;
 
         /// <summary>The text shown under a row: its value of PreviewFieldName.</summary>
         public string GetRowPreviewDisplayText(int rowHandle)
