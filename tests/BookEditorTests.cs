@@ -42,11 +42,6 @@ namespace Tests
             }
         }
 
-        private static int Row(GridView view, string number)
-        {
-            return Enumerable.Range(0, view.RowCount).First(h => view.GetDataRow(h)["nummer"].ToString() == number);
-        }
-
         private DataRow Saved(string title)
         {
             return fx.Reopen().Books.Select("titel = '" + title + "'").Single();
@@ -72,8 +67,8 @@ namespace Tests
             List<string> texts = Edit((f, view) =>
             {
                 view.ClearSelection();
-                view.SelectRow(Row(view, "BN00000001"));
-                view.SelectRow(Row(view, "BN00000002"));
+                view.SelectRow(MainWindowTests.Row(view, "BN00000001"));
+                view.SelectRow(MainWindowTests.Row(view, "BN00000002"));
                 Boxes.Get<SimpleButton>(f, "buttonDelete").PerformClick();
             });
             Assert.Single(texts);
@@ -98,7 +93,7 @@ namespace Tests
             {
                 Assert.Empty(Edit((f, view) =>
                 {
-                    view.FocusedRowHandle = Row(view, "BN00000001");
+                    view.FocusedRowHandle = MainWindowTests.Row(view, "BN00000001");
                     Boxes.Get<TextEdit>(f, "textISBN").Text = "978-3-16-148410-0";
                     Boxes.Call(f, "linkAmazon_LinkClicked");
                 }));
@@ -144,15 +139,7 @@ namespace Tests
         {
             string source = Path.Combine(fx.Folder, "quelle.mdb");
             File.WriteAllBytes(source, new byte[0]);
-            DBCore db = new DBCore(source, "");
-            db.Connection.Open();
-            foreach (string sql in new[] { "CREATE TABLE liste (titel TEXT, autor TEXT, bestand TEXT)", "INSERT INTO liste VALUES ('Emil', 'Kästner', 'viele')", "INSERT INTO liste VALUES ('Momo', 'Ende', '3')" })
-            {
-                var command = db.Connection.CreateCommand();
-                command.CommandText = sql;
-                command.ExecuteNonQuery();
-            }
-            db.Connection.Close();
+            DBEngineTests.Exec(new DBCore(source, ""), "CREATE TABLE liste (titel TEXT, autor TEXT, bestand TEXT)", "INSERT INTO liste VALUES ('Emil', 'Kästner', 'viele')", "INSERT INTO liste VALUES ('Momo', 'Ende', '3')");
             Form wizard = null;
             List<string> texts = Edit((f, view) => Boxes.Get<SimpleButton>(f, "buttonImport").PerformClick(), f =>
             {

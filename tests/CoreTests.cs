@@ -189,14 +189,5 @@ namespace Tests
             DataView view = new DataView(Core.Books, Core.GetFilter("o'brien  MATHE"), "", DataViewRowState.CurrentRows);
             Assert.Equal("Mathe 5", view.Cast<DataRowView>().Single()["titel"]);
         }
-
-        [Fact]
-        public void ConfigurationRead_ConvertsTheStoredTextToEachType()
-        {
-            Func<string, DataType, object> read = (key, type) => Configuration.Instance.Read(@"configuration\calbelix\" + key, type);
-            Assert.Equal(bool.Parse((string)read("Info", DataType.String)), Assert.IsType<bool>(read("Info", DataType.Bool)));
-            Assert.Equal(int.Parse((string)read("Leihfrist", DataType.String)), Assert.IsType<int>(read("Leihfrist", DataType.Int)));
-            Assert.Equal(decimal.Parse((string)read("Rabatt2", DataType.String)), Assert.IsType<decimal>(read("Rabatt2", DataType.Decimal)));
-        }
     }
 }

@@ -30,11 +30,6 @@ namespace Tests
             fx.Dispose();
         }
 
-        private static T Get<T>(object owner, string field)
-        {
-            return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         private static string Setting(string key)
         {
             return (string)Configuration.Instance.Read(@"configuration\calbelix\" + key, DataType.String);
@@ -50,21 +45,21 @@ namespace Tests
             using (FormSplash splash = new FormSplash())
                 splash.ShowDialog(Setting("Schule"), Setting("Nummer"), Setting("Code"), true);
             main = new FormMain(Setting("Schule"), check());
-            core = fx.Adopt(Get<Core>(main, "core"));
+            core = fx.Adopt(Boxes.Get<Core>(main, "core"));
             main.Show();
             Application.DoEvents();
         }
 
-        private GridView Books { get { return Get<GridView>(main, "gridView"); } }
+        private GridView Books { get { return Boxes.Get<GridView>(main, "gridView"); } }
 
-        private GridView Lent { get { return Get<GridView>(main, "viewStudent"); } }
+        private GridView Lent { get { return Boxes.Get<GridView>(main, "viewStudent"); } }
 
         private void Click(string button)
         {
-            Get<SimpleButton>(main, button).PerformClick();
+            Boxes.Get<SimpleButton>(main, button).PerformClick();
         }
 
-        private static int Row(GridView view, string number)
+        internal static int Row(GridView view, string number)
         {
             return Enumerable.Range(0, view.RowCount).First(h => view.GetDataRow(h)["nummer"].ToString() == number);
         }
@@ -72,13 +67,13 @@ namespace Tests
         /// <summary>Raises the grid's event, such as Enter (a click in it, which enables its buttons).</summary>
         private void Raise(string grid, string on)
         {
-            typeof(Control).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get<GridControl>(main, grid), new object[] { EventArgs.Empty });
+            typeof(Control).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Boxes.Get<GridControl>(main, grid), new object[] { EventArgs.Empty });
         }
 
         /// <summary>Points the mouse at the row and double-clicks the grid.</summary>
         private void DoubleClick(string grid, GridView view, int row)
         {
-            GridControl control = Get<GridControl>(main, grid);
+            GridControl control = Boxes.Get<GridControl>(main, grid);
             Point point = Enumerable.Range(0, control.Height).Select(y => new Point(control.Width / 3, y))
                 .First(p => view.CalcHitInfo(p).InRowCell && view.CalcHitInfo(p).RowHandle == row);
             Cursor.Position = control.PointToScreen(point);
@@ -97,11 +92,11 @@ namespace Tests
             fx.Lend("SN00000004", "BN00000002", DateTime.Today);
             Start();
             Assert.False(core.Registred);
-            Assert.Equal("demoversion", Get<Label>(main, "labelSchoolName").Text);
-            Assert.Equal(new object[] { "5a", "6b" }, Get<ComboBoxEdit>(main, "comboClass").Properties.Items.Cast<object>());
-            Assert.Equal(new object[] { "Alt, Anna", "Berg, Bernd" }, Get<ListBoxControl>(main, "listStudents").Items.Cast<object>());
-            Assert.Equal("Überzogene Bücher: 1", Get<LinkLabel>(main, "linkBooks").Text);
-            Assert.True(Get<LinkLabel>(main, "linkBooks").Visible);
+            Assert.Equal("demoversion", Boxes.Get<Label>(main, "labelSchoolName").Text);
+            Assert.Equal(new object[] { "5a", "6b" }, Boxes.Get<ComboBoxEdit>(main, "comboClass").Properties.Items.Cast<object>());
+            Assert.Equal(new object[] { "Alt, Anna", "Berg, Bernd" }, Boxes.Get<ListBoxControl>(main, "listStudents").Items.Cast<object>());
+            Assert.Equal("Überzogene Bücher: 1", Boxes.Get<LinkLabel>(main, "linkBooks").Text);
+            Assert.True(Boxes.Get<LinkLabel>(main, "linkBooks").Visible);
         }
 
         [Fact]
@@ -173,7 +168,7 @@ namespace Tests
             using (new Boxes(steps: f => { Assert.IsType<FormConfirmation>(f); f.DialogResult = DialogResult.OK; }))
                 Click("buttonReturnPackage");
             Assert.Empty(fx.Reopen().LendStatus.Rows);
-            Assert.False(Get<LinkLabel>(main, "linkBooks").Visible);
+            Assert.False(Boxes.Get<LinkLabel>(main, "linkBooks").Visible);
             Assert.EndsWith("<---\tAlt, Anna - 5a (war überzogen)", (string)fx.BookRow("BN00000001")["historie"]);
             Assert.Equal(0, (int)fx.BookRow("BN00000002")["anzahl_ausgeliehen"]);
         }
@@ -187,9 +182,9 @@ namespace Tests
             Books.SelectRow(Row(Books, "BN00000003"));
             using (Boxes boxes = new Boxes(steps: f =>
             {
-                Get<TextEdit>(f, "textName").Text = "Paket 5a";
-                Get<SpinEdit>(f, "spinPrice").Value = 12m;
-                Get<SimpleButton>(f, "buttonLend").PerformClick();
+                Boxes.Get<TextEdit>(f, "textName").Text = "Paket 5a";
+                Boxes.Get<SpinEdit>(f, "spinPrice").Value = 12m;
+                Boxes.Get<SimpleButton>(f, "buttonLend").PerformClick();
             }))
             {
                 Click("simpleButton1");

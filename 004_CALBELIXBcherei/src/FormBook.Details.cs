@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 
 using DevExpress.XtraEditors;
@@ -97,7 +96,7 @@ namespace CALBELIX.Bücherei
                 {
                     string path = row == null ? "" : row["bild"].ToString();
                     this.textBox1.Text = path;
-                    this.pictureBox.Image = this.LoadImage(path);
+                    this.pictureBox.Image = row == null ? null : this.gridView.GetRowCellValue(this.gridView.FocusedRowHandle, "Bilddaten") as Image;
                 }
                 else if (c.Controls.Count > 0)
                 {
@@ -106,32 +105,6 @@ namespace CALBELIX.Bücherei
             }
 
             this.updating = old;
-        }
-
-        /// <summary>
-        /// Bild aus dem Zwischenspeicher oder der Datei laden
-        /// </summary>
-        private Image LoadImage(string fileName)
-        {
-            if (fileName.Length == 0)
-            {
-                return null;
-            }
-
-            if (images.ContainsKey(fileName) == false)
-            {
-                Image image = null;
-
-                try
-                {
-                    image = Image.FromFile(fileName);
-                }
-                catch
-                {
-                }
-                images.Add(fileName, image);
-            }
-            return (Image)images[fileName];
         }
 
         /// <summary>

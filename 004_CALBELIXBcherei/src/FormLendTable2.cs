@@ -1,5 +1,3 @@
-using System.Windows.Forms;
-
 using CALBELIX.Bücherei.Engine;
 
 namespace CALBELIX.Bücherei
@@ -14,10 +12,9 @@ namespace CALBELIX.Bücherei
         {
         }
 
-        public new DialogResult ShowDialog()
+        public new void ShowDialog()
         {
             this.ShowDialog(false);
-            return this.DialogResult;
         }
     }
 }

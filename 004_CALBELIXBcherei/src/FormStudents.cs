@@ -1,7 +1,6 @@
 namespace CALBELIX.Bücherei
 {
     using System;
-    using System.Collections;
     using System.ComponentModel;
     using System.Data;
     using System.Drawing;
@@ -84,16 +83,7 @@ namespace CALBELIX.Bücherei
             this.labelNumber.Text = "Schülernummer: " + row["nummer"].ToString();
             this.textFirstName.Text = row["vorname"].ToString();
             this.textLastName.Text = row["nachname"].ToString();
-            ArrayList classes = new ArrayList();
-            foreach (DataRow r in this.core.Students.Rows)
-            {
-                if (r.RowState != DataRowState.Deleted && !classes.Contains(r["klasse"].ToString()))
-                {
-                    classes.Add(r["klasse"].ToString());
-                }
-            }
-            classes.Sort();
-            this.comboClass.Properties.Items.AddRange(classes.ToArray());
+            this.core.UpdateItems(this.comboClass, false);
             this.comboClass.Text = row["klasse"].ToString();
             if (row["geburtsdatum"] != DBNull.Value)
             {

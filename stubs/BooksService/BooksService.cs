@@ -143,7 +143,8 @@ namespace BooksService
                 StringBuilder page = new StringBuilder("<html><body>\n");
                 foreach (var item in hits)
                 {
-                    string link = "https://books.google.de/books?id=" + Uri.EscapeDataString(SelfLink(item).Substring(SelfLink(item).LastIndexOf('/') + 1)) + "&amp;";
+                    string selfLink = SelfLink(item);
+                    string link = "https://books.google.de/books?id=" + Uri.EscapeDataString(selfLink.Substring(selfLink.LastIndexOf('/') + 1)) + "&amp;";
                     page.Append("<div><a href=\"" + link + "printsec=frontcover\"><img alt=\"\"></a> <a href=\"" + link + "dq=isbn:" + isbn + "\">Buch</a></div>\n");
                 }
                 body = page.Append("</body></html>").ToString();

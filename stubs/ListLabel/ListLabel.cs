@@ -17,8 +17,6 @@ namespace combit.ListLabel14 {
 
     /// <summary>Thrown when the user cancels a print job.</summary>
     public class LL_User_Aborted_Exception : Exception {
-        public LL_User_Aborted_Exception() : base("Der Druck wurde abgebrochen.") {
-        }
     }
 
     /// <summary>
@@ -38,14 +36,6 @@ namespace combit.ListLabel14 {
         public void Clear() {
             names.Clear();
             values.Clear();
-        }
-
-        public int Count {
-            get { return names.Count; }
-        }
-
-        public object this[string name] {
-            get { return values[name]; }
         }
 
         /// <summary>One "name = value" line for each element.</summary>

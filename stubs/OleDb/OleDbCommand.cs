@@ -23,7 +23,6 @@ namespace System.Data.OleDb
         // Action queries return no records, so the adapter only counts the rows they touched.
         public override UpdateRowSource UpdatedRowSource { get; set; } = UpdateRowSource.None;
 
-        public new OleDbConnection Connection { get { return connection; } set { connection = value; } }
         public new OleDbParameterCollection Parameters { get { return parameters; } }
 
         protected override DbConnection DbConnection { get { return connection; } set { connection = (OleDbConnection)value; } }

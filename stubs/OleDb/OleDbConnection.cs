@@ -100,7 +100,7 @@ namespace System.Data.OleDb
 
         /// <summary>
         /// Tables (TABLE_TYPE "TABLE") and views ("VIEW") of the source, sorted by name, with
-        /// TABLE_NAME in column 2; restrictions[2] selects a name, restrictions[3] a type.
+        /// TABLE_NAME in column 2; restrictions[3] selects a type.
         /// </summary>
         public DataTable GetOleDbSchemaTable(Guid schema, object[] restrictions)
         {
@@ -136,17 +136,11 @@ namespace System.Data.OleDb
             tables.Columns.Add("TABLE_TYPE", typeof(string));
             foreach (string[] table in found)
             {
-                if (Restricted(restrictions, 2, table[0]) || Restricted(restrictions, 3, table[1]))
-                    continue;
-                tables.Rows.Add(null, null, table[0], table[1]);
+                if (restrictions == null || restrictions.Length < 4 || restrictions[3] == null ||
+                    string.Equals(restrictions[3].ToString(), table[1], StringComparison.OrdinalIgnoreCase))
+                    tables.Rows.Add(null, null, table[0], table[1]);
             }
             return tables;
-        }
-
-        private static bool Restricted(object[] restrictions, int index, string value)
-        {
-            return restrictions != null && restrictions.Length > index && restrictions[index] != null &&
-                !string.Equals(restrictions[index].ToString(), value, StringComparison.OrdinalIgnoreCase);
         }
 
         internal int Execute(string sql, object[] values)
@@ -285,7 +279,7 @@ namespace System.Data.OleDb
             return false;
         }
 
-        internal static object ToJet(object value, Type type)
+        private static object ToJet(object value, Type type)
         {
             if (value == null || value == DBNull.Value || type.IsInstanceOfType(value))
                 return value ?? DBNull.Value;

@@ -1,6 +1,5 @@
 // Stand-in for System.Data.OleDb.OleDbDataAdapter of the Jet OLE DB provider: Fill and Update are
 // the framework's DbDataAdapter, run with the stand-in's commands.
-using System;
 using System.Data.Common;
 
 namespace System.Data.OleDb
@@ -11,9 +10,5 @@ namespace System.Data.OleDb
         {
             SelectCommand = new OleDbCommand(selectCommandText, selectConnection);
         }
-
-        public new OleDbCommand InsertCommand { get { return (OleDbCommand)base.InsertCommand; } set { base.InsertCommand = value; } }
-        public new OleDbCommand UpdateCommand { get { return (OleDbCommand)base.UpdateCommand; } set { base.UpdateCommand = value; } }
-        public new OleDbCommand DeleteCommand { get { return (OleDbCommand)base.DeleteCommand; } set { base.DeleteCommand = value; } }
     }
 }

@@ -9,21 +9,6 @@ namespace System.Data.OleDb
 {
     public sealed class OleDbParameter : DbParameter
     {
-        private OleDbType oleDbType = OleDbType.VarWChar;
-
-        public OleDbParameter()
-        {
-        }
-
-        public OleDbParameter(string name, OleDbType dbType, int size, string sourceColumn)
-        {
-            ParameterName = name;
-            oleDbType = dbType;
-            Size = size;
-            SourceColumn = sourceColumn;
-        }
-
-        public OleDbType OleDbType { get { return oleDbType; } set { oleDbType = value; } }
         public override DbType DbType { get; set; } = DbType.String;
         public override ParameterDirection Direction { get; set; } = ParameterDirection.Input;
         public override bool IsNullable { get; set; }
@@ -52,17 +37,18 @@ namespace System.Data.OleDb
 
         public OleDbParameter Add(string name, OleDbType dbType)
         {
-            return Add(new OleDbParameter(name, dbType, 0, null));
+            return Add(name, dbType, 0, null);
         }
 
         public OleDbParameter Add(string name, OleDbType dbType, int size)
         {
-            return Add(new OleDbParameter(name, dbType, size, null));
+            return Add(name, dbType, size, null);
         }
 
+        // The type is left to the value: SQLite stores what it is given.
         public OleDbParameter Add(string name, OleDbType dbType, int size, string sourceColumn)
         {
-            return Add(new OleDbParameter(name, dbType, size, sourceColumn));
+            return Add(new OleDbParameter { ParameterName = name, Size = size, SourceColumn = sourceColumn });
         }
 
         public override int Count { get { return list.Count; } }

@@ -29,16 +29,15 @@ namespace Jalbebex.Installer.Compression
         }
 
         /// <summary>
-        /// Opens the archive at the given path. Entry names that are not flagged as UTF-8 are read
+        /// Opens the archive at the given path for reading. Entry names that are not flagged as UTF-8 are read
         /// with code page 858 through <see cref="FakeAsciiEncoding"/>. The entries are always read
         /// on demand, so <paramref name="streaming"/> changes nothing.
         /// </summary>
         public static ZipArchive OpenOnFile(string path, FileMode mode, FileAccess access, FileShare share, bool streaming)
         {
             var stream = new FileStream(path, mode, access, share);
-            var zipMode = access == FileAccess.Read ? System.IO.Compression.ZipArchiveMode.Read : System.IO.Compression.ZipArchiveMode.Update;
 
-            return new ZipArchive(new System.IO.Compression.ZipArchive(stream, zipMode, false, new FakeAsciiEncoding()));
+            return new ZipArchive(new System.IO.Compression.ZipArchive(stream, System.IO.Compression.ZipArchiveMode.Read, false, new FakeAsciiEncoding()));
         }
 
         public void Dispose()

@@ -26,7 +26,6 @@ namespace DevExpress.XtraEditors
         internal BaseEdit(RepositoryItem properties)
         {
             this.properties = properties;
-            properties.OwnerEdit = this;
             propertiesChanged = delegate { OnPropertiesChanged(); };
             properties.PropertiesChanged += propertiesChanged;
             TabStop = false;
@@ -150,7 +149,6 @@ namespace DevExpress.XtraEditors
             if (disposing)
             {
                 properties.PropertiesChanged -= propertiesChanged;
-                if (properties.OwnerEdit == this) properties.OwnerEdit = null;
                 ToolTipController.Attach(this, toolTipController, null, "");
             }
             base.Dispose(disposing);
@@ -186,8 +184,6 @@ namespace DevExpress.XtraEditors
             if (box == null) return;
             box.ReadOnly = Properties.ReadOnly;
             box.MaxLength = Properties.MaxLength > 0 ? Properties.MaxLength : 32767;
-            box.CharacterCasing = Properties.CharacterCasing;
-            box.PasswordChar = Properties.PasswordChar;
         }
 
         protected override void ShowEditValue(object value)
@@ -223,7 +219,6 @@ namespace DevExpress.XtraEditors
         readonly System.Collections.Generic.List<Button> buttonControls = new System.Collections.Generic.List<Button>();
 
         public event ButtonPressedEventHandler ButtonPressed;
-        public event ButtonPressedEventHandler ButtonClick;
 
         public ButtonEdit() : this(new RepositoryItemButtonEdit()) { }
         internal ButtonEdit(RepositoryItemButtonEdit properties) : base(properties) { }
@@ -237,23 +232,17 @@ namespace DevExpress.XtraEditors
         {
             base.ApplyProperties();
             TextBox box = InnerControl as TextBox;
-            if (box != null)
-            {
-                box.ReadOnly = Properties.ReadOnly || Properties.TextEditStyle == TextEditStyles.DisableTextEditor;
-                box.Visible = Properties.TextEditStyle != TextEditStyles.HideTextEditor;
-            }
+            if (box != null) box.ReadOnly = Properties.ReadOnly || Properties.TextEditStyle == TextEditStyles.DisableTextEditor;
             if (!ShowsEditorButtons) return;
             foreach (Button b in buttonControls) { Controls.Remove(b); b.Dispose(); }
             buttonControls.Clear();
             foreach (EditorButton eb in Properties.Buttons)
             {
-                if (!eb.Visible) continue;
                 EditorButton button = eb;
                 Button b = new Button();
                 b.Text = button.DisplayText;
-                b.Width = button.Width > 0 ? button.Width : 18;
-                b.Dock = button.IsLeft ? DockStyle.Left : DockStyle.Right;
-                b.Enabled = button.Enabled;
+                b.Width = 18;
+                b.Dock = DockStyle.Right;
                 b.TabStop = false;
                 b.Padding = Padding.Empty;
                 b.Font = new Font(FontFamily.GenericSansSerif, 6.5f);
@@ -266,16 +255,7 @@ namespace DevExpress.XtraEditors
         /// <summary>Presses the button as a click on it does.</summary>
         public void PerformClick(EditorButton button)
         {
-            if (Properties.ReadOnly) return;
-            OnButtonPressed(button);
-        }
-
-        protected virtual void OnButtonPressed(EditorButton button)
-        {
-            ButtonPressedEventArgs e = new ButtonPressedEventArgs(button);
-            if (ButtonPressed != null) ButtonPressed(this, e);
-            if (ButtonClick != null) ButtonClick(this, e);
-            Properties.RaiseButtonPressed(this, button);
+            if (!Properties.ReadOnly && ButtonPressed != null) ButtonPressed(this, new ButtonPressedEventArgs(button));
         }
     }
 
@@ -338,7 +318,7 @@ namespace DevExpress.XtraEditors
             try
             {
                 combo.DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard && !Properties.ReadOnly ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
-                combo.MaxDropDownItems = Math.Max(1, Properties.DropDownRows);
+                combo.MaxDropDownItems = 7;
                 combo.BeginUpdate();
                 combo.Items.Clear();
                 foreach (object item in Properties.Items) combo.Items.Add(item);
@@ -467,7 +447,6 @@ namespace DevExpress.XtraEditors
             spin.Minimum = unlimited ? -999999999m : Properties.MinValue;
             spin.Maximum = unlimited ? 999999999m : Math.Max(Properties.MinValue, Properties.MaxValue);
             spin.DecimalPlaces = Properties.IsFloatValue ? 2 : 0;
-            spin.Increment = Properties.Increment;
             spin.ReadOnly = Properties.ReadOnly;
             spin.InterceptArrowKeys = !Properties.ReadOnly;
         }

@@ -4,46 +4,21 @@ using System.Collections.ObjectModel;
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum ButtonPredefines { Glyph, Close, Right, Left, Up, Down, OK, Plus, Minus, Redo, Undo, Delete, Ellipsis, Combo, DropDown, SpinUp, SpinDown, SpinRight, SpinLeft, Search, Clear }
+    public enum ButtonPredefines { Ellipsis, Combo, DropDown }
 
-    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
+    public enum TextEditStyles { Standard, DisableTextEditor }
 
-    public enum PictureSizeMode { Clip, Stretch, Zoom, Squeeze, StretchHorizontal, StretchVertical }
+    public enum PictureSizeMode { Clip, Zoom }
 
     public class EditorButton
     {
         public EditorButton() : this(ButtonPredefines.Ellipsis) { }
         public EditorButton(ButtonPredefines kind) { Kind = kind; }
-        public EditorButton(ButtonPredefines kind, string caption) : this(kind) { Caption = caption; }
 
         public ButtonPredefines Kind { get; set; }
-        public string Caption { get; set; } = "";
-        public object Tag { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public bool IsLeft { get; set; }
-        public int Width { get; set; } = -1;
 
-        /// <summary>The text shown on the button: its caption, else a sign for its kind.</summary>
-        public string DisplayText
-        {
-            get
-            {
-                if (!string.IsNullOrEmpty(Caption)) return Caption;
-                switch (Kind)
-                {
-                    case ButtonPredefines.Combo: case ButtonPredefines.DropDown: case ButtonPredefines.Down: case ButtonPredefines.SpinDown: return "▼";
-                    case ButtonPredefines.Up: case ButtonPredefines.SpinUp: return "▲";
-                    case ButtonPredefines.Left: case ButtonPredefines.SpinLeft: return "◄";
-                    case ButtonPredefines.Right: case ButtonPredefines.SpinRight: return "►";
-                    case ButtonPredefines.Close: case ButtonPredefines.Delete: case ButtonPredefines.Clear: return "×";
-                    case ButtonPredefines.OK: return "OK";
-                    case ButtonPredefines.Plus: return "+";
-                    case ButtonPredefines.Minus: return "-";
-                    default: return "...";
-                }
-            }
-        }
+        /// <summary>The text shown on the button: a sign for its kind.</summary>
+        public string DisplayText { get { return Kind == ButtonPredefines.Ellipsis ? "..." : "▼"; } }
     }
 
     /// <summary>A collection that tells its owner when it changes.</summary>

@@ -13,7 +13,6 @@ namespace DevExpress.XtraEditors.Repository
     public abstract class RepositoryItem : Component, ISupportInitialize
     {
         readonly FormatInfo displayFormat = new FormatInfo();
-        readonly AppearanceObject appearance = new AppearanceObject();
         bool readOnly, autoHeight = true;
         int initCount;
 
@@ -21,18 +20,12 @@ namespace DevExpress.XtraEditors.Repository
         public event EventHandler PropertiesChanged;
 
         public string Name { get; set; } = "";
-        public object Tag { get; set; }
         public FormatInfo DisplayFormat { get { return displayFormat; } }
-        public AppearanceObject Appearance { get { return appearance; } }
         public bool AutoHeight { get { return autoHeight; } set { autoHeight = value; OnPropertiesChanged(); } }
         public bool ReadOnly { get { return readOnly; } set { readOnly = value; OnPropertiesChanged(); } }
 
-        /// <summary>The editor this item belongs to, if it is an editor's Properties.</summary>
-        public BaseEdit OwnerEdit { get; internal set; }
-
         public void BeginInit() { initCount++; }
         public void EndInit() { if (initCount > 0 && --initCount == 0) OnPropertiesChanged(); }
-        public bool IsLoading { get { return initCount > 0; } }
 
         protected internal void OnPropertiesChanged()
         {
@@ -61,18 +54,8 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemTextEdit : RepositoryItem
     {
         int maxLength;
-        CharacterCasing casing = CharacterCasing.Normal;
-        char passwordChar;
 
         public int MaxLength { get { return maxLength; } set { maxLength = value; OnPropertiesChanged(); } }
-        public CharacterCasing CharacterCasing { get { return casing; } set { casing = value; OnPropertiesChanged(); } }
-        public char PasswordChar { get { return passwordChar; } set { passwordChar = value; OnPropertiesChanged(); } }
-        public string NullText { get; set; } = "";
-
-        public override string GetDisplayText(object value)
-        {
-            return value == null || value is DBNull ? NullText : base.GetDisplayText(value);
-        }
 
         public override BaseEdit CreateEditor() { return new TextEdit(this); }
     }
@@ -95,16 +78,6 @@ namespace DevExpress.XtraEditors.Repository
         public EditorButtonCollection Buttons { get { return buttons; } }
         public TextEditStyles TextEditStyle { get { return textEditStyle; } set { textEditStyle = value; OnPropertiesChanged(); } }
 
-        public event ButtonPressedEventHandler ButtonClick;
-        public event ButtonPressedEventHandler ButtonPressed;
-
-        internal void RaiseButtonPressed(object sender, EditorButton button)
-        {
-            ButtonPressedEventArgs e = new ButtonPressedEventArgs(button);
-            if (ButtonPressed != null) ButtonPressed(sender, e);
-            if (ButtonClick != null) ButtonClick(sender, e);
-        }
-
         public override BaseEdit CreateEditor() { return new ButtonEdit(this); }
     }
 
@@ -122,7 +95,6 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         public ComboBoxItemCollection Items { get { return items; } }
-        public int DropDownRows { get; set; } = 7;
 
         public override BaseEdit CreateEditor() { return new ComboBoxEdit(this); }
     }
@@ -150,12 +122,11 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
     {
-        decimal minValue, maxValue, increment = 1;
+        decimal minValue, maxValue;
         bool isFloatValue = true;
 
         public decimal MinValue { get { return minValue; } set { minValue = value; OnPropertiesChanged(); } }
         public decimal MaxValue { get { return maxValue; } set { maxValue = value; OnPropertiesChanged(); } }
-        public decimal Increment { get { return increment; } set { increment = value; OnPropertiesChanged(); } }
         public bool IsFloatValue { get { return isFloatValue; } set { isFloatValue = value; OnPropertiesChanged(); } }
 
         /// <summary>MinValue and MaxValue both 0 mean no limits.</summary>
@@ -213,8 +184,7 @@ namespace DevExpress.XtraEditors.Repository
         {
             switch (mode)
             {
-                case PictureSizeMode.Stretch: return PictureBoxSizeMode.StretchImage;
-                case PictureSizeMode.Zoom: case PictureSizeMode.Squeeze: return PictureBoxSizeMode.Zoom;
+                case PictureSizeMode.Zoom: return PictureBoxSizeMode.Zoom;
                 default: return PictureBoxSizeMode.Normal;
             }
         }
@@ -224,12 +194,9 @@ namespace DevExpress.XtraEditors.Repository
             Image image = ToImage(value);
             if (image == null || bounds.Width <= 0 || bounds.Height <= 0) return;
             Rectangle r = new Rectangle(bounds.Location, image.Size);
-            if (sizeMode == PictureSizeMode.Stretch) r = bounds;
-            else if (sizeMode != PictureSizeMode.Clip || image.Width > bounds.Width || image.Height > bounds.Height)
+            if (sizeMode != PictureSizeMode.Clip || image.Width > bounds.Width || image.Height > bounds.Height)
             {
-                float scale = Math.Min((float)bounds.Width / image.Width, (float)bounds.Height / image.Height);
-                if (sizeMode == PictureSizeMode.Squeeze) scale = Math.Min(scale, 1f);
-                if (sizeMode == PictureSizeMode.Clip) scale = 1f;
+                float scale = sizeMode == PictureSizeMode.Clip ? 1f : Math.Min((float)bounds.Width / image.Width, (float)bounds.Height / image.Height);
                 r.Size = new Size((int)(image.Width * scale), (int)(image.Height * scale));
                 r.X = bounds.X + (bounds.Width - r.Width) / 2;
                 r.Y = bounds.Y + (bounds.Height - r.Height) / 2;

@@ -161,26 +161,17 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    /// <summary>Lets the DrawItem handler change how a list item is drawn (Appearance), or draw it itself (Handled).</summary>
+    /// <summary>Lets the DrawItem handler change how a list item is drawn (Appearance).</summary>
     public class ListBoxDrawItemEventArgs : EventArgs
     {
-        public ListBoxDrawItemEventArgs(Graphics graphics, AppearanceObject appearance, Rectangle bounds, object item, int index, DrawItemState state)
+        public ListBoxDrawItemEventArgs(AppearanceObject appearance, int index)
         {
-            Graphics = graphics;
             Appearance = appearance;
-            Bounds = bounds;
-            Item = item;
             Index = index;
-            State = state;
         }
 
-        public Graphics Graphics { get; private set; }
         public AppearanceObject Appearance { get; private set; }
-        public Rectangle Bounds { get; private set; }
-        public object Item { get; private set; }
         public int Index { get; private set; }
-        public DrawItemState State { get; private set; }
-        public bool Handled { get; set; }
     }
 
     public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
@@ -213,8 +204,7 @@ namespace DevExpress.XtraEditors
             a.Font = appearance.GetFont(Font);
             a.ForeColor = selected ? SystemColors.HighlightText : appearance.GetForeColor(ForeColor);
             a.BackColor = selected ? SystemColors.Highlight : appearance.GetBackColor(BackColor);
-            object item = Items[e.Index];
-            ListBoxDrawItemEventArgs args = new ListBoxDrawItemEventArgs(e.Graphics, a, e.Bounds, item, e.Index, e.State);
+            ListBoxDrawItemEventArgs args = new ListBoxDrawItemEventArgs(a, e.Index);
             // The real control paints after an item change has been handled; Mono's ListBox paints
             // inside Items.Add, before the caller has set up what its DrawItem handler reads. Such
             // an early paint is dropped and done again once the caller is through.
@@ -228,9 +218,8 @@ namespace DevExpress.XtraEditors
                 }
                 return;
             }
-            if (args.Handled) return;
             a.FillBackground(e.Graphics, e.Bounds, BackColor);
-            TextRenderer.DrawText(e.Graphics, GetItemText(item), a.GetFont(Font), e.Bounds, a.GetForeColor(ForeColor),
+            TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), a.GetFont(Font), e.Bounds, a.GetForeColor(ForeColor),
                 TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.NoPrefix | TextFormatFlags.EndEllipsis);
             if ((e.State & DrawItemState.Focus) != 0) ControlPaint.DrawFocusRectangle(e.Graphics, e.Bounds);
         }

@@ -11,11 +11,6 @@ using DevExpress.XtraGrid.Views.Base;
 
 namespace DevExpress.XtraGrid.Views.Card
 {
-    public class CardOptionsView : ColumnViewOptionsView
-    {
-        public bool ShowCardCaption = true;
-    }
-
     public class CardViewAppearances
     {
         public AppearanceObject Card { get; } = new AppearanceObject();
@@ -29,13 +24,8 @@ namespace DevExpress.XtraGrid.Views.Card
     public class CardView : ColumnView
     {
         const int Gap = 10;
-        readonly CardOptionsView optionsView = new CardOptionsView();
         readonly CardViewAppearances appearance = new CardViewAppearances();
 
-        public CardView() { }
-        public CardView(GridControl grid) { GridControl = grid; }
-
-        public CardOptionsView OptionsView { get { return optionsView; } }
         public CardViewAppearances Appearance { get { return appearance; } }
 
         /// <summary>The card caption: {0} is the card's number (from 1), {1}, {2} ... the values of the shown columns.</summary>
@@ -44,7 +34,7 @@ namespace DevExpress.XtraGrid.Views.Card
 
         Font ViewFont { get { return GridControl != null ? GridControl.Font : Control.DefaultFont; } }
         int LineHeight { get { return ViewFont.Height + 4; } }
-        int CardHeight { get { return (optionsView.ShowCardCaption ? LineHeight + 2 : 0) + Math.Max(1, CellColumns().Count) * LineHeight + 6; } }
+        int CardHeight { get { return LineHeight + 2 + Math.Max(1, CellColumns().Count) * LineHeight + 6; } }
 
         int CardsPerLine(Rectangle bounds) { return Math.Max(1, (bounds.Width - Gap) / (CardWidth + Gap)); }
 
@@ -96,16 +86,12 @@ namespace DevExpress.XtraGrid.Views.Card
                     Rectangle r = CardBounds(bounds, h, first);
                     if (r.Y > bounds.Bottom) break;
                     appearance.Card.FillBackground(g, r, style.CardBack);
-                    int y = r.Y + 2;
-                    if (optionsView.ShowCardCaption)
-                    {
-                        Rectangle cap = new Rectangle(r.X, r.Y, r.Width, LineHeight + 2);
-                        AppearanceObject capApp = h == focused ? appearance.FocusedCardCaption : appearance.CardCaption;
-                        capApp.FillBackground(g, cap, h == focused ? style.FocusedBack : style.CardCaptionBack);
-                        TextRenderer.DrawText(g, GetCardCaption(h), capApp.GetFont(bold), Rectangle.Inflate(cap, -4, 0),
-                            capApp.GetForeColor(h == focused ? style.FocusedFore : style.HeaderFore), TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine);
-                        y = cap.Bottom + 2;
-                    }
+                    Rectangle cap = new Rectangle(r.X, r.Y, r.Width, LineHeight + 2);
+                    AppearanceObject capApp = h == focused ? appearance.FocusedCardCaption : appearance.CardCaption;
+                    capApp.FillBackground(g, cap, h == focused ? style.FocusedBack : style.CardCaptionBack);
+                    TextRenderer.DrawText(g, GetCardCaption(h), capApp.GetFont(bold), Rectangle.Inflate(cap, -4, 0),
+                        capApp.GetForeColor(h == focused ? style.FocusedFore : style.HeaderFore), TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine);
+                    int y = cap.Bottom + 2;
                     int captionWidth = r.Width * 2 / 5;
                     foreach (GridColumn c in cells)
                     {

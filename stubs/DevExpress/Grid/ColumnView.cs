@@ -2,7 +2,6 @@
 // A ColumnView shows the rows of its grid's data source (a DataView, a DataTable, or a DataSet with DataMember).
 // Row handles are the shown rows, 0 .. RowCount-1, after the data view's own filter and the columns' sort.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
@@ -31,7 +30,7 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 if (gridControl == value) return;
                 gridControl = value;
-                if (value != null && !value.ViewCollection.Contains(this)) value.ViewCollection.Add(this);
+                if (value != null) value.ViewCollection.Add(this);
                 OnDataSourceChanged();
             }
         }
@@ -79,7 +78,6 @@ namespace DevExpress.XtraGrid.Views.Base
     public class ColumnViewOptionsBehavior
     {
         public bool Editable = true;
-        public bool ReadOnly;
     }
 
     public class ColumnViewOptionsSelection
@@ -87,20 +85,10 @@ namespace DevExpress.XtraGrid.Views.Base
         public bool MultiSelect;
     }
 
-    public class ColumnViewOptionsCustomization
-    {
-        public bool AllowFilter = true;
-        public bool AllowSort = true;
-        public bool AllowColumnMoving = true;
-        public bool AllowColumnResizing = true;
-    }
-
     public class ColumnViewOptionsView
     {
         public bool ShowGroupPanel = true;
         public bool ShowPreview;
-        public bool ShowIndicator = true;
-        public bool ShowColumnHeaders = true;
         public bool ColumnAutoWidth = true;
         public DevExpress.XtraGrid.Views.Grid.NewItemRowPosition NewItemRowPosition;
     }
@@ -113,7 +101,6 @@ namespace DevExpress.XtraGrid.Views.Base
         internal readonly List<GridColumn> sortedColumns = new List<GridColumn>();
         readonly ColumnViewOptionsBehavior optionsBehavior = new ColumnViewOptionsBehavior();
         readonly ColumnViewOptionsSelection optionsSelection = new ColumnViewOptionsSelection();
-        readonly ColumnViewOptionsCustomization optionsCustomization = new ColumnViewOptionsCustomization();
 
         DataView source;
         List<DataRow> rows = new List<DataRow>();
@@ -132,7 +119,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public GridColumnCollection Columns { get { return columns; } }
         public ColumnViewOptionsBehavior OptionsBehavior { get { return optionsBehavior; } }
         public ColumnViewOptionsSelection OptionsSelection { get { return optionsSelection; } }
-        public ColumnViewOptionsCustomization OptionsCustomization { get { return optionsCustomization; } }
 
         public event FocusedRowChangedEventHandler FocusedRowChanged;
         public event CustomColumnDataEventHandler CustomUnboundColumnData;
@@ -201,17 +187,8 @@ namespace DevExpress.XtraGrid.Views.Base
             MarkDirty(true);
         }
 
-        internal void SetSortIndex(GridColumn c, int index)
-        {
-            sortedColumns.Remove(c);
-            if (index < 0) { c.SortOrder = ColumnSortOrder.None; return; }
-            sortedColumns.Insert(Math.Min(index, sortedColumns.Count), c);
-            if (c.SortOrder == ColumnSortOrder.None) c.SortOrder = ColumnSortOrder.Ascending;
-            MarkDirty(true);
-        }
-
         /// <summary>Adds a column for each field of the data source (as the view does when bound with no columns).</summary>
-        public virtual void PopulateColumns()
+        void PopulateColumns()
         {
             if (source == null) return;
             foreach (DataColumn dc in source.Table.Columns)
@@ -327,7 +304,6 @@ namespace DevExpress.XtraGrid.Views.Base
             for (int i = 0; i < list.Count; i++) handles[list[i]] = i;
             selected.RemoveWhere(r => !handles.ContainsKey(r));
 
-            int prev = focusedHandle;
             DataRow prevRow = focusedRow;
             if (focusedRow != null && handles.ContainsKey(focusedRow)) focusedHandle = handles[focusedRow];
             else if (focusedHandle == GridControl.NewItemRowHandle && newRow != null) { }
@@ -339,7 +315,7 @@ namespace DevExpress.XtraGrid.Views.Base
             if (focusedRow != prevRow)
             {
                 if (focusedRow != null && selected.Count == 0) selected.Add(focusedRow);
-                RaiseFocusedRowChanged(prev, focusedHandle);
+                RaiseFocusedRowChanged();
             }
         }
 
@@ -445,14 +421,6 @@ namespace DevExpress.XtraGrid.Views.Base
             return FieldValue(row, column.FieldName);
         }
 
-        public void SetRowCellValue(int rowHandle, string fieldName, object value)
-        {
-            GridColumn c = columns.ColumnByFieldName(fieldName);
-            if (c != null) { SetRowCellValue(rowHandle, c, value); return; }
-            DataRow row = GetDataRow(rowHandle);
-            if (row != null) row[fieldName] = ConvertValue(value, row.Table.Columns[fieldName].DataType);
-        }
-
         /// <summary>Stores a value in a cell: in the data row, or through CustomUnboundColumnData for an unbound column.</summary>
         public void SetRowCellValue(int rowHandle, GridColumn column, object value)
         {
@@ -524,15 +492,15 @@ namespace DevExpress.XtraGrid.Views.Base
             focusedRow = GetDataRow(rowHandle);
             selectedCache = null;
             if (selectIt && focusedRow != null) { selected.Clear(); selected.Add(focusedRow); }
-            if (prev != focusedHandle || prevRow != focusedRow) { OnFocusedRowMoved(); RaiseFocusedRowChanged(prev, focusedHandle); }
+            if (prev != focusedHandle || prevRow != focusedRow) { OnFocusedRowMoved(); RaiseFocusedRowChanged(); }
             LayoutChanged();
         }
 
         internal virtual void OnFocusedRowMoved() { }
 
-        void RaiseFocusedRowChanged(int prev, int now)
+        void RaiseFocusedRowChanged()
         {
-            if (FocusedRowChanged != null) FocusedRowChanged(this, new FocusedRowChangedEventArgs(prev, now));
+            if (FocusedRowChanged != null) FocusedRowChanged(this, new FocusedRowChangedEventArgs());
         }
 
         /// <summary>The selected row handles in row order; without multi-selection, the focused row.</summary>
@@ -609,18 +577,12 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>Whether the cell may be edited: the view is editable and the column allows it.</summary>
         internal bool CanEdit(GridColumn column)
         {
-            return optionsBehavior.Editable && !optionsBehavior.ReadOnly && column != null
-                && column.OptionsColumn.AllowEdit && !column.OptionsColumn.ReadOnly
+            return optionsBehavior.Editable && column != null && column.OptionsColumn.AllowEdit
                 && (column.ColumnEdit == null || !column.ColumnEdit.ReadOnly);
         }
 
         /// <summary>Commits the open cell editor's value.</summary>
         public virtual void CloseEditor() { }
-
-        /// <summary>Closes the cell editor without keeping its value.</summary>
-        public virtual void HideEditor() { }
-
-        public virtual void ShowEditor() { }
 
         /// <summary>Ends the edit of the focused row, so its values stand in the data row.</summary>
         public virtual bool UpdateCurrentRow()

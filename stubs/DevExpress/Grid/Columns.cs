@@ -16,8 +16,6 @@ namespace DevExpress.XtraGrid.Columns
     public class OptionsColumn
     {
         public bool AllowEdit = true;
-        public bool ReadOnly;
-        public bool AllowSort = true;
     }
 
     /// <summary>One column of a view: a field of the data source (FieldName) or an unbound column.</summary>
@@ -88,11 +86,7 @@ namespace DevExpress.XtraGrid.Columns
         }
 
         /// <summary>Rank of this column among the sorted columns (-1: not sorted).</summary>
-        public int SortIndex
-        {
-            get { return view != null ? view.sortedColumns.IndexOf(this) : -1; }
-            set { if (view != null) view.SetSortIndex(this, value); }
-        }
+        public int SortIndex { get { return view != null ? view.sortedColumns.IndexOf(this) : -1; } }
 
         /// <summary>Rank among the grouping columns (-1: not grouped). Grouped columns sort first and are not shown as cells.</summary>
         public int GroupIndex
@@ -129,12 +123,6 @@ namespace DevExpress.XtraGrid.Columns
 
         public void AddRange(GridColumn[] columns) { foreach (GridColumn c in columns) Add(c); }
 
-        public void Remove(GridColumn column) { List.Remove(column); }
-
-        public int IndexOf(GridColumn column) { return List.IndexOf(column); }
-
-        public bool Contains(GridColumn column) { return List.Contains(column); }
-
         /// <summary>The column bound to the field; an exact match first, then one differing only in case.</summary>
         public GridColumn ColumnByFieldName(string fieldName)
         {
@@ -159,11 +147,6 @@ namespace DevExpress.XtraGrid.Columns
         internal GridColumnReadOnlyCollection(IEnumerable<GridColumn> columns) { foreach (GridColumn c in columns) InnerList.Add(c); }
 
         public GridColumn this[int index] { get { return (GridColumn)InnerList[index]; } }
-
-        public GridColumn this[string fieldName]
-        {
-            get { foreach (GridColumn c in InnerList) if (c.FieldName == fieldName) return c; return null; }
-        }
 
         IEnumerator<GridColumn> IEnumerable<GridColumn>.GetEnumerator()
         {

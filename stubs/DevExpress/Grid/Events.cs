@@ -5,23 +5,13 @@ using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public class FocusedRowChangedEventArgs : EventArgs
-    {
-        public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle)
-        {
-            PrevFocusedRowHandle = prevFocusedRowHandle;
-            FocusedRowHandle = focusedRowHandle;
-        }
-        public int PrevFocusedRowHandle { get; private set; }
-        public int FocusedRowHandle { get; private set; }
-    }
+    public class FocusedRowChangedEventArgs : EventArgs { }
     public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
 
-    /// <summary>Asks for (IsGetData) or hands on (IsSetData) the value of an unbound column in a row.</summary>
+    /// <summary>Asks for (IsGetData) or hands on the value of an unbound column in a row.</summary>
     public class CustomColumnDataEventArgs : EventArgs
     {
         public CustomColumnDataEventArgs(GridColumn column, int rowHandle, System.Data.DataRow row, object value, bool isGetData)
@@ -30,11 +20,8 @@ namespace DevExpress.XtraGrid.Views.Base
         }
         public GridColumn Column { get; private set; }
         public int RowHandle { get; private set; }
-        /// <summary>Index of the row in its data table.</summary>
-        public int ListSourceRowIndex { get { return Row.Table.Rows.IndexOf(Row); } }
         public System.Data.DataRow Row { get; private set; }
         public bool IsGetData { get; private set; }
-        public bool IsSetData { get { return !IsGetData; } }
         public object Value { get; set; }
     }
     public delegate void CustomColumnDataEventHandler(object sender, CustomColumnDataEventArgs e);
@@ -81,13 +68,12 @@ namespace DevExpress.XtraGrid.Views.Grid
     /// <summary>Lets a handler colour one cell: Appearance starts with the view's colours for that cell.</summary>
     public class RowCellStyleEventArgs : EventArgs
     {
-        public RowCellStyleEventArgs(int rowHandle, GridColumn column, object cellValue, AppearanceObject appearance)
+        public RowCellStyleEventArgs(int rowHandle, GridColumn column, AppearanceObject appearance)
         {
-            RowHandle = rowHandle; Column = column; CellValue = cellValue; Appearance = appearance;
+            RowHandle = rowHandle; Column = column; Appearance = appearance;
         }
         public int RowHandle { get; private set; }
         public GridColumn Column { get; private set; }
-        public object CellValue { get; private set; }
         public AppearanceObject Appearance { get; private set; }
     }
     public delegate void RowCellStyleEventHandler(object sender, RowCellStyleEventArgs e);
@@ -115,57 +101,22 @@ namespace DevExpress.XtraGrid.Views.Grid
     /// <summary>Raised before a menu of the view shows; handlers may add items to Menu or set Allow = false.</summary>
     public class GridMenuEventArgs : EventArgs
     {
-        public GridMenuEventArgs(GridMenuType menuType, DevExpress.XtraGrid.Menu.GridViewMenu menu, GridHitInfo hitInfo, Point point)
+        public GridMenuEventArgs(GridMenuType menuType, DevExpress.XtraGrid.Menu.GridViewMenu menu)
         {
-            MenuType = menuType; Menu = menu; HitInfo = hitInfo; Point = point;
+            MenuType = menuType; Menu = menu;
         }
         public GridMenuType MenuType { get; private set; }
         public DevExpress.XtraGrid.Menu.GridViewMenu Menu { get; set; }
-        public GridHitInfo HitInfo { get; private set; }
-        public Point Point { get; private set; }
         public bool Allow { get; set; } = true;
     }
     public delegate void GridMenuEventHandler(object sender, GridMenuEventArgs e);
 
-    // Master-detail events: the view shows no detail rows, so these are never raised.
-    public class MasterRowGetRelationNameEventArgs : EventArgs
-    {
-        public int RowHandle { get; set; }
-        public int RelationIndex { get; set; }
-        public string RelationName { get; set; }
-    }
-    public delegate void MasterRowGetRelationNameEventHandler(object sender, MasterRowGetRelationNameEventArgs e);
-
-    public class MasterRowGetChildListEventArgs : EventArgs
-    {
-        public int RowHandle { get; set; }
-        public int RelationIndex { get; set; }
-        public System.Collections.IList ChildList { get; set; }
-    }
-    public delegate void MasterRowGetChildListEventHandler(object sender, MasterRowGetChildListEventArgs e);
-
-    public class MasterRowCanExpandEventArgs : EventArgs
-    {
-        public int RowHandle { get; set; }
-        public int RelationIndex { get; set; }
-        public bool Allow { get; set; } = true;
-    }
-    public delegate void MasterRowCanExpandEventHandler(object sender, MasterRowCanExpandEventArgs e);
-
-    public class MasterRowGetLevelDefaultViewEventArgs : EventArgs
-    {
-        public int RowHandle { get; set; }
-        public int RelationIndex { get; set; }
-        public BaseView DefaultView { get; set; }
-    }
-    public delegate void MasterRowGetLevelDefaultViewEventHandler(object sender, MasterRowGetLevelDefaultViewEventArgs e);
-
-    public class CustomMasterRowEventArgs : EventArgs
-    {
-        public int RowHandle { get; set; }
-        public int RelationIndex { get; set; }
-    }
-    public delegate void CustomMasterRowEventHandler(object sender, CustomMasterRowEventArgs e);
+    // Master-detail event arguments: the view shows no detail rows, so these events are never raised.
+    public class MasterRowGetRelationNameEventArgs : EventArgs { }
+    public class MasterRowGetChildListEventArgs : EventArgs { }
+    public class MasterRowCanExpandEventArgs : EventArgs { }
+    public class MasterRowGetLevelDefaultViewEventArgs : EventArgs { }
+    public class CustomMasterRowEventArgs : EventArgs { }
 }
 
 namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
@@ -179,11 +130,9 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridHitTest HitTest { get; set; }
         public int RowHandle { get; set; }
         public GridColumn Column { get; set; }
-        public Point HitPoint { get; set; }
         public bool InRowCell { get { return HitTest == GridHitTest.RowCell; } }
         public bool InRow { get { return HitTest == GridHitTest.Row || HitTest == GridHitTest.RowCell || HitTest == GridHitTest.RowIndicator || HitTest == GridHitTest.RowPreview; } }
         public bool InColumn { get { return HitTest == GridHitTest.Column || HitTest == GridHitTest.ColumnEdge; } }
-        public bool IsValid { get { return HitTest != GridHitTest.None; } }
     }
 }
 

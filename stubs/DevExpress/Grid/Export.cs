@@ -23,7 +23,6 @@ namespace DevExpress.XtraExport
     /// <summary>Writes an exported table to its file.</summary>
     public interface IExportProvider
     {
-        string FileName { get; }
         void Write(ExportTable table);
     }
 

@@ -2,7 +2,6 @@
 // A control that paints its MainView over the rows of DataSource and hands mouse and keys to it.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -16,18 +15,14 @@ namespace DevExpress.XtraGrid
     {
         readonly GridControl grid;
         internal ViewRepositoryCollection(GridControl grid) { this.grid = grid; }
-        public BaseView this[int index] { get { return (BaseView)List[index]; } }
         public void Add(BaseView view) { if (!List.Contains(view)) List.Add(view); }
         public void AddRange(BaseView[] views) { foreach (BaseView v in views) Add(v); }
-        public bool Contains(BaseView view) { return List.Contains(view); }
-        public void Remove(BaseView view) { List.Remove(view); }
         protected override void OnInsertComplete(int index, object value) { ((BaseView)value).GridControl = grid; }
     }
 
     /// <summary>The editors the columns of a grid's views use.</summary>
     public class GridRepositoryItemCollection : CollectionBase
     {
-        public RepositoryItem this[int index] { get { return (RepositoryItem)List[index]; } }
         public void Add(RepositoryItem item) { if (!List.Contains(item)) List.Add(item); }
         public void AddRange(RepositoryItem[] items) { foreach (RepositoryItem i in items) Add(i); }
     }

@@ -23,12 +23,6 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public class GridOptionsView : ColumnViewOptionsView
-    {
-        public bool ShowHorzLines = true;
-        public bool ShowVertLines = true;
-    }
-
     /// <summary>The colours and fonts of the parts of a table view.</summary>
     public class GridViewAppearances
     {
@@ -54,7 +48,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     /// <summary>The summaries of the group rows (kept; the view shows no group rows).</summary>
     public class GridGroupSummaryItemCollection : CollectionBase
     {
-        public GridGroupSummaryItem this[int index] { get { return (GridGroupSummaryItem)List[index]; } }
         public GridGroupSummaryItem Add(SummaryItemType summaryType, string fieldName)
         {
             GridGroupSummaryItem item = new GridGroupSummaryItem(summaryType, fieldName);
@@ -65,7 +58,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class GridView : ColumnView
     {
-        readonly GridOptionsView optionsView = new GridOptionsView();
+        readonly ColumnViewOptionsView optionsView = new ColumnViewOptionsView();
         readonly GridViewAppearances appearance = new GridViewAppearances();
         readonly GridGroupSummaryItemCollection groupSummary = new GridGroupSummaryItemCollection();
         static readonly RepositoryItemCheckEdit checkItem = new RepositoryItemCheckEdit();
@@ -82,10 +75,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         DataRow editRow;
         object editOriginal;
 
-        public GridView() { }
-        public GridView(GridControl grid) { GridControl = grid; }
-
-        public GridOptionsView OptionsView { get { return optionsView; } }
+        public ColumnViewOptionsView OptionsView { get { return optionsView; } }
         public GridViewAppearances Appearance { get { return appearance; } }
         public GridGroupSummaryItemCollection GroupSummary { get { return groupSummary; } }
         public GroupFooterShowMode GroupFooterShowMode { get; set; }
@@ -94,17 +84,11 @@ namespace DevExpress.XtraGrid.Views.Grid
         public string PreviewFieldName { get; set; } = "";
         /// <summary>Width of the row indicator; -1 for the default.</summary>
         public int IndicatorWidth { get; set; } = -1;
-        public int RowHeight { get; set; } = -1;
 
         public event RowCellStyleEventHandler RowCellStyle;
         public event RowIndicatorCustomDrawEventHandler CustomDrawRowIndicator;
         public event CustomDrawEventHandler CustomDrawEmptyForeground;
         public event GridMenuEventHandler ShowGridMenu;
-        public event MasterRowGetRelationNameEventHandler MasterRowGetRelationName;
-        public event MasterRowGetChildListEventHandler MasterRowGetChildList;
-        public event MasterRowCanExpandEventHandler MasterRowCollapsing;
-        public event MasterRowGetLevelDefaultViewEventHandler MasterRowGetLevelDefaultView;
-        public event CustomMasterRowEventHandler MasterRowExpanded;
 
         /// <summary>The text shown under a row: its value of PreviewFieldName.</summary>
         public string GetRowPreviewDisplayText(int rowHandle)
@@ -153,7 +137,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         Font PreviewFont { get { return appearance.Preview.GetFont(ViewFont); } }
 
         bool HasNewItemRow { get { return optionsView.NewItemRowPosition != NewItemRowPosition.None && CanAddRows; } }
-        bool CanAddRows { get { return DataView != null && DataView.AllowNew && OptionsBehavior.Editable && !OptionsBehavior.ReadOnly; } }
+        bool CanAddRows { get { return DataView != null && DataView.AllowNew && OptionsBehavior.Editable; } }
 
         /// <summary>Rows shown, with the new item row.</summary>
         int DisplayCount { get { return RowCount + (HasNewItemRow ? 1 : 0); } }
@@ -185,14 +169,14 @@ namespace DevExpress.XtraGrid.Views.Grid
             return Math.Min(h, f.Height * 6) + 4;
         }
 
-        int BaseRowHeight { get { return RowHeight > 0 ? RowHeight : ViewFont.Height + 6; } }
+        int BaseRowHeight { get { return ViewFont.Height + 6; } }
 
         ViewLayout CalcLayout(Rectangle bounds)
         {
             ViewLayout l = new ViewLayout();
             l.Bounds = bounds;
-            l.IndicatorWidth = optionsView.ShowIndicator ? (IndicatorWidth > 0 ? IndicatorWidth : 16) : 0;
-            l.HeaderHeight = optionsView.ShowColumnHeaders ? HeaderFont.Height + 8 : 0;
+            l.IndicatorWidth = IndicatorWidth > 0 ? IndicatorWidth : 16;
+            l.HeaderHeight = HeaderFont.Height + 8;
             l.RowHeight = BaseRowHeight;
             List<GridColumn> cells = CellColumns();
             int avail = Math.Max(bounds.Width - l.IndicatorWidth, 0);
@@ -299,7 +283,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public GridHitInfo CalcHitInfo(Point pt)
         {
             GridHitInfo hi = new GridHitInfo();
-            hi.HitPoint = pt;
             if (GridControl == null) return hi;
             EnsureRows();
             GridControl.EnsureLayout();
@@ -444,14 +427,14 @@ namespace DevExpress.XtraGrid.Views.Grid
                 app.BackColor = back;
                 app.ForeColor = fore;
                 app.Font = font;
-                if (RowCellStyle != null) RowCellStyle(this, new RowCellStyleEventArgs(h, c.Column, value, app));
+                if (RowCellStyle != null) RowCellStyle(this, new RowCellStyleEventArgs(h, c.Column, app));
                 g.SetClip(r);
                 app.FillBackground(g, r, back);
                 DrawCellValue(g, new Rectangle(c.X, r.Y, c.Width, r.Height), c.Column, value, app.GetFont(font), app.GetForeColor(fore));
                 if (focused && c.Column == focusedColumn && GridControl.ContainsFocus && editor == null)
                     ControlPaint.DrawFocusRectangle(g, Rectangle.Inflate(r, -1, -1));
                 g.ResetClip();
-                if (optionsView.ShowVertLines && c.X + c.Width <= c.ClipRight) g.DrawLine(vPen, c.X + c.Width - 1, r.Top, c.X + c.Width - 1, r.Bottom - 1);
+                if (c.X + c.Width <= c.ClipRight) g.DrawLine(vPen, c.X + c.Width - 1, r.Top, c.X + c.Width - 1, r.Bottom - 1);
             }
             if (ri.Bounds.Height > ri.CellHeight)
             {
@@ -459,7 +442,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 TextRenderer.DrawText(g, GetRowPreviewDisplayText(h), PreviewFont, p, focused ? fore : appearance.Preview.GetForeColor(style.PreviewFore),
                     TextFormatFlags.WordBreak | TextFormatFlags.NoPrefix | TextFormatFlags.EndEllipsis);
             }
-            if (optionsView.ShowHorzLines) g.DrawLine(hPen, rowArea.Left, ri.Bounds.Bottom - 1, rowArea.Right, ri.Bounds.Bottom - 1);
+            g.DrawLine(hPen, rowArea.Left, ri.Bounds.Bottom - 1, rowArea.Right, ri.Bounds.Bottom - 1);
         }
 
         void DrawIndicator(Graphics g, Rectangle r, int rowHandle, bool focused, ViewPaintStyle style)
@@ -518,7 +501,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 return;
             }
             if (e.Button != MouseButtons.Left) return;
-            if (hi.HitTest == GridHitTest.ColumnEdge && OptionsCustomization.AllowColumnResizing)
+            if (hi.HitTest == GridHitTest.ColumnEdge)
             {
                 resizeColumn = hi.Column; pressPoint = e.Location; resizeStartWidth = hi.Column.Width;
                 return;
@@ -567,7 +550,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 resizeColumn.Width = resizeStartWidth + e.X - pressPoint.X;
                 return;
             }
-            if (pressedColumn != null && Math.Abs(e.X - pressPoint.X) > 4 && OptionsCustomization.AllowColumnMoving) dragging = true;
+            if (pressedColumn != null && Math.Abs(e.X - pressPoint.X) > 4) dragging = true;
             if (dragging) { grid.Cursor = Cursors.Hand; return; }
             GridHitInfo hi = CalcHitInfo(e.Location);
             grid.Cursor = hi.HitTest == GridHitTest.ColumnEdge ? Cursors.VSplit : Cursors.Default;
@@ -586,7 +569,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 if (hi.Column != null && hi.Column != pressed) pressed.VisibleIndex = hi.Column.VisibleIndex;
                 return;
             }
-            if (hi.Column != pressed || !OptionsCustomization.AllowSort || !pressed.OptionsColumn.AllowSort) return;
+            if (hi.Column != pressed) return;
             Keys mods = Control.ModifierKeys;
             if ((mods & Keys.Control) != 0) { pressed.SortOrder = ColumnSortOrder.None; return; }
             ColumnSortOrder next = pressed.SortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;
@@ -693,13 +676,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             GridColumn column = hi.Column;
             GridViewColumnMenu menu = new GridViewColumnMenu(this, column);
-            bool sortable = OptionsCustomization.AllowSort && column.OptionsColumn.AllowSort;
-            if (sortable)
-            {
-                menu.Items.Add(new DXMenuItem("Aufsteigend sortieren", delegate { SortOnly(column, ColumnSortOrder.Ascending); }));
-                menu.Items.Add(new DXMenuItem("Absteigend sortieren", delegate { SortOnly(column, ColumnSortOrder.Descending); }));
-                menu.Items.Add(new DXMenuItem("Sortierung aufheben", delegate { column.SortOrder = ColumnSortOrder.None; }));
-            }
+            menu.Items.Add(new DXMenuItem("Aufsteigend sortieren", delegate { SortOnly(column, ColumnSortOrder.Ascending); }));
+            menu.Items.Add(new DXMenuItem("Absteigend sortieren", delegate { SortOnly(column, ColumnSortOrder.Descending); }));
+            menu.Items.Add(new DXMenuItem("Sortierung aufheben", delegate { column.SortOrder = ColumnSortOrder.None; }));
             DXMenuItem hide = new DXMenuItem("Spalte ausblenden", delegate { column.Visible = false; });
             hide.BeginGroup = true;
             hide.Enabled = VisibleColumns.Count > 1;
@@ -713,7 +692,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 show.Items.Add(item);
             }
             menu.Items.Add(show);
-            GridMenuEventArgs e = new GridMenuEventArgs(GridMenuType.Column, menu, hi, pt);
+            GridMenuEventArgs e = new GridMenuEventArgs(GridMenuType.Column, menu);
             if (ShowGridMenu != null) ShowGridMenu(this, e);
             if (e.Allow && e.Menu != null && e.Menu.Items.Count > 0) e.Menu.ShowPopup(GridControl, pt);
         }
@@ -763,7 +742,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
 
         /// <summary>Opens the editor of the focused cell, made by the column's repository item.</summary>
-        public override void ShowEditor()
+        public void ShowEditor()
         {
             GridControl grid = GridControl;
             if (editor != null || grid == null || !grid.IsHandleCreated) return;
@@ -816,7 +795,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
         }
 
-        public override void HideEditor()
+        /// <summary>Closes the cell editor without keeping its value.</summary>
+        public void HideEditor()
         {
             if (editor != null) RemoveEditor(editor);
         }

@@ -32,7 +32,6 @@ namespace DevExpress.XtraGrid.Design
         /// <summary>Reads the schemes of the file; a missing file gives no schemes.</summary>
         public XAppearances(string fileName)
         {
-            FileName = fileName;
             if (!File.Exists(fileName)) return;
             XmlDocument doc = new XmlDocument();
             doc.Load(fileName);
@@ -44,8 +43,6 @@ namespace DevExpress.XtraGrid.Design
                 names.Add(name);
             }
         }
-
-        public string FileName { get; private set; }
 
         /// <summary>The names of the schemes, in the file's order.</summary>
         public string[] FormatNames { get { return names.ToArray(); } }
@@ -79,14 +76,12 @@ namespace DevExpress.XtraGrid.Design
             if (e.HasAttribute("ForeColor")) a.ForeColor = ColorTranslator.FromHtml(e.GetAttribute("ForeColor"));
             if (e.HasAttribute("FontName") || e.HasAttribute("FontSize") || e.HasAttribute("FontStyle"))
             {
-                Font def = Control_DefaultFont;
+                Font def = System.Windows.Forms.Control.DefaultFont;
                 string family = e.HasAttribute("FontName") ? e.GetAttribute("FontName") : def.FontFamily.Name;
                 float size = e.HasAttribute("FontSize") ? float.Parse(e.GetAttribute("FontSize"), CultureInfo.InvariantCulture) : def.SizeInPoints;
                 FontStyle style = e.HasAttribute("FontStyle") ? (FontStyle)Enum.Parse(typeof(FontStyle), e.GetAttribute("FontStyle"), true) : FontStyle.Regular;
                 a.Font = new Font(family, size, style);
             }
         }
-
-        static Font Control_DefaultFont { get { return System.Windows.Forms.Control.DefaultFont; } }
     }
 }

@@ -8,26 +8,13 @@ using DevExpress.XtraPrinting;
 
 namespace DevExpress.XtraReports.UI
 {
-    public class ReportPrintTool : IDisposable
+    public class ReportPrintTool
     {
         readonly PrintableComponentLink link;
-        Form form;
 
         public ReportPrintTool(PrintableComponentLink link) { this.link = link; }
 
-        /// <summary>The preview window (made on first use).</summary>
-        public Form PreviewForm
-        {
-            get
-            {
-                if (form == null) form = CreateForm();
-                return form;
-            }
-        }
-
-        public void ShowPreviewDialog() { PreviewForm.ShowDialog(); }
-
-        public void ShowPreview() { PreviewForm.Show(); }
+        public void ShowPreviewDialog() { using (Form f = CreateForm()) f.ShowDialog(); }
 
         Form CreateForm()
         {
@@ -86,12 +73,6 @@ namespace DevExpress.XtraReports.UI
                 dialog.UseEXDialog = true;
                 if (dialog.ShowDialog(owner) == DialogResult.OK) doc.Print();
             }
-        }
-
-        public void Dispose()
-        {
-            if (form != null) form.Dispose();
-            form = null;
         }
     }
 }

@@ -40,14 +40,12 @@ namespace DevExpress.XtraPrinting
     public class PrintingSystem : Component
     {
         public PrintingSystem() { Links = new LinkCollection(this); }
-        public PrintingSystem(IContainer container) : this() { if (container != null) container.Add(this); }
         public LinkCollection Links { get; private set; }
 
         public class LinkCollection : System.Collections.CollectionBase
         {
             readonly PrintingSystem owner;
             internal LinkCollection(PrintingSystem owner) { this.owner = owner; }
-            public object this[int index] { get { return List[index]; } }
             public void Add(object link) { List.Add(link); if (link is PrintableComponentLink) ((PrintableComponentLink)link).PrintingSystem = owner; }
             public void AddRange(object[] links) { foreach (object l in links) Add(l); }
         }
@@ -58,10 +56,6 @@ namespace DevExpress.XtraPrinting
     {
         readonly PageHeaderFooter pageHeaderFooter = new PageHeaderFooter();
         List<Page> pages;
-
-        public PrintableComponentLink() { }
-        public PrintableComponentLink(IContainer container) { if (container != null) container.Add(this); }
-        public PrintableComponentLink(PrintingSystem ps) { PrintingSystem = ps; }
 
         public IComponent Component { get; set; }
         public PrintingSystem PrintingSystem { get; set; }
@@ -227,8 +221,7 @@ namespace DevExpress.XtraPrinting
         public void ShowPreview()
         {
             if (pages == null) CreateDocument();
-            using (DevExpress.XtraReports.UI.ReportPrintTool tool = new DevExpress.XtraReports.UI.ReportPrintTool(this))
-                tool.ShowPreviewDialog();
+            new DevExpress.XtraReports.UI.ReportPrintTool(this).ShowPreviewDialog();
         }
 
         /// <summary>The page as a picture (1 pixel = 1/100 inch, times the zoom).</summary>

@@ -5,11 +5,7 @@ using System.Drawing.Drawing2D;
 
 namespace DevExpress.Utils
 {
-    public enum DefaultBoolean { True, False, Default }
-
     public enum HorzAlignment { Default, Near, Center, Far }
-
-    public enum VertAlignment { Default, Top, Center, Bottom }
 
     public enum FormatType { None, Numeric, DateTime, Custom }
 
@@ -19,13 +15,6 @@ namespace DevExpress.Utils
         public bool UseForeColor;
         public bool UseBackColor;
         public bool UseFont;
-        public bool UseTextOptions;
-    }
-
-    public class TextOptions
-    {
-        public HorzAlignment HAlignment = HorzAlignment.Default;
-        public VertAlignment VAlignment = VertAlignment.Default;
     }
 
     /// <summary>Colours and font of an element; setting a value switches its Use* option on.</summary>
@@ -34,13 +23,10 @@ namespace DevExpress.Utils
         Color foreColor = Color.Empty, backColor = Color.Empty, backColor2 = Color.Empty;
         Font font;
         readonly AppearanceOptions options = new AppearanceOptions();
-        readonly TextOptions textOptions = new TextOptions();
 
         public event EventHandler Changed;
 
         public AppearanceOptions Options { get { return options; } }
-        public TextOptions TextOptions { get { return textOptions; } }
-        public LinearGradientMode GradientMode { get; set; } = LinearGradientMode.Horizontal;
 
         public Color ForeColor
         {
@@ -77,7 +63,7 @@ namespace DevExpress.Utils
             if (r.Width <= 0 || r.Height <= 0) return;
             Color c = GetBackColor(defaultColor);
             if (options.UseBackColor && !backColor2.IsEmpty && backColor2 != c)
-                using (Brush b = new LinearGradientBrush(r, c, backColor2, GradientMode)) g.FillRectangle(b, r);
+                using (Brush b = new LinearGradientBrush(r, c, backColor2, LinearGradientMode.Horizontal)) g.FillRectangle(b, r);
             else
                 using (Brush b = new SolidBrush(c)) g.FillRectangle(b, r);
         }
@@ -85,17 +71,15 @@ namespace DevExpress.Utils
         public void Assign(AppearanceObject source)
         {
             foreColor = source.foreColor; backColor = source.backColor; backColor2 = source.backColor2; font = source.font;
-            GradientMode = source.GradientMode;
             options.UseForeColor = source.options.UseForeColor; options.UseBackColor = source.options.UseBackColor;
-            options.UseFont = source.options.UseFont; options.UseTextOptions = source.options.UseTextOptions;
-            textOptions.HAlignment = source.textOptions.HAlignment; textOptions.VAlignment = source.textOptions.VAlignment;
+            options.UseFont = source.options.UseFont;
             OnChanged();
         }
 
         public void Reset()
         {
             foreColor = backColor = backColor2 = Color.Empty; font = null;
-            options.UseForeColor = options.UseBackColor = options.UseFont = options.UseTextOptions = false;
+            options.UseForeColor = options.UseBackColor = options.UseFont = false;
             OnChanged();
         }
 

@@ -11,43 +11,8 @@ namespace DevExpress.XtraGauges.Base
     /// <summary>A gauge a GaugeControl holds and paints.</summary>
     public interface IGauge
     {
-        string Name { get; set; }
-        Rectangle Bounds { get; set; }
         void Draw(Graphics g);
         Control Owner { get; set; }
-    }
-}
-
-namespace DevExpress.XtraGauges.Core.Base
-{
-    public struct PointF2D
-    {
-        public PointF2D(float x, float y) { X = x; Y = y; }
-        public float X;
-        public float Y;
-    }
-}
-
-namespace DevExpress.XtraGauges.Core.Model
-{
-    public interface IIndicatorState
-    {
-        string Name { get; set; }
-    }
-
-    public enum StateIndicatorShapeType { Default, ElectricLight1, ElectricLight2, ElectricLight3, ElectricLight4, TrafficLight1, TrafficLight2, TrafficLight3, TrafficLight4 }
-
-    public class IndicatorState : IIndicatorState
-    {
-        public IndicatorState() { }
-        public IndicatorState(string name) { Name = name; }
-        public string Name { get; set; } = "";
-        public StateIndicatorShapeType ShapeType { get; set; }
-    }
-
-    public class IndicatorStateCollection : Collection<IIndicatorState>
-    {
-        public void AddRange(IIndicatorState[] states) { foreach (IIndicatorState s in states) Add(s); }
     }
 }
 
@@ -63,8 +28,6 @@ namespace DevExpress.XtraGauges.Win
         public void AddRange(IGauge[] gauges) { foreach (IGauge g in gauges) Add(g); }
 
         protected override void InsertItem(int index, IGauge item) { base.InsertItem(index, item); item.Owner = owner; owner.Invalidate(); }
-        protected override void RemoveItem(int index) { this[index].Owner = null; base.RemoveItem(index); owner.Invalidate(); }
-        protected override void ClearItems() { foreach (IGauge g in this) g.Owner = null; base.ClearItems(); owner.Invalidate(); }
     }
 
     /// <summary>A control that paints its gauges, each within its Bounds.</summary>
@@ -92,8 +55,6 @@ namespace DevExpress.XtraGauges.Win
 namespace DevExpress.XtraGauges.Win.Gauges.State
 {
     using DevExpress.XtraGauges.Base;
-    using DevExpress.XtraGauges.Core.Base;
-    using DevExpress.XtraGauges.Core.Model;
 
     public class StateIndicatorComponentCollection : Collection<StateIndicatorComponent>
     {
@@ -105,7 +66,7 @@ namespace DevExpress.XtraGauges.Win.Gauges.State
         protected override void InsertItem(int index, StateIndicatorComponent item) { base.InsertItem(index, item); item.Gauge = owner; owner.Invalidate(); }
     }
 
-    /// <summary>A gauge of state indicators. Their Center and Size are given in a 250 x 250 gauge space that is scaled to Bounds.</summary>
+    /// <summary>A gauge of state indicators. Each fills the middle four fifths of Bounds.</summary>
     public class StateIndicatorGauge : Component, IGauge
     {
         readonly StateIndicatorComponentCollection indicators;
@@ -123,13 +84,8 @@ namespace DevExpress.XtraGauges.Win.Gauges.State
         public void Draw(Graphics g)
         {
             Rectangle b = bounds.IsEmpty && Owner != null ? Owner.ClientRectangle : bounds;
-            float sx = b.Width / 250f, sy = b.Height / 250f;
-            foreach (StateIndicatorComponent i in indicators)
-            {
-                RectangleF r = new RectangleF(b.X + (i.Center.X - i.Size.Width / 2) * sx, b.Y + (i.Center.Y - i.Size.Height / 2) * sy,
-                    i.Size.Width * sx, i.Size.Height * sy);
-                i.Draw(g, r);
-            }
+            RectangleF r = new RectangleF(b.X + b.Width * 0.1f, b.Y + b.Height * 0.1f, b.Width * 0.8f, b.Height * 0.8f);
+            foreach (StateIndicatorComponent i in indicators) i.Draw(g, r);
         }
     }
 
@@ -137,13 +93,9 @@ namespace DevExpress.XtraGauges.Win.Gauges.State
     public class StateIndicatorComponent : Component
     {
         static readonly Color[] colors = { Color.DimGray, Color.Red, Color.Gold, Color.LimeGreen };
-        readonly IndicatorStateCollection states = new IndicatorStateCollection();
         int stateIndex;
 
         public string Name { get; set; } = "";
-        public IndicatorStateCollection States { get { return states; } }
-        public PointF2D Center { get; set; } = new PointF2D(125, 125);
-        public SizeF Size { get; set; } = new SizeF(200, 200);
         internal StateIndicatorGauge Gauge { get; set; }
 
         public int StateIndex

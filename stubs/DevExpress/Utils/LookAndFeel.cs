@@ -1,43 +1,24 @@
-// Stand-in for the DevExpress WinForms suite: the application's look and feel. The stand-in keeps the chosen skin name and style; it does not re-skin the controls.
-using System;
+// Stand-in for the DevExpress WinForms suite: the application's look and feel. The stand-in keeps the chosen skin name; it does not re-skin the controls.
 using System.ComponentModel;
 
 namespace DevExpress.LookAndFeel
 {
-    public enum LookAndFeelStyle { Flat, UltraFlat, Style3D, Office2003, Skin }
-
     public class UserLookAndFeel
     {
         static readonly UserLookAndFeel defaultLookAndFeel = new UserLookAndFeel();
-        string skinName = "";
-        LookAndFeelStyle style = LookAndFeelStyle.Skin;
-        bool useWindowsXPTheme;
-
         /// <summary>The look and feel of the whole application.</summary>
         public static UserLookAndFeel Default { get { return defaultLookAndFeel; } }
 
-        public event EventHandler StyleChanged;
-
-        public string SkinName { get { return skinName; } set { skinName = value; OnStyleChanged(); } }
-        public LookAndFeelStyle Style { get { return style; } set { style = value; OnStyleChanged(); } }
-        public bool UseWindowsXPTheme { get { return useWindowsXPTheme; } set { useWindowsXPTheme = value; OnStyleChanged(); } }
+        public string SkinName { get; private set; } = "";
+        public bool UseWindowsXPTheme { get; private set; }
 
         public void SetSkinStyle(string skinName)
         {
-            this.skinName = skinName;
-            style = LookAndFeelStyle.Skin;
-            useWindowsXPTheme = false;
-            OnStyleChanged();
+            SkinName = skinName;
+            UseWindowsXPTheme = false;
         }
 
-        public void SetWindowsXPStyle()
-        {
-            style = LookAndFeelStyle.Flat;
-            useWindowsXPTheme = true;
-            OnStyleChanged();
-        }
-
-        void OnStyleChanged() { if (StyleChanged != null) StyleChanged(this, EventArgs.Empty); }
+        public void SetWindowsXPStyle() { UseWindowsXPTheme = true; }
     }
 
     /// <summary>Placed on a form, it sets the application's look and feel (UserLookAndFeel.Default).</summary>

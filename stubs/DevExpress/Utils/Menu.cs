@@ -43,8 +43,6 @@ namespace DevExpress.Utils.Menu
     {
         bool check;
 
-        public DXMenuCheckItem() { }
-        public DXMenuCheckItem(string caption) : base(caption) { }
         public DXMenuCheckItem(string caption, bool check) : base(caption) { this.check = check; }
         public DXMenuCheckItem(string caption, bool check, Image image, EventHandler checkedChanged) : base(caption, null, image)
         {
@@ -96,9 +94,6 @@ namespace DevExpress.Utils.Menu
 
     public class DXPopupMenu : DXSubMenuItem
     {
-        public DXPopupMenu() { }
-        public DXPopupMenu(string caption) : base(caption) { }
-
         /// <summary>The menu as a ContextMenuStrip, one entry per visible item.</summary>
         public ContextMenuStrip CreateContextMenu()
         {

@@ -10,27 +10,22 @@ namespace DevExpress.Utils
     /// <summary>What a tool tip shows: Object tells one hint from another (a new object shows the hint anew), Text is shown.</summary>
     public class ToolTipControlInfo
     {
-        public ToolTipControlInfo() { }
         public ToolTipControlInfo(object obj, string text) { Object = obj; Text = text; }
-        public ToolTipControlInfo(object obj, string text, string title) : this(obj, text) { Title = title; }
 
         public object Object { get; set; }
         public string Text { get; set; }
-        public string Title { get; set; }
     }
 
     public class ToolTipControllerGetActiveObjectInfoEventArgs : EventArgs
     {
-        public ToolTipControllerGetActiveObjectInfoEventArgs(Control control, object obj, ToolTipControlInfo info, Point controlMousePosition)
+        public ToolTipControllerGetActiveObjectInfoEventArgs(Control control, ToolTipControlInfo info, Point controlMousePosition)
         {
             SelectedControl = control;
-            SelectedObject = obj;
             Info = info;
             ControlMousePosition = controlMousePosition;
         }
 
         public Control SelectedControl { get; private set; }
-        public object SelectedObject { get; private set; }
         public Point ControlMousePosition { get; private set; }
         public ToolTipControlInfo Info { get; set; }
     }
@@ -38,7 +33,7 @@ namespace DevExpress.Utils
     public delegate void ToolTipControllerGetActiveObjectInfoEventHandler(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e);
 
     /// <summary>Serves client controls: as the mouse moves over one it raises GetActiveObjectInfo (Info preset with the
-    /// control's own ToolTip text, if any) and, after InitialDelay, shows the Info's text next to the mouse.</summary>
+    /// control's own ToolTip text, if any) and, after half a second, shows the Info's text next to the mouse.</summary>
     public class ToolTipController : Component
     {
         static ToolTipController defaultController;
@@ -54,6 +49,7 @@ namespace DevExpress.Utils
 
         public ToolTipController()
         {
+            timer.Interval = 500;
             timer.Tick += delegate { timer.Stop(); ShowPending(); };
         }
 
@@ -64,10 +60,6 @@ namespace DevExpress.Utils
         {
             get { return defaultController ?? (defaultController = new ToolTipController()); }
         }
-
-        public int InitialDelay { get; set; } = 500;
-        public int AutoPopDelay { get; set; } = 5000;
-        public bool Active { get; set; } = true;
 
         public void AddClientControl(Control control)
         {
@@ -110,10 +102,9 @@ namespace DevExpress.Utils
 
         void OnClientMouseMove(object sender, MouseEventArgs e)
         {
-            if (!Active) return;
             Control control = (Control)sender;
             string text = GetToolTip(control);
-            ToolTipControllerGetActiveObjectInfoEventArgs args = new ToolTipControllerGetActiveObjectInfoEventArgs(control, null,
+            ToolTipControllerGetActiveObjectInfoEventArgs args = new ToolTipControllerGetActiveObjectInfoEventArgs(control,
                 text.Length > 0 ? new ToolTipControlInfo(control, text) : null, e.Location);
             if (GetActiveObjectInfo != null) GetActiveObjectInfo(this, args);
             ToolTipControlInfo info = args.Info;
@@ -124,7 +115,6 @@ namespace DevExpress.Utils
             pendingControl = control;
             pendingInfo = info;
             pendingPosition = e.Location;
-            timer.Interval = Math.Max(1, InitialDelay);
             timer.Start();
         }
 
@@ -135,8 +125,7 @@ namespace DevExpress.Utils
             if (pendingControl == null || pendingControl.IsDisposed || !pendingControl.Visible) { HideHint(); return; }
             activeControl = pendingControl;
             activeObject = pendingInfo.Object;
-            tip.ToolTipTitle = pendingInfo.Title ?? "";
-            tip.Show(pendingInfo.Text, activeControl, pendingPosition.X + 12, pendingPosition.Y + 20, AutoPopDelay);
+            tip.Show(pendingInfo.Text, activeControl, pendingPosition.X + 12, pendingPosition.Y + 20, 5000);
             pendingControl = null;
             pendingInfo = null;
         }
