@@ -66,12 +66,14 @@ namespace Tests
         }
 
         [Fact]
-        public void PrintNotifications_NamesTheDemoClassAndTheRunningLoans()
+        public void PrintNotifications_NamesTheDemoClassAndOnlyTheOverdueLoans()
         {
-            fx.Lend("SN00000001", "BN00000003", DateTime.Today.AddDays(3));
+            fx.Lend("SN00000001", "BN00000003", DateTime.Today.AddDays(-1));
+            fx.Lend("SN00000001", "BN00000001", DateTime.Today);
             string text = Print("erinnerung.lst", () => Core.PrintNotifications(IntPtr.Zero, LlPrintMode.Normal));
             Assert.Contains("Klasse = Demoklasse", text);
             Assert.Contains("Titel = Deutsch 5\tBuchnummer = BN00000003\tAutor = Meier", text);
+            Assert.DoesNotContain("Mathe 5", text);
             Assert.DoesNotContain("Anna", text);
         }
 
@@ -167,6 +169,25 @@ namespace Tests
             Core.DeleteBook("SN00000001", "BN00000002", true);
             Assert.EndsWith("<---\tAlt, Anna - 5a (war überzogen)", (string)fx.BookRow("BN00000001")["historie"]);
             Assert.EndsWith("<---\tAlt, Anna - 5a", (string)fx.BookRow("BN00000002")["historie"]);
+        }
+
+        [Fact]
+        public void AddBook_WithLeihfrist0StoresTheFixedReturnDate()
+        {
+            const string key = @"configuration\calbelix\";
+            object days = Configuration.Instance.Read(key + "Leihfrist", DataType.String), date = Configuration.Instance.Read(key + "Rückgabedatum", DataType.String);
+            try
+            {
+                Configuration.Instance.Write(key + "Leihfrist", 0);
+                Configuration.Instance.Write(key + "Rückgabedatum", "2031-07-01");
+                Core.AddBook("SN00000001", "BN00000001", true);
+            }
+            finally
+            {
+                Configuration.Instance.Write(key + "Leihfrist", days);
+                Configuration.Instance.Write(key + "Rückgabedatum", date);
+            }
+            Assert.Equal(new DateTime(2031, 7, 1), fx.Reopen().LendStatus.Rows[0]["rückgabedatum"]);
         }
 
         [Fact]

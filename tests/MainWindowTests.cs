@@ -145,6 +145,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ScanReturn_OfAnotherPupilsBookReturnsItForItsBorrower()
+        {
+            fx.Lend("SN00000002", "BN00000001", DateTime.Today.AddDays(-1));
+            Start();
+            Boxes.Get<ListBoxControl>(main, "listStudents").SelectedIndex = 0;
+            typeof(FormMain).GetField("keys", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, "BN00000001");
+            using (Boxes boxes = new Boxes())
+            {
+                typeof(FormMain).GetMethod("buttonScanner_KeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { null, new KeyEventArgs(Keys.Return) });
+                Assert.Empty(boxes.Texts);
+            }
+            Assert.Equal("SN00000002", core.student.number);
+            Assert.Equal("Berg, Bernd", Boxes.Get<ListBoxControl>(main, "listStudents").SelectedItem);
+            Assert.Empty(fx.Reopen().LendStatus.Rows);
+            Assert.EndsWith("<---\tBerg, Bernd - 5a (war überzogen)", (string)fx.BookRow("BN00000001")["historie"]);
+            Assert.Equal(0, (int)fx.BookRow("BN00000001")["anzahl_ausgeliehen"]);
+        }
+
+        [Fact]
         public void Extend_MovesTheMarkedLoansOnByTheLendingPeriod()
         {
             fx.Lend("SN00000001", "BN00000001", DateTime.Today.AddDays(3));

@@ -173,6 +173,8 @@ namespace CALBELIX.Bücherei
 									}
 
 									gridStudent.DataSource = dataBooks.Tables["bücherliste"];
+									core.student = student;
+									listStudents.SelectedIndex = this.students.IndexOf(student);
 									break;
 								}
 							}

@@ -772,14 +772,13 @@ namespace CALBELIX.Bücherei
         DataRow rrow = core.LendStatus.Rows[i];
 
         late = false;
-        // Lateness is read before the state check; a deleted row would throw here on field access.
-        if ((DateTime)rrow["Rückgabedatum"] < DateTime.Today)
-        {
-          late = true;
-        }
-
         if (rrow.RowState != DataRowState.Deleted)
         {
+          if ((DateTime)rrow["Rückgabedatum"] < DateTime.Today)
+          {
+            late = true;
+          }
+
           foreach (DataRow datarow in core.Books.Rows)
           {
             DataRow booksrow = datarow;

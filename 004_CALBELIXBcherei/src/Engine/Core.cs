@@ -1031,6 +1031,7 @@ namespace CALBELIX.Bücherei.Engine
 				}
 				else
 				{
+					LL.Core.LlPrintEnd(0);
 					Info("Es sind im Moment keine Bücher in der Datenbank vorhanden.");
 				}
 				started = false;
@@ -1158,6 +1159,7 @@ namespace CALBELIX.Bücherei.Engine
 				}
 				else
 				{
+					LL.Core.LlPrintEnd(0);
 					Info("Es sind im Moment keine Schüler in der Datenbank vorhanden.");
 				}
 				started = false;
@@ -1313,11 +1315,11 @@ namespace CALBELIX.Bücherei.Engine
 						// student; without the reset, HasNext would go on from where the previous
 						// student's scan stopped and miss earlier rows.
 						LendTable.Reader.Reset();
-						// Only loans whose return date is today or later pass this filter; the
-						// same two filters must be used in HasNext and Next so that both calls
+						// Only loans whose return date is before today (overdue) pass this filter;
+						// the same two filters must be used in HasNext and Next so that both calls
 						// walk the same set of rows.
 						if (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
-							new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.BiggerEqual)))
+							new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.Smaller)))
 						{
 							if (!print)
 							{
@@ -1338,10 +1340,10 @@ namespace CALBELIX.Bücherei.Engine
 							} while (!LL.Core.LlPrint());
 
 							while (LendTable.Reader.HasNext(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
-								new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.BiggerEqual)))
+								new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.Smaller)))
 							{
 								drl = LendTable.Reader.Next(new DBFilter("schülernummer", dr["nummer"].ToString(), DBFilterType.Equal),
-									new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.BiggerEqual));
+									new DBFilter("rückgabedatum", DateTime.Today.ToShortDateString(), DBFilterType.Smaller));
 								if (drl.RowState != DataRowState.Deleted)
 								{
 									LL.Fields.Add("Titel", BookTable.Reader.Find("nummer", drl["buchnummer"].ToString())["titel"].ToString());
@@ -1386,6 +1388,7 @@ namespace CALBELIX.Bücherei.Engine
 				}
 				else
 				{
+					LL.Core.LlPrintEnd(0);
 					Info("Es sind im Moment keine Bücher überzogen.");
 				}
 				started = false;
@@ -1561,6 +1564,7 @@ namespace CALBELIX.Bücherei.Engine
 				}
 				else
 				{
+					LL.Core.LlPrintEnd(0);
 					Info("Es sind im Moment keine Bücher an diesen Schüler verliehen.");
 				}
 				started = false;
@@ -1730,6 +1734,7 @@ namespace CALBELIX.Bücherei.Engine
 				}
 				else
 				{
+					LL.Core.LlPrintEnd(0);
 					Info("Es sind im Moment keine Bücher verliehen.");
 				}
 				started = false;
@@ -2182,8 +2187,20 @@ namespace CALBELIX.Bücherei.Engine
 			DateTime date = DateTime.Today;
 			drl["ausleihdatum"] = date;
 			// The return date is today plus the "Leihfrist" setting in days; for example, with a
-			// Leihfrist of 14 and a loan on the 1st, the book is due on the 15th.
+			// Leihfrist of 14 and a loan on the 1st, the book is due on the 15th. A Leihfrist of 0
+			// means the fixed "Rückgabedatum" setting, or 30 days from today if it can't be parsed.
 			date = date.AddDays(count);
+			if (count == 0)
+			{
+				try
+				{
+					date = Convert.ToDateTime((string)Configuration.Instance.Read(@"configuration\calbelix\Rückgabedatum", DataType.String));
+				}
+				catch (FormatException)
+				{
+					date = DateTime.Today.AddDays(30);
+				}
+			}
 			drl["rückgabedatum"] = date;
 			lendStatus.Table.Rows.Add(drl);
 			if (update)
