@@ -61,6 +61,24 @@ namespace Tests
         }
 
         [Fact]
+        public void Add_GivesEachNewBookTheTableDefaultsAndItsOwnDetails()
+        {
+            Assert.Empty(Edit((f, view) =>
+            {
+                view.FocusedRowHandle = MainWindowTests.Row(view, "BN00000001");
+                foreach (string title in new[] { "Englisch 7", "Englisch 8" })
+                {
+                    view.AddNewRow();
+                    Boxes.Get<TextEdit>(f, "textTitle").Text = title;
+                }
+            }));
+            DataRow row = Saved("Englisch 7");
+            Assert.Equal(new object[] { 1, 0, 0, "neu" }, new[] { "bestand", "anzahl_ausgeliehen", "ausleihstatus", "zustand" }.Select(c => row[c]));
+            Assert.Equal("BN00000005", Saved("Englisch 8")["nummer"]);
+            Assert.Equal("BN00000001", Saved("Mathe 5")["nummer"]);
+        }
+
+        [Fact]
         public void Delete_MovesTheMarkedBooksToHistoryButKeepsLentOnes()
         {
             fx.Lend("SN00000001", "BN00000001", DateTime.Today.AddDays(3));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -13,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The settings and the change of loan dates, opened as the main window opens them. Needs a DISPLAY.</summary>
+    /// <summary>The settings, the backup and the change of loan dates, opened as the main window opens them. Needs a DISPLAY.</summary>
     public class DialogTests : IDisposable
     {
         private readonly LibraryFixture fx = new LibraryFixture();
@@ -80,6 +81,18 @@ namespace Tests
             Assert.Equal(new[] { "\"zwölf\" ist für \"Rabatt leistungsberechtigt (%)\" keine gültige Zahl. Die Einstellungen wurden nicht gespeichert." }, texts);
             Assert.Equal(days, Setting("Leihfrist", DataType.Int));
             Assert.NotEqual("Schule am See", Setting("Schule", DataType.String));
+        }
+
+        [Fact]
+        public void Backup_IsWrittenIntoTheProgramsDatensicherungFolder()
+        {
+            using (Boxes boxes = new Boxes())
+            using (FormSaveMdb form = new FormSaveMdb(fx.Core, new ComboBoxEdit()))
+            {
+                Boxes.Call(form, "simpleButton1_Click");
+                Assert.Equal(new[] { "Die Datensicherung wurde erstellt." }, boxes.Texts);
+            }
+            Assert.Equal(File.ReadAllBytes(fx.Data("bücherei.mdb")), File.ReadAllBytes(Path.Combine(fx.Folder, "Datensicherung", "bücherei.mdb")));
         }
 
         [Fact]

@@ -634,6 +634,7 @@ namespace CALBELIX.DBEngine
 				comboTables.Text = "";
 				listSource.Items.Clear();
 				listAssignment.Items.Clear();
+				buttonImport.Enabled = false;
 
 				if(core.Ready)
 				{

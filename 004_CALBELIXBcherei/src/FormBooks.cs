@@ -310,6 +310,17 @@ namespace CALBELIX.Bücherei
             // once.
             DataRow dr = this.gridView.GetDataRow(e.RowHandle);
 
+            // Vorgaben der Büchertabelle eintragen, wie der Import-Assistent es tut
+
+            CALBELIX.DBEngine.DBTable table = core.database["bücher"];
+            for (int j = 0; j < table.Count; j++)
+            {
+                if (!table[j].PrimaryKey && !table[j].Unique)
+                {
+                    dr[table[j].Name] = table[j].DefaultValue;
+                }
+            }
+
             // Neue ID zuweisen
 
             dr["ID"] = core.NextBookID();

@@ -363,6 +363,7 @@ namespace CALBELIX.Bücherei
                 // The backup always goes to the same file, and the copy overwrites it, so only the
                 // latest backup is kept.
                 databaseDir = Path.Combine(this.core.AppPath, @"Datensicherung\bücherei.mdb");
+                Directory.CreateDirectory(Path.Combine(this.core.AppPath, "Datensicherung"));
                 File.Copy(fileName, databaseDir, true);
                 MessageBox.Show("Die Datensicherung wurde erstellt.", "CALBELIX-Bücherei", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }

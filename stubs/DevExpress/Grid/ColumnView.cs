@@ -594,18 +594,20 @@ namespace DevExpress.XtraGrid.Views.Base
             return true;
         }
 
-        /// <summary>Adds a row to the data source, raises InitNewRow for it (handle NewItemRowHandle) and focuses it.</summary>
+        /// <summary>Adds a row to the data source, raises InitNewRow for it (handle NewItemRowHandle), focuses it and raises FocusedRowChanged.</summary>
         public virtual void AddNewRow()
         {
             if (source == null) return;
             CloseEditor();
             if (newRow != null) CommitNewRow();
+            DataRow prevRow = focusedRow;
             newRow = source.AddNew();
             focusedHandle = GridControl.NewItemRowHandle;
             selectedCache = null;
             focusedRow = newRow.Row;
             if (InitNewRow != null) InitNewRow(this, new DevExpress.XtraGrid.Views.Grid.InitNewRowEventArgs(GridControl.NewItemRowHandle));
             CommitNewRow();
+            if (focusedRow != prevRow) { OnFocusedRowMoved(); RaiseFocusedRowChanged(); }
         }
 
         void CommitNewRow()
