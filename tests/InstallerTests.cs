@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
 using System.Text;
+using System.Threading;
+using System.Windows.Threading;
 using Jalbebex.Installer.ViewModels;
 using Xunit;
 using InstallerArchive = Jalbebex.Installer.Compression.ZipArchive;
@@ -88,6 +91,32 @@ namespace Tests
             var finish = Assert.IsType<FinishViewModel>(main.CurrentPage);
             Assert.True(finish.CloseApplicationCommand.CanExecute(null));
             Assert.False(finish.GotoNextPageCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void FailedInstallIsThrownAgainOnTheDispatcherThatStartedIt()
+        {
+            var main = new MainWindowViewModel();
+            main.CurrentPage.GotoNextPageCommand.Execute(null);
+            var target = (TargetFolderViewModel)main.CurrentPage;
+            var file = Path.GetTempFileName();
+            target.TargetFolder = Path.Combine(file, "Bücherei");
+            var frame = new DispatcherFrame();
+            var dispatcher = Dispatcher.CurrentDispatcher;
+            Exception failure;
+
+            // Mono's dispatcher lets an exception of a dispatched call leave PushFrame, where WPF
+            // hands it to App's handler; without one, the frame ends after 20 seconds. Under Mono
+            // the task fails before the folder is made: its Dispatcher.Invoke(Action) is missing.
+            using (new Timer(_ => dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => frame.Continue = false)), null, 20000, Timeout.Infinite))
+            {
+                target.InstallCommand.Execute(null);
+                Assert.IsType<ProgressViewModel>(main.CurrentPage);
+                failure = Record.Exception(() => Dispatcher.PushFrame(frame));
+            }
+
+            File.Delete(file);
+            Assert.NotNull(Assert.IsType<TargetInvocationException>(failure).InnerException);
         }
 
         [Fact]

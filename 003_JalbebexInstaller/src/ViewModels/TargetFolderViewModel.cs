@@ -432,7 +432,7 @@ namespace Jalbebex.Installer.ViewModels
 
                                                                    // Unlike the data files, a failure here is not
                                                                    // caught, so it ends up in the unhandled-exception
-                                                                   // handler.
+                                                                   // handler (see the continuation below).
                                                                    File.Copy(
                                                                        olddatabase,
                                                                        datenbankdatei, true);
@@ -452,6 +452,13 @@ namespace Jalbebex.Installer.ViewModels
                                                Dispatcher.CurrentDispatcher.Invoke(
                                                    new Action(() => this.MainWindowViewModel.CurrentPage.GotoNextPageCommand.Execute(parameter)));
                                            });
+
+            // A failure of the task is thrown again on this (the UI) thread's dispatcher, where
+            // App's unhandled-exception handler shows it and ends the installer.
+            var dispatcher = Dispatcher.CurrentDispatcher;
+            installTask.ContinueWith(
+                task => dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => { throw task.Exception.InnerException; })),
+                TaskContinuationOptions.OnlyOnFaulted);
 
             // Moves to the next page first so the UI shows progress while the task runs.
             this.GotoNextPageCommand.Execute(parameter);
