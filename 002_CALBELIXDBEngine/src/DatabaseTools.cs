@@ -599,9 +599,9 @@ namespace CALBELIX.DBEngine
                             continue;
                         }
 
-                        sql3 += this[i].Name + " = ?";
-                        if (i + 1 < Count)
+                        if (!sql3.EndsWith("SET "))
                             sql3 += ", ";
+                        sql3 += this[i].Name + " = ?";
                     }
 
                     if (index >= 0)
@@ -645,8 +645,9 @@ namespace CALBELIX.DBEngine
                 try
                 {
                     // Existing rows are cleared first so that Fill does not append duplicates of
-                    // rows already loaded.
-                    Table.Clear();
+                    // rows already loaded. A table whose first fill failed is not in the data set yet.
+                    if (Table != null)
+                        Table.Clear();
                     adapter.Fill(Data, name);
                 }
                 catch (OleDbException)
@@ -684,10 +685,10 @@ namespace CALBELIX.DBEngine
                 {
                     if (row.RowState != DataRowState.Deleted)
                     {            
-                        string number = (string)row[fieldname];
+                        string number = row[fieldname].ToString();
                         int current = -1;
                         // Only values whose second character is 'N' and that are longer than two
-                        // characters count. For "AN00000012" the text after the first two
+                        // characters count, so an empty value (DBNull) is passed over. For "AN00000012" the text after the first two
                         // characters parses to 12, so the next number is 13.
                         if (number.Length > 2 && number[1] == 'N')
                             current = int.Parse(number.Substring(2, number.Length - 2));

@@ -575,12 +575,16 @@ namespace CALBELIX.DBEngine
 						for(j=0; j<table.Count; j++)
 						{
 							field = table[j];
+							bool assigned = false;
+							for(int k=0; k<assignments.Count; k++)
+							{
+								if(assignments[k].DestField == field.Name)
+									assigned = true;
+							}
 
-							// Every field that is not a check, key or unique field is copied,
-							// including fields that only got their default in the first loop. An
-							// existing record's unmapped fields are therefore overwritten with
-							// defaults.
-							if(!field.CheckValue && !field.PrimaryKey && !field.Unique)
+							// Only mapped fields that are not check, key or unique fields are
+							// copied, so an existing record keeps the values of its unmapped fields.
+							if(assigned && !field.CheckValue && !field.PrimaryKey && !field.Unique)
 							{
 								addRow[field.Name] = newRow[field.Name];
 							}
@@ -818,9 +822,8 @@ namespace CALBELIX.DBEngine
 				for(int j=0; j<listSource.Items.Count; j++)
 				{
 					string source = listSource.Items[j].ToString();
-					// Exact, case-sensitive comparison. Source names are lowercased, so only
-					// target fields with lowercase names are matched automatically.
-					if(dest == source)
+					// Source names are lowercased, so the target name is compared in lower case.
+					if(dest.ToLower() == source)
 					{
 						bool found = false;
 						DBAssignment assignment = null;
