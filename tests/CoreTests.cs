@@ -50,6 +50,15 @@ namespace Tests
             Assert.Contains("Titel = Mathe 5\tBuchnummer = BN00000001", text);
             Assert.DoesNotContain("Mathe 6", text);
             Assert.DoesNotContain("Anna", text);
+
+            // A pupil without loans gets the message, and the started job is ended.
+            File.Delete(fx.Data("quittung.lst.txt"));
+            using (Boxes boxes = new Boxes())
+            {
+                Core.PrintReceipt(IntPtr.Zero, LlPrintMode.Normal, Pupil("5a", "SN00000002"));
+                Assert.Equal(new[] { "Es sind im Moment keine Bücher an diesen Schüler verliehen." }, boxes.Texts);
+            }
+            Assert.True(File.Exists(fx.Data("quittung.lst.txt")));
         }
 
         [Fact]
@@ -95,6 +104,15 @@ namespace Tests
             Assert.Contains("Buchnummer = BN00000003", text);
             Assert.Contains("Titel = Demo Buch", text);
             Assert.DoesNotContain("Deutsch 5", text);
+
+            // An empty selection gets the message, and the started job is ended.
+            File.Delete(fx.Data("buchausweis.lbl.txt"));
+            using (Boxes boxes = new Boxes())
+            {
+                Core.PrintBookCards(IntPtr.Zero, LlPrintMode.Normal, false, new ArrayList());
+                Assert.Equal(new[] { "Es sind im Moment keine Bücher in der Datenbank vorhanden." }, boxes.Texts);
+            }
+            Assert.True(File.Exists(fx.Data("buchausweis.lbl.txt")));
         }
 
         [Fact]
@@ -125,6 +143,9 @@ namespace Tests
             string folder = Path.Combine(fx.Folder, "sicherung");
             Directory.CreateDirectory(folder);
             fx.Lend("SN00000001", "BN00000001", DateTime.Today.AddDays(3));
+            // Two pupils alike but for the first name are no duplicates.
+            fx.Student("SN00000006", "6b", "Fritz", "", true, false, false);
+            fx.Student("SN00000007", "6b", "Gustav", "", true, false, false);
             Core.Backup(BackupType.Write, folder);
             fx.Student("SN00000005", "6b", "Emil", "Ernst", true, false, false);
             Core.DeleteBook("SN00000001", "BN00000001", true);
@@ -132,7 +153,8 @@ namespace Tests
             FormMain.ImportDatabase(Core, Path.Combine(folder, "bücherei.mdb"));
 
             Core core = fx.Reopen();
-            Assert.Equal(4, core.Students.Rows.Count);
+            Assert.Equal(6, core.Students.Rows.Count);
+            Assert.Single(core.Students.Select("vorname = 'Gustav'"));
             Assert.Empty(core.Students.Select("vorname = 'Emil'"));
             Assert.Equal("BN00000001", core.LendStatus.Rows.Cast<DataRow>().Single()["buchnummer"]);
             Assert.Equal(5, fx.BookRow("BN00000001")["bestand"]);

@@ -161,6 +161,18 @@ namespace Tests
             Assert.Empty(fx.Reopen().LendStatus.Rows);
             Assert.EndsWith("<---\tBerg, Bernd - 5a (war überzogen)", (string)fx.BookRow("BN00000001")["historie"]);
             Assert.Equal(0, (int)fx.BookRow("BN00000001")["anzahl_ausgeliehen"]);
+
+            // A book lent to a number missing from the pupil table is returned for that number.
+            core.AddBook("SN00000009", "BN00000002", true);
+            typeof(FormMain).GetField("keys", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, "BN00000002");
+            using (Boxes boxes = new Boxes())
+            {
+                typeof(FormMain).GetMethod("buttonScanner_KeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { null, new KeyEventArgs(Keys.Return) });
+                Assert.Empty(boxes.Texts);
+            }
+            Assert.Equal("SN00000002", core.student.number);
+            Assert.Empty(fx.Reopen().LendStatus.Rows);
+            Assert.Equal("", fx.BookRow("BN00000002")["historie"]);
         }
 
         [Fact]

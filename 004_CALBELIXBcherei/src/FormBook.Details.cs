@@ -96,7 +96,13 @@ namespace CALBELIX.Bücherei
                 {
                     string path = row == null ? "" : row["bild"].ToString();
                     this.textBox1.Text = path;
+                    // A picture loaded by picturePath is not in the image cache and is disposed here.
+                    Image shown = this.pictureBox.Image;
                     this.pictureBox.Image = row == null ? null : this.gridView.GetRowCellValue(this.gridView.FocusedRowHandle, "Bilddaten") as Image;
+                    if (shown != null && !this.images.ContainsValue(shown))
+                    {
+                        shown.Dispose();
+                    }
                 }
                 else if (c.Controls.Count > 0)
                 {

@@ -201,10 +201,14 @@ namespace CALBELIX.Bücherei
             {
                 // File.Exists returns false rather than throwing for an empty, malformed or
                 // inaccessible path, so such text simply clears the picture. Image.FromFile keeps
-                // the file open for as long as the loaded image is in use.
+                // the file open for as long as the loaded image is in use, so the image shown before
+                // is disposed unless the grid's image cache still holds it.
+                Image old = pictureBox.Image;
                 if (File.Exists(textBox1.Text))
                     pictureBox.Image = Image.FromFile(textBox1.Text);
                 else pictureBox.Image = null;
+                if (old != null && !images.ContainsValue(old))
+                    old.Dispose();
                 // Only data rows have non-negative handles. Group rows, the new-item row and the
                 // invalid handle are negative, so when no real book row is focused the path is not
                 // stored anywhere.

@@ -284,9 +284,9 @@ namespace CALBELIX.Bücherei
             this.myGridView.Columns.ColumnByFieldName("leihpreis").SortOrder = this.gridView.Columns.ColumnByFieldName("leihpreis").SortOrder;
             this.myGridView.Columns.ColumnByFieldName("bestand").SortOrder = this.gridView.Columns.ColumnByFieldName("bestand").SortOrder;
 
-            // Fenster-Einstellungen sichern
+            // Fenster-Einstellungen sichern, in der Historie-Ansicht unter deren eigenem Namen
 
-            core.SaveLayout(this.gridView, "Books");
+            core.SaveLayout(this.gridView, this.buttonHistory.Text == "Historie ausblenden" ? "History" : "Books");
 
             // DataSet aktualisieren
 
@@ -487,6 +487,7 @@ namespace CALBELIX.Bücherei
                 // setting.
                 this.buttonHistory.Text = "Historie ausblenden";
 
+                core.LoadLayout(this.gridView, "History");
                 core.SetRegistryValue("Historie", true.ToString());
                 this.gridView.OptionsView.ShowPreview = true;
             }

@@ -494,14 +494,13 @@ namespace CALBELIX.Bücherei {
 
                                         int match = 0;
 
-                                        // A target matches when the number of equal check fields
-                                        // equals valueCount. Empty check fields that are also
-                                        // empty in the target count too, so they can push the
-                                        // total past valueCount and stop a match.
+                                        // A target matches when every check field filled in the
+                                        // new row is equal in the target; check fields left empty
+                                        // in the new row are not compared.
                                         for (int col = 0; col < dest.Count; col++) {
                                             field = dest[col];
 
-                                            if (field.CheckValue && target[field.Name].ToString() == newRow[field.Name].ToString()) {
+                                            if (field.CheckValue && newRow[field.Name].ToString().Length > 0 && target[field.Name].ToString() == newRow[field.Name].ToString()) {
                                                 match++;
                                             }
                                         }

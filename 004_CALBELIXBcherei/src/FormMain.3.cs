@@ -134,6 +134,14 @@ namespace CALBELIX.Bücherei
 												break; 
 											}
 										}
+										r = null;
+									}
+
+									// A loan whose borrower is not in the pupil table leaves the shown
+									// pupil as it is.
+									if (r == null)
+									{
+										break;
 									}
 
 									pos = comboClass.Properties.Items.IndexOf(r["klasse"].ToString());
@@ -218,7 +226,7 @@ namespace CALBELIX.Bücherei
 									// through core, then the local status row is deleted, and only
 									// then is the student's list rebuilt so it no longer shows the
 									// book.
-									core.DeleteBook(core.student.number, bookRow["buchnummer"].ToString(), true);
+									core.DeleteBook(bookRow["schülernummer"].ToString(), bookRow["buchnummer"].ToString(), true);
 									bookRow.Delete();
 									core.CreateBookTable(core.student, ref this.dataBooks, this.rabatt2, this.rabatt3);
 									this.gridStudent.DataSource = this.dataBooks.Tables["bücherliste"];

@@ -78,7 +78,7 @@ namespace CALBELIX.Bücherei
               // answering No cancels this lend with nothing changed.
               if ((int)row["ausleihstatus"] >= core.WarningMax && core.ShowWarnings)
               {
-                if (MessageBox.Show(string.Format("Sie haben im Dialog Einstellungen (Ausleihgrenze) festgelegt, dass alle Bücher nur {0}x ausgeliehen werden dürfen.\n\nSoll das Buch \"{1}\" ein weiteres Mal verliehen werden?", row["ausleihstatus"].ToString(), row["titel"].ToString()), "", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.No)
+                if (MessageBox.Show(string.Format("Sie haben im Dialog Einstellungen (Ausleihgrenze) festgelegt, dass alle Bücher nur {0}x ausgeliehen werden dürfen.\n\nSoll das Buch \"{1}\" ein weiteres Mal verliehen werden?", core.WarningMax, row["titel"].ToString()), "", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.No)
                 {
                   buttonScanner.Focus();
                   return;
@@ -476,6 +476,7 @@ namespace CALBELIX.Bücherei
 
           File.Copy(path, backup);
         }
+        key.Close();
       }
     }
 

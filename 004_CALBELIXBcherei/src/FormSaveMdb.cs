@@ -352,6 +352,7 @@ namespace CALBELIX.Bücherei
             if (key != null)
             {
                 fileName = (string) key.GetValue("Datenbankpfad");
+                key.Close();
                 if (fileName != null)
                 {
                     fileName = Path.Combine(fileName, this.core.databaseName);

@@ -266,6 +266,7 @@ namespace CALBELIX.Bücherei.Engine
 			if (registryKey != null)
 			{
 				value = (string)registryKey.GetValue(key);
+				registryKey.Close();
 			}
 			return value;
 		}
@@ -275,6 +276,7 @@ namespace CALBELIX.Bücherei.Engine
 			RegistryKey registryKey = Registry.CurrentUser;
 			registryKey = registryKey.CreateSubKey(String.Format("Software\\{0}\\{1}\\", "Software für die Schule", "Calbelix-Bücherei"));
 			registryKey.SetValue(key, value);
+			registryKey.Close();
 		}
 
 		public void RestartApplication()
@@ -1399,12 +1401,11 @@ namespace CALBELIX.Bücherei.Engine
 			}
 			catch (Exception)
 			{
-				// Unlike the other print methods, this one does not rethrow the exception, so the
-				// caller is not told that it failed.
 				if (started)
 				{
 					LL.Core.LlPrintEnd(0);
 				}
+				throw;
 			}
 		}
 
