@@ -47,6 +47,7 @@ namespace Jalbebex.Installer.ViewModels
             RegistryKey localMachineKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
             string registryKeyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + this.ApplicationKey;
             RegistryKey registaryKey = localMachineKey.OpenSubKey(registryKeyPath);
+            localMachineKey.Close();
 
             // An existing uninstall entry means the application is installed, and the exists page
             // replaces the wizard. The key is only probed, so it is closed at once.
@@ -392,6 +393,7 @@ namespace Jalbebex.Installer.ViewModels
             // The install location must be read before the registry entry is deleted below; the
             // removal script is also placed there.
             string folder = (string)registryKey.GetValue("InstallLocation");
+            registryKey.Close();
 
             // Remove the desktop link
             string shortcutPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), this.ApplicationTitle + ".lnk");
@@ -418,6 +420,7 @@ namespace Jalbebex.Installer.ViewModels
 
             // Remove the uninstallation from the registry.
             localMachineKey.DeleteSubKeyTree(registryKeyPath);
+            localMachineKey.Close();
 
             // Remove the uninstaller. In order to do this, a separated batch script will perform the operation. Finally remove the script itself.
             string batFile = Path.Combine(folder, "RemoveInstaller.bat");

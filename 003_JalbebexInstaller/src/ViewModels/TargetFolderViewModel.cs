@@ -340,10 +340,10 @@ namespace Jalbebex.Installer.ViewModels
                                                    key.SetValue("VersionMinor", this.MainWindowViewModel.ApplicationVersionMinor, RegistryValueKind.DWord);
                                                    key.SetValue("VersionBuild", this.MainWindowViewModel.ApplicationVersionBuild, RegistryValueKind.DWord);
                                                    key.SetValue("VersionRevision", this.MainWindowViewModel.ApplicationVersionRevision, RegistryValueKind.DWord);
-                                                   // The date is written as two-digit year, month and
+                                                   // The date is written as four-digit year, month and
                                                    // day; for example, 2 March 2024 is stored as
-                                                   // "240302".
-                                                   key.SetValue("InstallDate", DateTime.Today.ToString("yyMMdd"));
+                                                   // "20240302".
+                                                   key.SetValue("InstallDate", DateTime.Today.ToString("yyyyMMdd"));
                                                    key.Close();
 
                                                    //Desktopverknüpfung anlegen, wenn noch nicht angelegt.
@@ -368,6 +368,7 @@ namespace Jalbebex.Installer.ViewModels
                                                                                 .ApplicationIcon));
                                                    }
                                                }
+                                               localMachineKey.Close();
 
                                                var freshinstall = true;
 
