@@ -688,8 +688,9 @@ namespace CALBELIX.DBEngine
                         string number = row[fieldname].ToString();
                         int current = -1;
                         // Only values whose second character is 'N' and that are longer than two
-                        // characters count, so an empty value (DBNull) is passed over. For "AN00000012" the text after the first two
-                        // characters parses to 12, so the next number is 13.
+                        // characters count, so an empty value (DBNull) is passed over. For
+                        // "AN00000012" the text after the first two characters parses to 12, so
+                        // the next number is 13.
                         if (number.Length > 2 && number[1] == 'N')
                             current = int.Parse(number.Substring(2, number.Length - 2));
 
