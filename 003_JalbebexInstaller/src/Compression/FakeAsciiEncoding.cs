@@ -33,9 +33,7 @@ namespace Jalbebex.Installer.Compression
 
             // Only this overload and GetString(byte[]) use the code page; every other overload
             // keeps the 7-bit behavior inherited from ASCIIEncoding.
-            byte[] buffer = this.encoding.GetBytes(text);
-
-            return buffer;
+            return this.encoding.GetBytes(text);
         }
 
         /// <summary>
@@ -54,9 +52,7 @@ namespace Jalbebex.Installer.Compression
                 throw new ArgumentNullException("data");
             }
 
-            string text = this.encoding.GetString(data);
-
-            return text;
+            return this.encoding.GetString(data);
         }
     }
 }
