@@ -67,7 +67,7 @@ namespace CALBELIX.DBEngine
             data = new DataSet();
             name = Path.GetFileNameWithoutExtension(path);
             string connectionString = "";
-            bool exchange = false;
+            bool invalidFile = false;
             
             switch (databaseType)
             {
@@ -91,7 +91,7 @@ namespace CALBELIX.DBEngine
                         MessageBox.Show(string.Format("Die Datei \"{0}\" hat ein ungültiges Format oder enthält keine Daten.", Path.GetFileName(path)), "teacher's little helper", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         // An empty file leaves connection null and Ready false, because no
                         // connection is created below.
-                        exchange = true;
+                        invalidFile = true;
                     }
                     finally
                     {
@@ -114,7 +114,7 @@ namespace CALBELIX.DBEngine
                     break;
             }
 
-            if (!exchange)
+            if (!invalidFile)
             CreateDBConnection(connectionString);
         }
 
