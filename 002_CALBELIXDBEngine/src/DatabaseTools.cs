@@ -383,8 +383,8 @@ namespace CALBELIX.DBEngine
             adapter.InsertCommand = insertCommand;
 
             //updateCommand
-            string sql2 = string.Format("UPDATE [{0}] SET ", Name);
-            string whereClause = "";
+            string updateSql = string.Format("UPDATE [{0}] SET ", Name);
+            string setClause = "";
             // Add accepts at most one primary key field, so index ends up pointing at that single
             // field, or stays -1.
             int index = -1;
@@ -397,21 +397,21 @@ namespace CALBELIX.DBEngine
                 }
                 else
                 {
-                    if (whereClause.Length > 0)
-                        whereClause += ", ";
-                    whereClause += "[" + this[i].Name + "] = ?";
+                    if (setClause.Length > 0)
+                        setClause += ", ";
+                    setClause += "[" + this[i].Name + "] = ?";
                 }
             }
-            sql2 += whereClause;
+            updateSql += setClause;
 
             // UPDATE and DELETE commands are built only when the table has a primary key field.
             // Without one, modified and deleted rows find no command and are skipped in Update.
             if (index >= 0)
             {
-                sql2 += " WHERE [" + this[index].Name + "] = ?";
+                updateSql += " WHERE [" + this[index].Name + "] = ?";
                 if (updateCommand != null)
                     updateCommand.Dispose();
-                updateCommand = new OleDbCommand(sql2, core.Connection);
+                updateCommand = new OleDbCommand(updateSql, core.Connection);
                 for (int i = 0; i < Count; i++)
                 {
                     if (this[i].PrimaryKey==false)
@@ -425,12 +425,12 @@ namespace CALBELIX.DBEngine
                 adapter.UpdateCommand = updateCommand;
 
                 //deleteCommand
-                string sql3 = string.Format("DELETE FROM [{0}] WHERE [{1}] = ?", Name, this[index].Name);
+                string deleteSql = string.Format("DELETE FROM [{0}] WHERE [{1}] = ?", Name, this[index].Name);
                 if (deleteCommand != null)
                     deleteCommand.Dispose();
-                deleteCommand = new OleDbCommand(sql3, core.Connection);
-                OleDbParameter param2 = deleteCommand.Parameters.Add("@p0", this[index].Type, this[index].Size, this[index].Name);
-                param2.SourceVersion = DataRowVersion.Original;
+                deleteCommand = new OleDbCommand(deleteSql, core.Connection);
+                OleDbParameter deleteParam = deleteCommand.Parameters.Add("@p0", this[index].Type, this[index].Size, this[index].Name);
+                deleteParam.SourceVersion = DataRowVersion.Original;
                 adapter.DeleteCommand = deleteCommand;
             }
         }
@@ -568,28 +568,28 @@ namespace CALBELIX.DBEngine
                     if (orderBy.Length > 0)
                         sql += " ORDER BY " + orderBy + " ASC";
 
-                    string sql2 = "INSERT INTO [" + name + "] (";
+                    string insertSql = "INSERT INTO [" + name + "] (";
                     string values = "";
                     for (int i = 0; i < Count; i++)
                     {
-                        sql2 += this[i].Name;
+                        insertSql += this[i].Name;
                         values += "?";
                         if (i + 1 < Count)
                         {
-                            sql2+= ", ";
+                            insertSql+= ", ";
                             values += ", ";
                         }
                     }
-                    sql2 += ") VALUES (" + values + ")";
+                    insertSql += ") VALUES (" + values + ")";
 
-                    OleDbCommand oldInsertCommand = new OleDbCommand(sql2, core.Connection);
+                    OleDbCommand oldInsertCommand = new OleDbCommand(insertSql, core.Connection);
                     for (int i = 0; i < Count; i++)
                     {
                         oldInsertCommand.Parameters.Add("@p" + i.ToString(), this[i].Type, this[i].Size, this[i].Name);
                     }
                     oldAdapter.InsertCommand = oldInsertCommand;
 
-                    string sql3 = "UPDATE [" + name + "] SET ";
+                    string updateSql = "UPDATE [" + name + "] SET ";
                     int index = -1;
                     for (int i = 0; i < Count; i++)
                     {
@@ -599,15 +599,15 @@ namespace CALBELIX.DBEngine
                             continue;
                         }
 
-                        if (!sql3.EndsWith("SET "))
-                            sql3 += ", ";
-                        sql3 += this[i].Name + " = ?";
+                        if (!updateSql.EndsWith("SET "))
+                            updateSql += ", ";
+                        updateSql += this[i].Name + " = ?";
                     }
 
                     if (index >= 0)
                     {
-                        sql3 += " WHERE " + this[index].Name + " = ?";
-                        OleDbCommand oldUpdateCommand = new OleDbCommand(sql3, core.Connection);
+                        updateSql += " WHERE " + this[index].Name + " = ?";
+                        OleDbCommand oldUpdateCommand = new OleDbCommand(updateSql, core.Connection);
                         for (int i = 0; i < Count; i++)
                         {
                             if (this[i].PrimaryKey == false)
@@ -619,10 +619,10 @@ namespace CALBELIX.DBEngine
                         oldAdapter.UpdateCommand = oldUpdateCommand;
 
                         //DELETE
-                        string sql4 = "DELETE FROM [" + name + "] WHERE " + this[index].Name + " = ?";
-                        OleDbCommand oldDeleteCommand = new OleDbCommand(sql4, core.Connection);
-                        OleDbParameter p2 = oldDeleteCommand.Parameters.Add("@p0", this[index].Type, this[index].Size, this[index].Name);
-                        p2.SourceVersion = DataRowVersion.Original;
+                        string deleteSql = "DELETE FROM [" + name + "] WHERE " + this[index].Name + " = ?";
+                        OleDbCommand oldDeleteCommand = new OleDbCommand(deleteSql, core.Connection);
+                        OleDbParameter deleteParam = oldDeleteCommand.Parameters.Add("@p0", this[index].Type, this[index].Size, this[index].Name);
+                        deleteParam.SourceVersion = DataRowVersion.Original;
                         oldAdapter.DeleteCommand = oldDeleteCommand;
                     }
 
