@@ -521,7 +521,7 @@ namespace CALBELIX.DBEngine
 					}
 
 					//prüfen ob es ein gleiches Buch gibt
-					DataRow addRow = null;
+					DataRow existingRow = null;
 
 					//ist CheckValue=true für ein Feld gesetzt?
 					int checkCount = 0;
@@ -561,7 +561,7 @@ namespace CALBELIX.DBEngine
 								}
 								if(compareCount == checkCount)
 								{
-									addRow = dataRow;
+									existingRow = dataRow;
 									break;
 								}
 							}
@@ -569,7 +569,7 @@ namespace CALBELIX.DBEngine
 					}
 
 					//neue Row einfügen
-					if(addRow != null)
+					if(existingRow != null)
 					{
 						field = null;
 						for(j=0; j<table.Count; j++)
@@ -586,7 +586,7 @@ namespace CALBELIX.DBEngine
 							// copied, so an existing record keeps the values of its unmapped fields.
 							if(assigned && !field.CheckValue && !field.PrimaryKey && !field.Unique)
 							{
-								addRow[field.Name] = newRow[field.Name];
+								existingRow[field.Name] = newRow[field.Name];
 							}
 						}
 
