@@ -539,7 +539,7 @@ namespace CALBELIX.Bücherei
         /// </summary>
         private void buttonBooksStudents_Click(object sender, EventArgs e)
         {
-            using (FormLendTable2 f = new FormLendTable2(core))
+            using (FormLendTableAll f = new FormLendTableAll(core))
             {
                 f.ShowDialog();
             }

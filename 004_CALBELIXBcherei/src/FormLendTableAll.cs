@@ -6,9 +6,9 @@ namespace CALBELIX.Bücherei
     /// Ausleihtabelle des Bücherfensters: alle Ausleihen mit Schüler, Klasse, Buch, Ausleih- und
     /// Rückgabedatum. Das ist die Ausleihtabelle des Hauptfensters ohne den Filter auf überzogene Bücher.
     /// </summary>
-    public class FormLendTable2 : FormLendTable
+    public class FormLendTableAll : FormLendTable
     {
-        public FormLendTable2(Core core) : base(core)
+        public FormLendTableAll(Core core) : base(core)
         {
         }
 
