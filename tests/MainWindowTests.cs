@@ -218,7 +218,7 @@ namespace Tests
                 Boxes.Get<SimpleButton>(f, "buttonLend").PerformClick();
             }))
             {
-                Click("simpleButton1");
+                Click("buttonLendPacket");
                 Assert.Equal(new[] { "Es wurden 4 Bücher als Paket \"Paket 5a\" an die Klasse 5a ausgeliehen." }, boxes.Texts);
             }
             Assert.Equal(new[] { "BN00000001", "BN00000003" }, Loans("SN00000002"));

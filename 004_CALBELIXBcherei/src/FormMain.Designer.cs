@@ -19,7 +19,7 @@ namespace CALBELIX.Bücherei {
             this.linkEmail = new System.Windows.Forms.LinkLabel();
             this.linkHomepage = new System.Windows.Forms.LinkLabel();
             this.linkOptions = new System.Windows.Forms.LinkLabel();
-            this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+            this.linkRefresh = new System.Windows.Forms.LinkLabel();
             this.linkUpdate = new System.Windows.Forms.LinkLabel();
             this.linkInfo = new System.Windows.Forms.LinkLabel();
             this.linkSelfCheck = new System.Windows.Forms.LinkLabel();
@@ -35,28 +35,28 @@ namespace CALBELIX.Bücherei {
             this.panelTopSpace = new System.Windows.Forms.Panel();
             this.panelSelection = new System.Windows.Forms.Panel();
             this.panelControl1 = new DevExpress.XtraEditors.PanelControl();
-            this.label4 = new System.Windows.Forms.Label();
+            this.labelClass = new System.Windows.Forms.Label();
             this.comboClass = new DevExpress.XtraEditors.ComboBoxEdit();
             this.listStudents = new DevExpress.XtraEditors.ListBoxControl();
             this.panelControl3 = new DevExpress.XtraEditors.PanelControl();
             this.labelStudent = new System.Windows.Forms.Label();
             this.labelFlag = new System.Windows.Forms.Label();
-            this.gaugeControl1 = new DevExpress.XtraGauges.Win.GaugeControl();
+            this.gaugeBelowLimit = new DevExpress.XtraGauges.Win.GaugeControl();
             this.stateIndicatorGauge1 = new DevExpress.XtraGauges.Win.Gauges.State.StateIndicatorGauge();
             this.stateIndicatorComponent1 = new DevExpress.XtraGauges.Win.Gauges.State.StateIndicatorComponent();
-            this.gaugeControl2 = new DevExpress.XtraGauges.Win.GaugeControl();
+            this.gaugeNearLimit = new DevExpress.XtraGauges.Win.GaugeControl();
             this.stateIndicatorGauge2 = new DevExpress.XtraGauges.Win.Gauges.State.StateIndicatorGauge();
             this.stateIndicatorComponent2 = new DevExpress.XtraGauges.Win.Gauges.State.StateIndicatorComponent();
-            this.gaugeControl3 = new DevExpress.XtraGauges.Win.GaugeControl();
+            this.gaugeAtLimit = new DevExpress.XtraGauges.Win.GaugeControl();
             this.stateIndicatorGauge3 = new DevExpress.XtraGauges.Win.Gauges.State.StateIndicatorGauge();
             this.stateIndicatorComponent3 = new DevExpress.XtraGauges.Win.Gauges.State.StateIndicatorComponent();
-            this.panel18 = new System.Windows.Forms.Panel();
-            this.label1 = new System.Windows.Forms.Label();
-            this.panel17 = new System.Windows.Forms.Panel();
-            this.label2 = new System.Windows.Forms.Label();
-            this.panel16 = new System.Windows.Forms.Panel();
-            this.label3 = new System.Windows.Forms.Label();
-            this.panel1 = new System.Windows.Forms.Panel();
+            this.panelColorLent = new System.Windows.Forms.Panel();
+            this.labelLent = new System.Windows.Forms.Label();
+            this.panelColorOutOfStock = new System.Windows.Forms.Panel();
+            this.labelOutOfStock = new System.Windows.Forms.Label();
+            this.panelColorLimit = new System.Windows.Forms.Panel();
+            this.labelLimit = new System.Windows.Forms.Label();
+            this.panelLeftSpace = new System.Windows.Forms.Panel();
             this.panelTopMain = new System.Windows.Forms.Panel();
             this.panelLend = new System.Windows.Forms.Panel();
             this.gridStudent = new DevExpress.XtraGrid.GridControl();
@@ -81,7 +81,7 @@ namespace CALBELIX.Bücherei {
             this.buttonReturnBook = new DevExpress.XtraEditors.SimpleButton();
             this.buttonReturnDate = new DevExpress.XtraEditors.SimpleButton();
             this.buttonPrintReceipt = new DevExpress.XtraEditors.SimpleButton();
-            this.simpleButton3 = new DevExpress.XtraEditors.SimpleButton();
+            this.buttonLentDetails = new DevExpress.XtraEditors.SimpleButton();
             this.splitter = new System.Windows.Forms.Splitter();
             this.panelGrid = new System.Windows.Forms.Panel();
             this.gridControl = new DevExpress.XtraGrid.GridControl();
@@ -115,10 +115,10 @@ namespace CALBELIX.Bücherei {
             this.repositoryItemCheckEdit1 = new DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit();
             this.gridColumn10 = new DevExpress.XtraGrid.Columns.GridColumn();
             this.gridColumn11 = new DevExpress.XtraGrid.Columns.GridColumn();
-            this.panel2 = new System.Windows.Forms.Panel();
+            this.panelSearch = new System.Windows.Forms.Panel();
             this.textSearch = new DevExpress.XtraEditors.TextEdit();
-            this.simpleButton5 = new DevExpress.XtraEditors.SimpleButton();
-            this.simpleButton2 = new DevExpress.XtraEditors.SimpleButton();
+            this.buttonClearSearch = new DevExpress.XtraEditors.SimpleButton();
+            this.buttonBookDetails = new DevExpress.XtraEditors.SimpleButton();
             this.linkBooks = new System.Windows.Forms.LinkLabel();
             this.panelBottomSpace = new System.Windows.Forms.Panel();
             this.panelToolbar = new System.Windows.Forms.Panel();
@@ -127,16 +127,16 @@ namespace CALBELIX.Bücherei {
             this.buttonPrint = new DevExpress.XtraEditors.SimpleButton();
             this.buttonDesigner = new DevExpress.XtraEditors.SimpleButton();
             this.buttonPrintDate = new DevExpress.XtraEditors.SimpleButton();
-            this.simpleButton4 = new DevExpress.XtraEditors.SimpleButton();
-            this.simpleButton1 = new DevExpress.XtraEditors.SimpleButton();
+            this.buttonChangeDates = new DevExpress.XtraEditors.SimpleButton();
+            this.buttonLendPacket = new DevExpress.XtraEditors.SimpleButton();
             this.buttonPrintPacket = new DevExpress.XtraEditors.SimpleButton();
             this.buttonReturnPackage = new DevExpress.XtraEditors.SimpleButton();
             this.simpleSaveMdb = new DevExpress.XtraEditors.SimpleButton();
-            this.simpleButton6 = new DevExpress.XtraEditors.SimpleButton();
+            this.buttonAppearance = new DevExpress.XtraEditors.SimpleButton();
             this.LL = new combit.ListLabel14.ListLabel(this.components);
-            this.toolTipController1 = new DevExpress.Utils.ToolTipController(this.components);
+            this.toolTipController = new DevExpress.Utils.ToolTipController(this.components);
             this.defaultLookAndFeel = new DevExpress.LookAndFeel.DefaultLookAndFeel(this.components);
-            this.imageList2 = new System.Windows.Forms.ImageList(this.components);
+            this.imageListFixed = new System.Windows.Forms.ImageList(this.components);
             this.popup = new System.Windows.Forms.ContextMenu();
             this.timeTimer = new System.Timers.Timer();
             this.panelTop.SuspendLayout();
@@ -161,7 +161,7 @@ namespace CALBELIX.Bücherei {
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemDateEdit1)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemPictureEdit1)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemCheckEdit1)).BeginInit();
-            this.panel2.SuspendLayout();
+            this.panelSearch.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.textSearch.Properties)).BeginInit();
             this.panelToolbar.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.timeTimer)).BeginInit();
@@ -222,7 +222,7 @@ namespace CALBELIX.Bücherei {
             this.panelService.Controls.Add(this.linkEmail);
             this.panelService.Controls.Add(this.linkHomepage);
             this.panelService.Controls.Add(this.linkOptions);
-            this.panelService.Controls.Add(this.linkLabel1);
+            this.panelService.Controls.Add(this.linkRefresh);
             this.panelService.Controls.Add(this.linkUpdate);
             this.panelService.Controls.Add(this.linkInfo);
             this.panelService.Controls.Add(this.linkSelfCheck);
@@ -275,16 +275,16 @@ namespace CALBELIX.Bücherei {
             this.linkOptions.Text = "Einstellungen";
             this.linkOptions.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkOptions_LinkClicked);
             // 
-            // linkLabel1
+            // linkRefresh
             // 
-            this.linkLabel1.LinkColor = System.Drawing.Color.White;
-            this.linkLabel1.Location = new System.Drawing.Point(112, 24);
-            this.linkLabel1.Name = "linkLabel1";
-            this.linkLabel1.Size = new System.Drawing.Size(104, 16);
-            this.linkLabel1.TabIndex = 4;
-            this.linkLabel1.TabStop = true;
-            this.linkLabel1.Text = "Aktualisieren";
-            this.linkLabel1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.linkRefresh.LinkColor = System.Drawing.Color.White;
+            this.linkRefresh.Location = new System.Drawing.Point(112, 24);
+            this.linkRefresh.Name = "linkRefresh";
+            this.linkRefresh.Size = new System.Drawing.Size(104, 16);
+            this.linkRefresh.TabIndex = 4;
+            this.linkRefresh.TabStop = true;
+            this.linkRefresh.Text = "Aktualisieren";
+            this.linkRefresh.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkRefresh_LinkClicked);
             // 
             // linkUpdate
             // 
@@ -420,22 +420,22 @@ namespace CALBELIX.Bücherei {
             // 
             // panelControl1
             // 
-            this.panelControl1.Controls.Add(this.label4);
+            this.panelControl1.Controls.Add(this.labelClass);
             this.panelControl1.Controls.Add(this.comboClass);
             this.panelControl1.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelControl1.Name = "panelControl1";
             this.panelControl1.Size = new System.Drawing.Size(220, 52);
             this.panelControl1.TabIndex = 0;
             // 
-            // label4
+            // labelClass
             // 
-            this.label4.BackColor = System.Drawing.Color.Transparent;
-            this.label4.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label4.Location = new System.Drawing.Point(8, 6);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(200, 16);
-            this.label4.TabIndex = 0;
-            this.label4.Text = "Klasse:";
+            this.labelClass.BackColor = System.Drawing.Color.Transparent;
+            this.labelClass.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelClass.Location = new System.Drawing.Point(8, 6);
+            this.labelClass.Name = "labelClass";
+            this.labelClass.Size = new System.Drawing.Size(200, 16);
+            this.labelClass.TabIndex = 0;
+            this.labelClass.Text = "Klasse:";
             // 
             // comboClass
             // 
@@ -463,15 +463,15 @@ namespace CALBELIX.Bücherei {
             // 
             this.panelControl3.Controls.Add(this.labelStudent);
             this.panelControl3.Controls.Add(this.labelFlag);
-            this.panelControl3.Controls.Add(this.gaugeControl1);
-            this.panelControl3.Controls.Add(this.gaugeControl2);
-            this.panelControl3.Controls.Add(this.gaugeControl3);
-            this.panelControl3.Controls.Add(this.panel18);
-            this.panelControl3.Controls.Add(this.label1);
-            this.panelControl3.Controls.Add(this.panel17);
-            this.panelControl3.Controls.Add(this.label2);
-            this.panelControl3.Controls.Add(this.panel16);
-            this.panelControl3.Controls.Add(this.label3);
+            this.panelControl3.Controls.Add(this.gaugeBelowLimit);
+            this.panelControl3.Controls.Add(this.gaugeNearLimit);
+            this.panelControl3.Controls.Add(this.gaugeAtLimit);
+            this.panelControl3.Controls.Add(this.panelColorLent);
+            this.panelControl3.Controls.Add(this.labelLent);
+            this.panelControl3.Controls.Add(this.panelColorOutOfStock);
+            this.panelControl3.Controls.Add(this.labelOutOfStock);
+            this.panelControl3.Controls.Add(this.panelColorLimit);
+            this.panelControl3.Controls.Add(this.labelLimit);
             this.panelControl3.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panelControl3.Name = "panelControl3";
             this.panelControl3.Size = new System.Drawing.Size(220, 184);
@@ -497,15 +497,15 @@ namespace CALBELIX.Bücherei {
             this.labelFlag.Size = new System.Drawing.Size(204, 30);
             this.labelFlag.TabIndex = 1;
             // 
-            // gaugeControl1
+            // gaugeBelowLimit
             // 
-            this.gaugeControl1.Gauges.AddRange(new DevExpress.XtraGauges.Base.IGauge[] {
+            this.gaugeBelowLimit.Gauges.AddRange(new DevExpress.XtraGauges.Base.IGauge[] {
             this.stateIndicatorGauge1});
-            this.gaugeControl1.Location = new System.Drawing.Point(8, 64);
-            this.gaugeControl1.Name = "gaugeControl1";
-            this.gaugeControl1.Size = new System.Drawing.Size(48, 48);
-            this.gaugeControl1.TabIndex = 2;
-            this.gaugeControl1.Visible = false;
+            this.gaugeBelowLimit.Location = new System.Drawing.Point(8, 64);
+            this.gaugeBelowLimit.Name = "gaugeBelowLimit";
+            this.gaugeBelowLimit.Size = new System.Drawing.Size(48, 48);
+            this.gaugeBelowLimit.TabIndex = 2;
+            this.gaugeBelowLimit.Visible = false;
             // 
             // stateIndicatorGauge1
             // 
@@ -519,15 +519,15 @@ namespace CALBELIX.Bücherei {
             this.stateIndicatorComponent1.Name = "stateIndicatorComponent1";
             this.stateIndicatorComponent1.StateIndex = 3;
             // 
-            // gaugeControl2
+            // gaugeNearLimit
             // 
-            this.gaugeControl2.Gauges.AddRange(new DevExpress.XtraGauges.Base.IGauge[] {
+            this.gaugeNearLimit.Gauges.AddRange(new DevExpress.XtraGauges.Base.IGauge[] {
             this.stateIndicatorGauge2});
-            this.gaugeControl2.Location = new System.Drawing.Point(60, 64);
-            this.gaugeControl2.Name = "gaugeControl2";
-            this.gaugeControl2.Size = new System.Drawing.Size(48, 48);
-            this.gaugeControl2.TabIndex = 3;
-            this.gaugeControl2.Visible = false;
+            this.gaugeNearLimit.Location = new System.Drawing.Point(60, 64);
+            this.gaugeNearLimit.Name = "gaugeNearLimit";
+            this.gaugeNearLimit.Size = new System.Drawing.Size(48, 48);
+            this.gaugeNearLimit.TabIndex = 3;
+            this.gaugeNearLimit.Visible = false;
             // 
             // stateIndicatorGauge2
             // 
@@ -541,15 +541,15 @@ namespace CALBELIX.Bücherei {
             this.stateIndicatorComponent2.Name = "stateIndicatorComponent2";
             this.stateIndicatorComponent2.StateIndex = 2;
             // 
-            // gaugeControl3
+            // gaugeAtLimit
             // 
-            this.gaugeControl3.Gauges.AddRange(new DevExpress.XtraGauges.Base.IGauge[] {
+            this.gaugeAtLimit.Gauges.AddRange(new DevExpress.XtraGauges.Base.IGauge[] {
             this.stateIndicatorGauge3});
-            this.gaugeControl3.Location = new System.Drawing.Point(112, 64);
-            this.gaugeControl3.Name = "gaugeControl3";
-            this.gaugeControl3.Size = new System.Drawing.Size(48, 48);
-            this.gaugeControl3.TabIndex = 4;
-            this.gaugeControl3.Visible = false;
+            this.gaugeAtLimit.Location = new System.Drawing.Point(112, 64);
+            this.gaugeAtLimit.Name = "gaugeAtLimit";
+            this.gaugeAtLimit.Size = new System.Drawing.Size(48, 48);
+            this.gaugeAtLimit.TabIndex = 4;
+            this.gaugeAtLimit.Visible = false;
             // 
             // stateIndicatorGauge3
             // 
@@ -563,63 +563,63 @@ namespace CALBELIX.Bücherei {
             this.stateIndicatorComponent3.Name = "stateIndicatorComponent3";
             this.stateIndicatorComponent3.StateIndex = 1;
             // 
-            // panel18
+            // panelColorLent
             // 
-            this.panel18.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.panel18.Location = new System.Drawing.Point(8, 122);
-            this.panel18.Name = "panel18";
-            this.panel18.Size = new System.Drawing.Size(14, 14);
-            this.panel18.TabIndex = 5;
+            this.panelColorLent.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.panelColorLent.Location = new System.Drawing.Point(8, 122);
+            this.panelColorLent.Name = "panelColorLent";
+            this.panelColorLent.Size = new System.Drawing.Size(14, 14);
+            this.panelColorLent.TabIndex = 5;
             // 
-            // label1
+            // labelLent
             // 
-            this.label1.BackColor = System.Drawing.Color.Transparent;
-            this.label1.Location = new System.Drawing.Point(28, 122);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(184, 14);
-            this.label1.TabIndex = 6;
-            this.label1.Text = "Ausgeliehen";
+            this.labelLent.BackColor = System.Drawing.Color.Transparent;
+            this.labelLent.Location = new System.Drawing.Point(28, 122);
+            this.labelLent.Name = "labelLent";
+            this.labelLent.Size = new System.Drawing.Size(184, 14);
+            this.labelLent.TabIndex = 6;
+            this.labelLent.Text = "Ausgeliehen";
             // 
-            // panel17
+            // panelColorOutOfStock
             // 
-            this.panel17.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.panel17.Location = new System.Drawing.Point(8, 140);
-            this.panel17.Name = "panel17";
-            this.panel17.Size = new System.Drawing.Size(14, 14);
-            this.panel17.TabIndex = 7;
+            this.panelColorOutOfStock.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.panelColorOutOfStock.Location = new System.Drawing.Point(8, 140);
+            this.panelColorOutOfStock.Name = "panelColorOutOfStock";
+            this.panelColorOutOfStock.Size = new System.Drawing.Size(14, 14);
+            this.panelColorOutOfStock.TabIndex = 7;
             // 
-            // label2
+            // labelOutOfStock
             // 
-            this.label2.BackColor = System.Drawing.Color.Transparent;
-            this.label2.Location = new System.Drawing.Point(28, 140);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(184, 14);
-            this.label2.TabIndex = 8;
-            this.label2.Text = "Vergriffen";
+            this.labelOutOfStock.BackColor = System.Drawing.Color.Transparent;
+            this.labelOutOfStock.Location = new System.Drawing.Point(28, 140);
+            this.labelOutOfStock.Name = "labelOutOfStock";
+            this.labelOutOfStock.Size = new System.Drawing.Size(184, 14);
+            this.labelOutOfStock.TabIndex = 8;
+            this.labelOutOfStock.Text = "Vergriffen";
             // 
-            // panel16
+            // panelColorLimit
             // 
-            this.panel16.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.panel16.Location = new System.Drawing.Point(8, 158);
-            this.panel16.Name = "panel16";
-            this.panel16.Size = new System.Drawing.Size(14, 14);
-            this.panel16.TabIndex = 9;
+            this.panelColorLimit.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.panelColorLimit.Location = new System.Drawing.Point(8, 158);
+            this.panelColorLimit.Name = "panelColorLimit";
+            this.panelColorLimit.Size = new System.Drawing.Size(14, 14);
+            this.panelColorLimit.TabIndex = 9;
             // 
-            // label3
+            // labelLimit
             // 
-            this.label3.BackColor = System.Drawing.Color.Transparent;
-            this.label3.Location = new System.Drawing.Point(28, 158);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(184, 14);
-            this.label3.TabIndex = 10;
-            this.label3.Text = "Ausleihgrenze erreicht";
+            this.labelLimit.BackColor = System.Drawing.Color.Transparent;
+            this.labelLimit.Location = new System.Drawing.Point(28, 158);
+            this.labelLimit.Name = "labelLimit";
+            this.labelLimit.Size = new System.Drawing.Size(184, 14);
+            this.labelLimit.TabIndex = 10;
+            this.labelLimit.Text = "Ausleihgrenze erreicht";
             // 
-            // panel1
+            // panelLeftSpace
             // 
-            this.panel1.Dock = System.Windows.Forms.DockStyle.Left;
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(6, 580);
-            this.panel1.TabIndex = 7;
+            this.panelLeftSpace.Dock = System.Windows.Forms.DockStyle.Left;
+            this.panelLeftSpace.Name = "panelLeftSpace";
+            this.panelLeftSpace.Size = new System.Drawing.Size(6, 580);
+            this.panelLeftSpace.TabIndex = 7;
             // 
             // panelTopMain
             // 
@@ -807,7 +807,7 @@ namespace CALBELIX.Bücherei {
             this.panelButtons.Controls.Add(this.buttonReturnBook);
             this.panelButtons.Controls.Add(this.buttonReturnDate);
             this.panelButtons.Controls.Add(this.buttonPrintReceipt);
-            this.panelButtons.Controls.Add(this.simpleButton3);
+            this.panelButtons.Controls.Add(this.buttonLentDetails);
             this.panelButtons.Dock = System.Windows.Forms.DockStyle.Right;
             this.panelButtons.Name = "panelButtons";
             this.panelButtons.Size = new System.Drawing.Size(136, 250);
@@ -823,7 +823,7 @@ namespace CALBELIX.Bücherei {
             this.buttonScanner.TabIndex = 0;
             this.buttonScanner.Text = "Hier klicken,\num den Scanner\nvorzubereiten";
             this.buttonScanner.ToolTip = "Ausweisnummer oder Buchnummer scannen und mit der Eingabetaste abschließen";
-            this.buttonScanner.ToolTipController = this.toolTipController1;
+            this.buttonScanner.ToolTipController = this.toolTipController;
             this.buttonScanner.Click += new System.EventHandler(this.buttonScanner_Click);
             this.buttonScanner.Enter += new System.EventHandler(this.buttonScanner_Enter);
             this.buttonScanner.KeyUp += new System.Windows.Forms.KeyEventHandler(this.buttonScanner_KeyUp);
@@ -837,7 +837,7 @@ namespace CALBELIX.Bücherei {
             this.buttonLendBook.TabIndex = 1;
             this.buttonLendBook.Text = "Ausleihen";
             this.buttonLendBook.ToolTip = "Die in der unteren Tabelle markierten Bücher ausleihen";
-            this.buttonLendBook.ToolTipController = this.toolTipController1;
+            this.buttonLendBook.ToolTipController = this.toolTipController;
             this.buttonLendBook.Click += new System.EventHandler(this.buttonLendBook_Click);
             // 
             // buttonReturnBook
@@ -848,7 +848,7 @@ namespace CALBELIX.Bücherei {
             this.buttonReturnBook.TabIndex = 2;
             this.buttonReturnBook.Text = "Zurückgeben";
             this.buttonReturnBook.ToolTip = "Die in der oberen Tabelle markierten Bücher zurückgeben";
-            this.buttonReturnBook.ToolTipController = this.toolTipController1;
+            this.buttonReturnBook.ToolTipController = this.toolTipController;
             this.buttonReturnBook.Click += new System.EventHandler(this.buttonReturnBook_Click);
             // 
             // buttonReturnDate
@@ -859,7 +859,7 @@ namespace CALBELIX.Bücherei {
             this.buttonReturnDate.TabIndex = 3;
             this.buttonReturnDate.Text = "Verlängern";
             this.buttonReturnDate.ToolTip = "Die Leihfrist der markierten Bücher verlängern";
-            this.buttonReturnDate.ToolTipController = this.toolTipController1;
+            this.buttonReturnDate.ToolTipController = this.toolTipController;
             this.buttonReturnDate.Click += new System.EventHandler(this.buttonReturnDate_Click);
             // 
             // buttonPrintReceipt
@@ -870,18 +870,18 @@ namespace CALBELIX.Bücherei {
             this.buttonPrintReceipt.TabIndex = 4;
             this.buttonPrintReceipt.Text = "Quittung drucken";
             this.buttonPrintReceipt.ToolTip = "Quittung drucken (rechte Maustaste: Vorschau)";
-            this.buttonPrintReceipt.ToolTipController = this.toolTipController1;
+            this.buttonPrintReceipt.ToolTipController = this.toolTipController;
             this.buttonPrintReceipt.Click += new System.EventHandler(this.buttonPrintReceipt_Click);
             this.buttonPrintReceipt.MouseUp += new System.Windows.Forms.MouseEventHandler(this.buttonPrintReceipt_MouseUp);
             // 
-            // simpleButton3
+            // buttonLentDetails
             // 
-            this.simpleButton3.Location = new System.Drawing.Point(8, 190);
-            this.simpleButton3.Name = "simpleButton3";
-            this.simpleButton3.Size = new System.Drawing.Size(124, 26);
-            this.simpleButton3.TabIndex = 5;
-            this.simpleButton3.Text = "Details...";
-            this.simpleButton3.Click += new System.EventHandler(this.simpleButton3_Click);
+            this.buttonLentDetails.Location = new System.Drawing.Point(8, 190);
+            this.buttonLentDetails.Name = "buttonLentDetails";
+            this.buttonLentDetails.Size = new System.Drawing.Size(124, 26);
+            this.buttonLentDetails.TabIndex = 5;
+            this.buttonLentDetails.Text = "Details...";
+            this.buttonLentDetails.Click += new System.EventHandler(this.buttonLentDetails_Click);
             // 
             // splitter
             // 
@@ -896,7 +896,7 @@ namespace CALBELIX.Bücherei {
             // panelGrid
             // 
             this.panelGrid.Controls.Add(this.gridControl);
-            this.panelGrid.Controls.Add(this.panel2);
+            this.panelGrid.Controls.Add(this.panelSearch);
             this.panelGrid.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panelGrid.Name = "panelGrid";
             this.panelGrid.Size = new System.Drawing.Size(778, 324);
@@ -916,7 +916,7 @@ namespace CALBELIX.Bücherei {
             this.repositoryItemCheckEdit1});
             this.gridControl.Size = new System.Drawing.Size(778, 294);
             this.gridControl.TabIndex = 1;
-            this.gridControl.ToolTipController = this.toolTipController1;
+            this.gridControl.ToolTipController = this.toolTipController;
             this.gridControl.ViewCollection.AddRange(new DevExpress.XtraGrid.Views.Base.BaseView[] {
             this.gridView});
             this.gridControl.DoubleClick += new System.EventHandler(this.gridControl_DoubleClick);
@@ -1178,16 +1178,16 @@ namespace CALBELIX.Bücherei {
             this.gridColumn11.FieldName = "zustand";
             this.gridColumn11.Name = "gridColumn11";
             // 
-            // panel2
+            // panelSearch
             // 
-            this.panel2.Controls.Add(this.textSearch);
-            this.panel2.Controls.Add(this.simpleButton5);
-            this.panel2.Controls.Add(this.simpleButton2);
-            this.panel2.Controls.Add(this.linkBooks);
-            this.panel2.Dock = System.Windows.Forms.DockStyle.Top;
-            this.panel2.Name = "panel2";
-            this.panel2.Size = new System.Drawing.Size(778, 30);
-            this.panel2.TabIndex = 0;
+            this.panelSearch.Controls.Add(this.textSearch);
+            this.panelSearch.Controls.Add(this.buttonClearSearch);
+            this.panelSearch.Controls.Add(this.buttonBookDetails);
+            this.panelSearch.Controls.Add(this.linkBooks);
+            this.panelSearch.Dock = System.Windows.Forms.DockStyle.Top;
+            this.panelSearch.Name = "panelSearch";
+            this.panelSearch.Size = new System.Drawing.Size(778, 30);
+            this.panelSearch.TabIndex = 0;
             // 
             // textSearch
             // 
@@ -1201,26 +1201,26 @@ namespace CALBELIX.Bücherei {
             this.textSearch.Leave += new System.EventHandler(this.textSearch_Leave);
             this.textSearch.KeyUp += new System.Windows.Forms.KeyEventHandler(this.textSearch_KeyUp);
             // 
-            // simpleButton5
+            // buttonClearSearch
             // 
-            this.simpleButton5.Location = new System.Drawing.Point(304, 5);
-            this.simpleButton5.Name = "simpleButton5";
-            this.simpleButton5.Size = new System.Drawing.Size(24, 20);
-            this.simpleButton5.TabIndex = 1;
-            this.simpleButton5.Text = "X";
-            this.simpleButton5.ToolTip = "Suche löschen";
-            this.simpleButton5.ToolTipController = this.toolTipController1;
-            this.simpleButton5.Visible = false;
-            this.simpleButton5.Click += new System.EventHandler(this.simpleButton5_Click);
+            this.buttonClearSearch.Location = new System.Drawing.Point(304, 5);
+            this.buttonClearSearch.Name = "buttonClearSearch";
+            this.buttonClearSearch.Size = new System.Drawing.Size(24, 20);
+            this.buttonClearSearch.TabIndex = 1;
+            this.buttonClearSearch.Text = "X";
+            this.buttonClearSearch.ToolTip = "Suche löschen";
+            this.buttonClearSearch.ToolTipController = this.toolTipController;
+            this.buttonClearSearch.Visible = false;
+            this.buttonClearSearch.Click += new System.EventHandler(this.buttonClearSearch_Click);
             // 
-            // simpleButton2
+            // buttonBookDetails
             // 
-            this.simpleButton2.Location = new System.Drawing.Point(336, 5);
-            this.simpleButton2.Name = "simpleButton2";
-            this.simpleButton2.Size = new System.Drawing.Size(90, 20);
-            this.simpleButton2.TabIndex = 2;
-            this.simpleButton2.Text = "Details...";
-            this.simpleButton2.Click += new System.EventHandler(this.simpleButton2_Click_1);
+            this.buttonBookDetails.Location = new System.Drawing.Point(336, 5);
+            this.buttonBookDetails.Name = "buttonBookDetails";
+            this.buttonBookDetails.Size = new System.Drawing.Size(90, 20);
+            this.buttonBookDetails.TabIndex = 2;
+            this.buttonBookDetails.Text = "Details...";
+            this.buttonBookDetails.Click += new System.EventHandler(this.buttonBookDetails_Click);
             // 
             // linkBooks
             // 
@@ -1249,12 +1249,12 @@ namespace CALBELIX.Bücherei {
             this.panelToolbar.Controls.Add(this.buttonPrint);
             this.panelToolbar.Controls.Add(this.buttonDesigner);
             this.panelToolbar.Controls.Add(this.buttonPrintDate);
-            this.panelToolbar.Controls.Add(this.simpleButton4);
-            this.panelToolbar.Controls.Add(this.simpleButton1);
+            this.panelToolbar.Controls.Add(this.buttonChangeDates);
+            this.panelToolbar.Controls.Add(this.buttonLendPacket);
             this.panelToolbar.Controls.Add(this.buttonPrintPacket);
             this.panelToolbar.Controls.Add(this.buttonReturnPackage);
             this.panelToolbar.Controls.Add(this.simpleSaveMdb);
-            this.panelToolbar.Controls.Add(this.simpleButton6);
+            this.panelToolbar.Controls.Add(this.buttonAppearance);
             this.panelToolbar.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panelToolbar.Name = "panelToolbar";
             this.panelToolbar.Size = new System.Drawing.Size(996, 48);
@@ -1268,7 +1268,7 @@ namespace CALBELIX.Bücherei {
             this.buttonEditStudents.TabIndex = 0;
             this.buttonEditStudents.Text = "Schüler";
             this.buttonEditStudents.ToolTip = "Schüler bearbeiten";
-            this.buttonEditStudents.ToolTipController = this.toolTipController1;
+            this.buttonEditStudents.ToolTipController = this.toolTipController;
             this.buttonEditStudents.Click += new System.EventHandler(this.buttonEditStudents_Click);
             // 
             // buttonEditBooks
@@ -1279,7 +1279,7 @@ namespace CALBELIX.Bücherei {
             this.buttonEditBooks.TabIndex = 1;
             this.buttonEditBooks.Text = "Bücher";
             this.buttonEditBooks.ToolTip = "Bücher bearbeiten";
-            this.buttonEditBooks.ToolTipController = this.toolTipController1;
+            this.buttonEditBooks.ToolTipController = this.toolTipController;
             this.buttonEditBooks.Click += new System.EventHandler(this.buttonEditBooks_Click);
             // 
             // buttonPrint
@@ -1290,7 +1290,7 @@ namespace CALBELIX.Bücherei {
             this.buttonPrint.TabIndex = 2;
             this.buttonPrint.Text = "Drucken";
             this.buttonPrint.ToolTip = "Ausweise, Etiketten, Quittungen und Erinnerungen drucken";
-            this.buttonPrint.ToolTipController = this.toolTipController1;
+            this.buttonPrint.ToolTipController = this.toolTipController;
             this.buttonPrint.Click += new System.EventHandler(this.buttonPrint_Click);
             // 
             // buttonDesigner
@@ -1301,7 +1301,7 @@ namespace CALBELIX.Bücherei {
             this.buttonDesigner.TabIndex = 3;
             this.buttonDesigner.Text = "Formulare\ngestalten";
             this.buttonDesigner.ToolTip = "Druckvorlagen bearbeiten";
-            this.buttonDesigner.ToolTipController = this.toolTipController1;
+            this.buttonDesigner.ToolTipController = this.toolTipController;
             this.buttonDesigner.Click += new System.EventHandler(this.buttonDesigner_Click);
             // 
             // buttonPrintDate
@@ -1312,30 +1312,30 @@ namespace CALBELIX.Bücherei {
             this.buttonPrintDate.TabIndex = 4;
             this.buttonPrintDate.Text = "Druckdatum";
             this.buttonPrintDate.ToolTip = "Druckdatum für sämtliche Formulare auswählen";
-            this.buttonPrintDate.ToolTipController = this.toolTipController1;
+            this.buttonPrintDate.ToolTipController = this.toolTipController;
             this.buttonPrintDate.Click += new System.EventHandler(this.buttonPrintDate_Click);
             // 
-            // simpleButton4
+            // buttonChangeDates
             // 
-            this.simpleButton4.Location = new System.Drawing.Point(454, 2);
-            this.simpleButton4.Name = "simpleButton4";
-            this.simpleButton4.Size = new System.Drawing.Size(86, 42);
-            this.simpleButton4.TabIndex = 5;
-            this.simpleButton4.Text = "Rückgabedaten\nändern";
-            this.simpleButton4.ToolTip = "Ausleih- und Rückgabedaten ändern";
-            this.simpleButton4.ToolTipController = this.toolTipController1;
-            this.simpleButton4.Click += new System.EventHandler(this.simpleButton4_Click);
+            this.buttonChangeDates.Location = new System.Drawing.Point(454, 2);
+            this.buttonChangeDates.Name = "buttonChangeDates";
+            this.buttonChangeDates.Size = new System.Drawing.Size(86, 42);
+            this.buttonChangeDates.TabIndex = 5;
+            this.buttonChangeDates.Text = "Rückgabedaten\nändern";
+            this.buttonChangeDates.ToolTip = "Ausleih- und Rückgabedaten ändern";
+            this.buttonChangeDates.ToolTipController = this.toolTipController;
+            this.buttonChangeDates.Click += new System.EventHandler(this.buttonChangeDates_Click);
             // 
-            // simpleButton1
+            // buttonLendPacket
             // 
-            this.simpleButton1.Location = new System.Drawing.Point(544, 2);
-            this.simpleButton1.Name = "simpleButton1";
-            this.simpleButton1.Size = new System.Drawing.Size(86, 42);
-            this.simpleButton1.TabIndex = 6;
-            this.simpleButton1.Text = "Paket\nausleihen";
-            this.simpleButton1.ToolTip = "Die markierten Bücher als Paket ausleihen";
-            this.simpleButton1.ToolTipController = this.toolTipController1;
-            this.simpleButton1.Click += new System.EventHandler(this.simpleButton1_Click);
+            this.buttonLendPacket.Location = new System.Drawing.Point(544, 2);
+            this.buttonLendPacket.Name = "buttonLendPacket";
+            this.buttonLendPacket.Size = new System.Drawing.Size(86, 42);
+            this.buttonLendPacket.TabIndex = 6;
+            this.buttonLendPacket.Text = "Paket\nausleihen";
+            this.buttonLendPacket.ToolTip = "Die markierten Bücher als Paket ausleihen";
+            this.buttonLendPacket.ToolTipController = this.toolTipController;
+            this.buttonLendPacket.Click += new System.EventHandler(this.buttonLendPacket_Click);
             // 
             // buttonPrintPacket
             // 
@@ -1345,7 +1345,7 @@ namespace CALBELIX.Bücherei {
             this.buttonPrintPacket.TabIndex = 7;
             this.buttonPrintPacket.Text = "Paket-\nquittungen";
             this.buttonPrintPacket.ToolTip = "Pakete verwalten und Paketquittungen drucken";
-            this.buttonPrintPacket.ToolTipController = this.toolTipController1;
+            this.buttonPrintPacket.ToolTipController = this.toolTipController;
             this.buttonPrintPacket.Click += new System.EventHandler(this.buttonPrintPacket_Click);
             // 
             // buttonReturnPackage
@@ -1356,7 +1356,7 @@ namespace CALBELIX.Bücherei {
             this.buttonReturnPackage.TabIndex = 8;
             this.buttonReturnPackage.Text = "Alle Bücher\nzurück";
             this.buttonReturnPackage.ToolTip = "Alle ausgeliehenen Bücher sämtlicher Schüler zurücknehmen";
-            this.buttonReturnPackage.ToolTipController = this.toolTipController1;
+            this.buttonReturnPackage.ToolTipController = this.toolTipController;
             this.buttonReturnPackage.Click += new System.EventHandler(this.buttonReturnPackage_Click);
             // 
             // simpleSaveMdb
@@ -1367,19 +1367,19 @@ namespace CALBELIX.Bücherei {
             this.simpleSaveMdb.TabIndex = 9;
             this.simpleSaveMdb.Text = "Daten-\nsicherung";
             this.simpleSaveMdb.ToolTip = "Datensicherung, Export und Import der Datenbank";
-            this.simpleSaveMdb.ToolTipController = this.toolTipController1;
+            this.simpleSaveMdb.ToolTipController = this.toolTipController;
             this.simpleSaveMdb.Click += new System.EventHandler(this.simpleSaveMdb_Click);
             // 
-            // simpleButton6
+            // buttonAppearance
             // 
-            this.simpleButton6.Location = new System.Drawing.Point(904, 2);
-            this.simpleButton6.Name = "simpleButton6";
-            this.simpleButton6.Size = new System.Drawing.Size(86, 42);
-            this.simpleButton6.TabIndex = 10;
-            this.simpleButton6.Text = "Aussehen";
-            this.simpleButton6.ToolTip = "Farbschema und Aussehen auswählen";
-            this.simpleButton6.ToolTipController = this.toolTipController1;
-            this.simpleButton6.Click += new System.EventHandler(this.simpleButton6_Click);
+            this.buttonAppearance.Location = new System.Drawing.Point(904, 2);
+            this.buttonAppearance.Name = "buttonAppearance";
+            this.buttonAppearance.Size = new System.Drawing.Size(86, 42);
+            this.buttonAppearance.TabIndex = 10;
+            this.buttonAppearance.Text = "Aussehen";
+            this.buttonAppearance.ToolTip = "Farbschema und Aussehen auswählen";
+            this.buttonAppearance.ToolTipController = this.toolTipController;
+            this.buttonAppearance.Click += new System.EventHandler(this.buttonAppearance_Click);
             // 
             // LL
             // 
@@ -1387,15 +1387,15 @@ namespace CALBELIX.Bücherei {
             this.LL.DefineVariables += new combit.ListLabel14.DefineElementsHandler(this.LL_DefineVariables);
             this.LL.DefinePrintOptions += new System.EventHandler(this.LL_DefinePrintOptions);
             // 
-            // toolTipController1
+            // toolTipController
             // 
-            this.toolTipController1.GetActiveObjectInfo += new DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventHandler(this.toolTipController1_GetActiveObjectInfo);
+            this.toolTipController.GetActiveObjectInfo += new DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventHandler(this.toolTipController_GetActiveObjectInfo);
             // 
-            // imageList2
+            // imageListFixed
             // 
-            this.imageList2.ColorDepth = System.Windows.Forms.ColorDepth.Depth32Bit;
-            this.imageList2.ImageSize = new System.Drawing.Size(16, 16);
-            this.imageList2.Images.AddRange(new System.Drawing.Image[] {
+            this.imageListFixed.ColorDepth = System.Windows.Forms.ColorDepth.Depth32Bit;
+            this.imageListFixed.ImageSize = new System.Drawing.Size(16, 16);
+            this.imageListFixed.Images.AddRange(new System.Drawing.Image[] {
             new System.Drawing.Bitmap(16, 16),
             new System.Drawing.Bitmap(16, 16),
             new System.Drawing.Bitmap(16, 16)});
@@ -1405,14 +1405,14 @@ namespace CALBELIX.Bücherei {
             this.timeTimer.Enabled = true;
             this.timeTimer.Interval = 1000;
             this.timeTimer.SynchronizingObject = this;
-            this.timeTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.timer1_Elapsed);
+            this.timeTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.timeTimer_Elapsed);
             // 
             // FormMain
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
             this.ClientSize = new System.Drawing.Size(996, 720);
             this.Controls.Add(this.panelTopMain);
-            this.Controls.Add(this.panel1);
+            this.Controls.Add(this.panelLeftSpace);
             this.Controls.Add(this.panelSelection);
             this.Controls.Add(this.panelTopSpace);
             this.Controls.Add(this.panelWhiteLine);
@@ -1452,7 +1452,7 @@ namespace CALBELIX.Bücherei {
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemDateEdit1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemPictureEdit1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemCheckEdit1)).EndInit();
-            this.panel2.ResumeLayout(false);
+            this.panelSearch.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.textSearch.Properties)).EndInit();
             this.panelToolbar.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.timeTimer)).EndInit();

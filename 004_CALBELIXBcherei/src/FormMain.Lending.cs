@@ -422,7 +422,7 @@ namespace CALBELIX.Bücherei
       buttonReturnBook.Enabled = false;
     }
 
-    private void timer1_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+    private void timeTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
     {
       labelTime.Text = DateTime.Now.ToLongTimeString();
       labelDate.Text = DateTime.Today.Date.ToLongDateString();
@@ -521,7 +521,7 @@ namespace CALBELIX.Bücherei
       buttonScanner.Focus();
     }
 
-    private void simpleButton1_Click(object sender, EventArgs e)
+    private void buttonLendPacket_Click(object sender, EventArgs e)
     {
       if (!core.Registred)
       {
@@ -659,7 +659,7 @@ namespace CALBELIX.Bücherei
       buttonScanner.Focus();
     }
 
-    private void simpleButton4_Click(object sender, EventArgs e)
+    private void buttonChangeDates_Click(object sender, EventArgs e)
     {
       using (FormChangeDates fc = new FormChangeDates(core))
       {

@@ -87,10 +87,10 @@ namespace CALBELIX.Bücherei {
 				string filter = core.GetFilter(textSearch.Text);
 				view.RowFilter = filter;
 				// The clear button only shows while real search text is present.
-				simpleButton5.Visible = textSearch.Text.Length > 0;
+				buttonClearSearch.Visible = textSearch.Text.Length > 0;
 			} else {
 				view.RowFilter = "";
-				simpleButton5.Visible = false;
+				buttonClearSearch.Visible = false;
 			}
 		}
 		private void textSearch_Enter(object sender, System.EventArgs e) {
@@ -115,12 +115,12 @@ namespace CALBELIX.Bücherei {
 				textSearch.Text = "";
 			}
 		}
-		private void simpleButton2_Click_1(object sender, System.EventArgs e) {
+		private void buttonBookDetails_Click(object sender, System.EventArgs e) {
 			using (FormDetails f = new FormDetails(gridControl)) {
 				f.ShowDialog();
 			}
 		}
-		private void simpleButton3_Click(object sender, System.EventArgs e) {
+		private void buttonLentDetails_Click(object sender, System.EventArgs e) {
 			using (FormDetails f = new FormDetails(gridStudent)) {
 				f.ShowDialog();
 			}
@@ -196,7 +196,7 @@ namespace CALBELIX.Bücherei {
 			popup.Show(gridControl, new Point(e.X, e.Y));
 		}
 
-		private void simpleButton5_Click(object sender, System.EventArgs e) {
+		private void buttonClearSearch_Click(object sender, System.EventArgs e) {
 			// Restoring the hint text fires TextChanged, which clears the filter and hides this
 			// button.
 			textSearch.Text = "Hier Suchbegriff eingeben";
@@ -313,7 +313,7 @@ namespace CALBELIX.Bücherei {
 			}
 		}
 
-		private void simpleButton6_Click(object sender, System.EventArgs e) {
+		private void buttonAppearance_Click(object sender, System.EventArgs e) {
 			using (FormSkins f = new FormSkins(core)) {
 				if (f.ShowDialog() == DialogResult.OK) {
 					// The chosen scheme is applied to both grids and stored so it can be restored
@@ -329,9 +329,9 @@ namespace CALBELIX.Bücherei {
 			if (e.MenuType == GridMenuType.Column) {
 				GridViewColumnMenu menu = e.Menu as GridViewColumnMenu;
 				if (menu.Column != null) {
-					menu.Items.Add(CreateCheckItem("Nicht fixieren", menu.Column, FixedStyle.None, imageList2.Images[0]));
-					menu.Items.Add(CreateCheckItem("Links fixieren", menu.Column, FixedStyle.Left, imageList2.Images[1]));
-					menu.Items.Add(CreateCheckItem("Rechts fixieren", menu.Column, FixedStyle.Right, imageList2.Images[2]));
+					menu.Items.Add(CreateCheckItem("Nicht fixieren", menu.Column, FixedStyle.None, imageListFixed.Images[0]));
+					menu.Items.Add(CreateCheckItem("Links fixieren", menu.Column, FixedStyle.Left, imageListFixed.Images[1]));
+					menu.Items.Add(CreateCheckItem("Rechts fixieren", menu.Column, FixedStyle.Right, imageListFixed.Images[2]));
 				}
 			}
 		}
@@ -354,9 +354,9 @@ namespace CALBELIX.Bücherei {
 			if (e.MenuType == GridMenuType.Column) {
 				GridViewColumnMenu menu = e.Menu as GridViewColumnMenu;
 				if (menu.Column != null) {
-					menu.Items.Add(CreateCheckItem("Nicht fixieren", menu.Column, FixedStyle.None, imageList2.Images[0]));
-					menu.Items.Add(CreateCheckItem("Links fixieren", menu.Column, FixedStyle.Left, imageList2.Images[1]));
-					menu.Items.Add(CreateCheckItem("Rechts fixieren", menu.Column, FixedStyle.Right, imageList2.Images[2]));
+					menu.Items.Add(CreateCheckItem("Nicht fixieren", menu.Column, FixedStyle.None, imageListFixed.Images[0]));
+					menu.Items.Add(CreateCheckItem("Links fixieren", menu.Column, FixedStyle.Left, imageListFixed.Images[1]));
+					menu.Items.Add(CreateCheckItem("Rechts fixieren", menu.Column, FixedStyle.Right, imageListFixed.Images[2]));
 				}
 			}
 		}
@@ -379,7 +379,7 @@ namespace CALBELIX.Bücherei {
 			}
 		}
 
-		private void toolTipController1_GetActiveObjectInfo(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e) {
+		private void toolTipController_GetActiveObjectInfo(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e) {
 			if (e.SelectedControl != gridControl) return;
 			ToolTipControlInfo info = null;
 			try {
@@ -400,7 +400,7 @@ namespace CALBELIX.Bücherei {
 			}
 		}
 
-		private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
+		private void linkRefresh_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
 			// letzte Auswahl ermitteln
 			string sclass = null;
 			string sstudent = null;

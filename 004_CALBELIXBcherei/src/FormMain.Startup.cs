@@ -99,9 +99,9 @@ namespace CALBELIX.Bücherei {
                 }
             }
 
-            this.panel18.BackColor = (Color) this.core.Styles["Ausgeliehen"];
-            this.panel17.BackColor = (Color) this.core.Styles["Vergriffen"];
-            this.panel16.BackColor = (Color) this.core.Styles["Ausleihgrenze"];
+            this.panelColorLent.BackColor = (Color) this.core.Styles["Ausgeliehen"];
+            this.panelColorOutOfStock.BackColor = (Color) this.core.Styles["Vergriffen"];
+            this.panelColorLimit.BackColor = (Color) this.core.Styles["Ausleihgrenze"];
 
             string skinName = core.GetRegistryValue("Skin");
 
@@ -217,23 +217,23 @@ namespace CALBELIX.Bücherei {
 
             int limit = (int) Configuration.Instance.Read(@"configuration\calbelix\MaxBücherAnzahl", DataType.Int);
 
-            gaugeControl1.Visible = false;
-            gaugeControl2.Visible = gaugeControl1.Visible;
-            gaugeControl3.Visible = gaugeControl1.Visible;
+            gaugeBelowLimit.Visible = false;
+            gaugeNearLimit.Visible = gaugeBelowLimit.Visible;
+            gaugeAtLimit.Visible = gaugeBelowLimit.Visible;
 
             if (limit > 0) {
 
                 if (dataBooks.Tables["bücherliste"].Rows.Count + 1 >= limit) {
 
-                    this.gaugeControl2.Visible = true;
+                    this.gaugeNearLimit.Visible = true;
 
                     if (dataBooks.Tables["bücherliste"].Rows.Count >= limit) {
-                        this.gaugeControl3.Visible = true;
+                        this.gaugeAtLimit.Visible = true;
                     }
                 }
 
                 else {
-                    this.gaugeControl1.Visible = true;
+                    this.gaugeBelowLimit.Visible = true;
                 }
             }
         }
