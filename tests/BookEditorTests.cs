@@ -138,7 +138,7 @@ namespace Tests
             List<string> texts = Edit((f, view) =>
             {
                 for (int i = 0; i < 4; i++)
-                    Boxes.Get<SimpleButton>(f, "simpleButton6").PerformClick();
+                    Boxes.Get<SimpleButton>(f, "buttonSaveTable").PerformClick();
             }, saves);
             Assert.Equal(files.Select(p => "Die Tabelle wurde in der Datei '" + p + "' gespeichert."), texts);
             Assert.StartsWith("<!DOCTYPE html>", File.ReadAllText(files[0]));

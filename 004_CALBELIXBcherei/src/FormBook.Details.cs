@@ -95,7 +95,7 @@ namespace CALBELIX.Bücherei
                 else if (c == this.pictureBox)
                 {
                     string path = row == null ? "" : row["bild"].ToString();
-                    this.textBox1.Text = path;
+                    this.textPicturePath.Text = path;
                     // A picture loaded by picturePath is not in the image cache and is disposed here.
                     Image shown = this.pictureBox.Image;
                     this.pictureBox.Image = row == null ? null : this.gridView.GetRowCellValue(this.gridView.FocusedRowHandle, "Bilddaten") as Image;
@@ -189,7 +189,7 @@ namespace CALBELIX.Bücherei
         /// <summary>
         /// Bild für das Buch auswählen
         /// </summary>
-        private void simpleButton12_Click(object sender, EventArgs e)
+        private void buttonBrowsePicture_Click(object sender, EventArgs e)
         {
             if (this.gridView.FocusedRowHandle < 0)
             {
@@ -199,8 +199,8 @@ namespace CALBELIX.Bücherei
 
             if (this.openFileDialog.ShowDialog(this) == DialogResult.OK)
             {
-                this.textBox1.Text = this.openFileDialog.FileName;
-                this.picturePath = this.textBox1.Text;
+                this.textPicturePath.Text = this.openFileDialog.FileName;
+                this.picturePath = this.textPicturePath.Text;
             }
         }
 

@@ -42,7 +42,7 @@ namespace CALBELIX.Bücherei
         private PrintableComponentLink printableComponentLink1;
         private TextEdit textSearch;
         private SimpleButton buttonImport;
-        private SimpleButton simpleButton3;
+        private SimpleButton buttonDetails;
         private Panel panel8;
         private Panel panel7;
         private DevExpress.XtraEditors.Repository.RepositoryItemComboBox comboColumnCategory;
@@ -81,17 +81,17 @@ namespace CALBELIX.Bücherei
         private DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit repositoryItemCheckEdit1;
         private DevExpress.XtraEditors.Repository.RepositoryItemComboBox comboColumnTitle;
         private Panel panel6;
-        private SimpleButton simpleButton1;
+        private SimpleButton buttonChangeLendStatus;
         private SpinEdit spinValue;
-        private SimpleButton simpleButton2;
+        private SimpleButton buttonClearSearch;
         private System.Windows.Forms.Control currentControl;
         private System.Windows.Forms.ContextMenu popup;
-        private SimpleButton simpleButton4;
+        private SimpleButton buttonCopySelected;
         private SimpleButton buttonPreview;
         private SimpleButton buttonPrintSelection;
-        private SimpleButton simpleButton5;
+        private SimpleButton buttonPrintLabels;
         private OpenFileDialog openFileDialog;
-        private System.Windows.Forms.TextBox textBox1;
+        private System.Windows.Forms.TextBox textPicturePath;
         private DataView view;
         private PanelControl panelControl1;
         private PanelControl panelControl2;
@@ -114,9 +114,9 @@ namespace CALBELIX.Bücherei
         private Label label20;
         private SimpleButton buttonHistory;
         private ImageList imageList2;
-        private SimpleButton simpleButton6;
-        private SimpleButton simpleButton7;
-        private SimpleButton simpleButton8;
+        private SimpleButton buttonSaveTable;
+        private SimpleButton buttonDeletedBooks;
+        private SimpleButton buttonChangeView;
         private SimpleButton simpleButton9;
         private PanelControl panelControl5;
         private LinkLabel linkLabel4;
@@ -135,7 +135,7 @@ namespace CALBELIX.Bücherei
         private bool amazonUpdate;
         private bool amazonCancel;
         private DevExpress.XtraGrid.Columns.GridColumn gridColumn9;
-        private SimpleButton simpleButton12;
+        private SimpleButton buttonBrowsePicture;
         private int selectedRow;
         private SimpleButton simpleButton13;
         private Panel panelSearch;
@@ -150,7 +150,7 @@ namespace CALBELIX.Bücherei
         private DevExpress.XtraEditors.ComboBoxEdit comboPlace;
         private PictureEdit pictureBox;
         private Label label19;
-        private TextEdit textEdit1;
+        private TextEdit textEdition;
         private LinkLabel linkAmazon;
         private LinkLabel linkLabel5;
         private LinkLabel linkLabel3;
@@ -192,7 +192,7 @@ namespace CALBELIX.Bücherei
         private DevExpress.XtraEditors.LabelControl labelControl1;
 
         /// <summary>
-        /// The setter works from textBox1.Text. It shows that file as the cover picture and records
+        /// The setter works from textPicturePath.Text. It shows that file as the cover picture and records
         /// the same text on the focused book. There is no getter.
         /// </summary>
         private string picturePath
@@ -204,8 +204,8 @@ namespace CALBELIX.Bücherei
                 // the file open for as long as the loaded image is in use, so the image shown before
                 // is disposed unless the grid's image cache still holds it.
                 Image old = pictureBox.Image;
-                if (File.Exists(textBox1.Text))
-                    pictureBox.Image = Image.FromFile(textBox1.Text);
+                if (File.Exists(textPicturePath.Text))
+                    pictureBox.Image = Image.FromFile(textPicturePath.Text);
                 else pictureBox.Image = null;
                 if (old != null && !images.ContainsValue(old))
                     old.Dispose();
@@ -220,7 +220,7 @@ namespace CALBELIX.Bücherei
                     // file exists at it. Because the grid is bound to a view over core.Books, the
                     // edit changes that shared table.
                     if (row != null)
-                        row["bild"] = textBox1.Text;
+                        row["bild"] = textPicturePath.Text;
                 }
             }
         }

@@ -696,13 +696,13 @@ namespace CALBELIX.Bücherei
                 this.view.RowFilter = FilterString;
 
                 // The clear button appears only when real search text is present.
-                this.simpleButton2.Visible = this.textSearch.Text.Length > 0;
+                this.buttonClearSearch.Visible = this.textSearch.Text.Length > 0;
             }
             else
             {
 
                 this.view.RowFilter = "";
-                this.simpleButton2.Visible = false;
+                this.buttonClearSearch.Visible = false;
             }
 
         }
@@ -722,7 +722,7 @@ namespace CALBELIX.Bücherei
 
             if (e.KeyCode == Keys.R && e.Control == true)
             {
-                this.simpleButton7_Click(sender, e);
+                this.buttonDeletedBooks_Click(sender, e);
             }
 
             if (e.KeyData == Keys.F1)
@@ -748,7 +748,7 @@ namespace CALBELIX.Bücherei
         /// <summary>
         /// Ausleihdetails
         /// </summary>
-        private void simpleButton3_Click(object sender, EventArgs e)
+        private void buttonDetails_Click(object sender, EventArgs e)
         {
 
             using (FormDetails f = new FormDetails(this.gridControl))
@@ -758,7 +758,7 @@ namespace CALBELIX.Bücherei
 
         }
 
-        private void simpleButton1_Click(object sender, EventArgs e)
+        private void buttonChangeLendStatus_Click(object sender, EventArgs e)
         {
 
             // The button has two states: the first click shows the value field, the second applies
@@ -766,7 +766,7 @@ namespace CALBELIX.Bücherei
             if (this.spinValue.Visible == true)
             {
                 this.spinValue.Visible = false;
-                this.simpleButton1.Text = "Ausleihstatus ändern";
+                this.buttonChangeLendStatus.Text = "Ausleihstatus ändern";
 
                 // The array is sized from the selection before the dialog, so an empty selection
                 // shows the hint instead of asking for confirmation.
@@ -817,12 +817,12 @@ namespace CALBELIX.Bücherei
             else
             {
                 this.spinValue.Visible = true;
-                this.simpleButton1.Text = "Übernehmen";
+                this.buttonChangeLendStatus.Text = "Übernehmen";
             }
 
         }
 
-        private void simpleButton2_Click(object sender, EventArgs e)
+        private void buttonClearSearch_Click(object sender, EventArgs e)
         {
             this.textSearch.Text = "Hier Suchbegriff eingeben";
         }
@@ -892,7 +892,7 @@ namespace CALBELIX.Bücherei
 
 
 
-        private void simpleButton4_Click(object sender, EventArgs e)
+        private void buttonCopySelected_Click(object sender, EventArgs e)
         {
             string list = this.core.GetSelectedValues(this.gridView);
 
@@ -925,11 +925,11 @@ namespace CALBELIX.Bücherei
             else
                 al = null;
 
-            // This call and the one in simpleButton5_Click differ only in the boolean argument.
+            // This call and the one in buttonPrintLabels_Click differ only in the boolean argument.
             this.core.PrintBookCards(this.Handle, combit.ListLabel14.LlPrintMode.Preview, false, al);
         }
 
-        private void simpleButton5_Click(object sender, EventArgs e)
+        private void buttonPrintLabels_Click(object sender, EventArgs e)
         {
 
             int[] sel = this.gridView.GetSelectedRows();
@@ -1080,7 +1080,7 @@ namespace CALBELIX.Bücherei
             info.Column.Fixed = info.Style;
         }
 
-        private void simpleButton6_Click(object sender, EventArgs e)
+        private void buttonSaveTable_Click(object sender, EventArgs e)
         {
 
             using (FormSaveTextModuleTable f = new FormSaveTextModuleTable(core))
@@ -1089,7 +1089,7 @@ namespace CALBELIX.Bücherei
             }
         }
 
-        private void simpleButton7_Click(object sender, EventArgs e)
+        private void buttonDeletedBooks_Click(object sender, EventArgs e)
         {
 
             using (FormHistory f = new FormHistory(core))
