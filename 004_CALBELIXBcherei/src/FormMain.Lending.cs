@@ -152,13 +152,13 @@ namespace CALBELIX.Bücherei
               }
 
               // validate rabatt
-              if (core.student.flag2 && rabatt2 > 0)
+              if (core.student.entitled && rabatt2 > 0)
               {
                 // Percentage discount rounded to cents, e.g. 12.50 at 20 % gives 12.50 - 2.50 =
                 // 10.00.
                 currow["leihpreis"] = decimal.Round(Convert.ToDecimal(row["leihpreis"]) - Convert.ToDecimal(row["leihpreis"]) / 100 * rabatt2, 2);
               }
-              else if (core.student.flag3 && rabatt3 > 0)
+              else if (core.student.supported && rabatt3 > 0)
               {
                 currow["leihpreis"] = decimal.Round(Convert.ToDecimal(row["leihpreis"]) - Convert.ToDecimal(row["leihpreis"]) / 100 * rabatt3, 2);
               }
@@ -305,11 +305,11 @@ namespace CALBELIX.Bücherei
               }
 
               // validate rabatt
-              if (core.student.flag2 && rabatt2 > 0)
+              if (core.student.entitled && rabatt2 > 0)
               {
                 currow["leihpreis"] = decimal.Round(Convert.ToDecimal(row["leihpreis"]) - Convert.ToDecimal(row["leihpreis"]) / 100 * rabatt2, 2);
               }
-              else if (core.student.flag3 && rabatt3 > 0)
+              else if (core.student.supported && rabatt3 > 0)
               {
                 currow["leihpreis"] = decimal.Round(Convert.ToDecimal(row["leihpreis"]) - Convert.ToDecimal(row["leihpreis"]) / 100 * rabatt3, 2);
               }

@@ -55,9 +55,9 @@ namespace CALBELIX.Bücherei
 									student.lastName = row["nachname"].ToString();
 									// These casts assume the three flag columns are non-null
 									// booleans; DBNull throws InvalidCastException.
-									student.flag1 = (bool)row["teilnahme"];
-									student.flag2 = (bool)row["leistungsberechtigt"];
-									student.flag3 = (bool)row["gefördert"];
+									student.takesPart = (bool)row["teilnahme"];
+									student.entitled = (bool)row["leistungsberechtigt"];
+									student.supported = (bool)row["gefördert"];
 
 									UpdateRabatt();
 									core.CreateBookTable(student, ref dataBooks, rabatt2, rabatt3);
@@ -66,19 +66,19 @@ namespace CALBELIX.Bücherei
 									labelFlag.Text = "";
 									// Non-participation overrides both discount labels; otherwise
 									// eligible and subsidised can show together on two lines.
-									if (!student.flag1)
+									if (!student.takesPart)
 									{
 										labelFlag.Text = "Nimmt nicht teil";
 									}
-									else if (student.flag2)
+									else if (student.entitled)
 									{
 										labelFlag.Text = "Leistungsberechtigt";
-										if (student.flag3)
+										if (student.supported)
 										{
 											labelFlag.Text += "\nGefördert";
 										}
 									}
-									else if (student.flag3)
+									else if (student.supported)
 									{
 										labelFlag.Text = "Gefördert";
 									}
@@ -154,28 +154,28 @@ namespace CALBELIX.Bücherei
 									student.number = r["nummer"].ToString();
 									student.firstName = r["vorname"].ToString();
 									student.lastName = r["nachname"].ToString();
-									student.flag1 = (bool)r["teilnahme"];
-									student.flag2 = (bool)r["leistungsberechtigt"];
-									student.flag3 = (bool)r["gefördert"];
+									student.takesPart = (bool)r["teilnahme"];
+									student.entitled = (bool)r["leistungsberechtigt"];
+									student.supported = (bool)r["gefördert"];
 
 									UpdateRabatt();
 									core.CreateBookTable(student, ref dataBooks, rabatt2, rabatt3);
 
 									labelStudent.Text = student.lastName + ", " + student.firstName;
 									labelFlag.Text = "";
-									if (!student.flag1)
+									if (!student.takesPart)
 									{
 										labelFlag.Text = "Nimmt nicht teil";
 									}
-									else if (student.flag2)
+									else if (student.entitled)
 									{
 										labelFlag.Text = "Leistungsberechtigt";
-										if (student.flag3)
+										if (student.supported)
 										{
 											labelFlag.Text += "\nGefördert";
 										}
 									}
-									else if (student.flag3)
+									else if (student.supported)
 									{
 										labelFlag.Text = "Gefördert";
 									}
@@ -410,16 +410,16 @@ namespace CALBELIX.Bücherei
 											newRow["rückgabedatum"] = rdate;
 										}
 
-										// The eligible discount (flag2) takes priority over the
-										// subsidised one (flag3); a student with both gets only
+										// The eligible discount (entitled) takes priority over the
+										// subsidised one (supported); a student with both gets only
 										// rabatt2. Example: leihpreis 12.00 and rabatt2 25 gives
 										// 12.00 - 0.12 * 25 = 9.00, rounded to two places.
-										if (core.student.flag2 && this.rabatt2 > 0)
+										if (core.student.entitled && this.rabatt2 > 0)
 										{
 											newRow["leihpreis"] = decimal.Round(System.Convert.ToDecimal(bookRow["leihpreis"]) - (System.Convert.ToDecimal(bookRow["leihpreis"]) / 100) * this.rabatt2, 2);
 										}
 											
-										else if (core.student.flag3 && this.rabatt3 > 0)
+										else if (core.student.supported && this.rabatt3 > 0)
 										{
 											newRow["leihpreis"] = decimal.Round(System.Convert.ToDecimal(bookRow["leihpreis"]) - (System.Convert.ToDecimal(bookRow["leihpreis"]) / 100) * this.rabatt3, 2);
 										}

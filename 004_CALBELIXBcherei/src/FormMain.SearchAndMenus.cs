@@ -65,9 +65,9 @@ namespace CALBELIX.Bücherei {
 				StudentInfo si = (StudentInfo)students[listStudents.SelectedIndex];
 				si.firstName = student["vorname"].ToString();
 				si.lastName = student["nachname"].ToString();
-				si.flag1 = (bool)student["teilnahme"];
-				si.flag2 = (bool)student["leistungsberechtigt"];
-				si.flag3 = (bool)student["gefördert"];
+				si.takesPart = (bool)student["teilnahme"];
+				si.entitled = (bool)student["leistungsberechtigt"];
+				si.supported = (bool)student["gefördert"];
 				string n = si.lastName + ", " + si.firstName;
 				listStudents.Items[listStudents.SelectedIndex] = n;
 				labelStudent.Text = n;

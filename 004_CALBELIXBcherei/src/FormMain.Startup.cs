@@ -243,14 +243,14 @@ namespace CALBELIX.Bücherei {
             labelFlag.Text = "";
 
             // Both flags together give "Leistungsberechtigt  Gefördert  ".
-            if (core.student.flag2) {
+            if (core.student.entitled) {
                 labelFlag.Text = "Leistungsberechtigt";
 
-                if (core.student.flag3) {
+                if (core.student.supported) {
                     labelFlag.Text += "  Gefördert  ";
                 }
 
-            } else if (core.student.flag3) {
+            } else if (core.student.supported) {
                 labelFlag.Text = "Gefördert";
             }
         }

@@ -841,19 +841,19 @@ namespace CALBELIX.Bücherei.Engine
 					info.firstName = row["vorname"].ToString();
 					try
 					{
-						info.flag1 = (bool)row["teilnahme"];
-						info.flag2 = (bool)row["leistungsberechtigt"];
-						info.flag3 = (bool)row["gefördert"];
+						info.takesPart = (bool)row["teilnahme"];
+						info.entitled = (bool)row["leistungsberechtigt"];
+						info.supported = (bool)row["gefördert"];
 					}
 					catch
 					{
 						// Spaltennamen nicht gefunden, oder Fehler bei der Konvertierung
-						info.flag1 = true;
-						info.flag2 = false;
-						info.flag3 = false;
+						info.takesPart = true;
+						info.entitled = false;
+						info.supported = false;
 					}
 					// Teilnehmer überprüfen
-					if (info.flag1)
+					if (info.takesPart)
 					{
 						list.Add(info);
 					}
@@ -1977,13 +1977,13 @@ namespace CALBELIX.Bücherei.Engine
 							// The discount flags are read from the StudentInfo that was passed in,
 							// not from the database row, so they are whatever CreateStudentList or
 							// the caller put there.
-							if (student.flag2 && rabatt2 > 0)
+							if (student.entitled && rabatt2 > 0)
 							{
 								// The discounted price is rounded to 2 decimals; for example, 7.50
 								// with rabatt2 = 10 gives 7.50 - 0.75 = 6.75.
 								drbp["leihpreis"] = decimal.Round(Convert.ToDecimal(drb["leihpreis"]) - ((Convert.ToDecimal(drb["leihpreis"]) / 100) * rabatt2), 2);
 							}
-							else if (student.flag3 && rabatt3 > 0)
+							else if (student.supported && rabatt3 > 0)
 							{
 								drbp["leihpreis"] = decimal.Round(Convert.ToDecimal(drb["leihpreis"]) - ((Convert.ToDecimal(drb["leihpreis"]) / 100) * rabatt3), 2);
 							}
