@@ -89,7 +89,7 @@ namespace Tests
             using (Boxes boxes = new Boxes())
             using (FormSaveMdb form = new FormSaveMdb(fx.Core, new ComboBoxEdit()))
             {
-                Boxes.Call(form, "simpleButton1_Click");
+                Boxes.Call(form, "buttonBackup_Click");
                 Assert.Equal(new[] { "Die Datensicherung wurde erstellt." }, boxes.Texts);
             }
             Assert.Equal(File.ReadAllBytes(fx.Data("bücherei.mdb")), File.ReadAllBytes(Path.Combine(fx.Folder, "Datensicherung", "bücherei.mdb")));

@@ -580,7 +580,7 @@ namespace CALBELIX.Bücherei {
             // Wartebildschirm aufrufen
             WaitSplash wait = new WaitSplash();
             wait.Show();
-            wait.label1.Update();
+            wait.labelWait.Update();
 
             string path = Application.StartupPath;
 

@@ -25,8 +25,8 @@ namespace CALBELIX.Bücherei
     public class FormSaveMdb : Form
     {
         private TabControl tabControl1;
-        private TabPage tabPage1;
-        private TabPage tabPage2;
+        private TabPage tabExport;
+        private TabPage tabImport;
         private SimpleButton buttonExport;
         private SimpleButton buttonExportEnd;
         private SimpleButton buttonImport;
@@ -42,10 +42,10 @@ namespace CALBELIX.Bücherei
         private Label label1;
         private Label labelMessage2;
         private Label label3;
-        private TabPage tabPage3;
-        private SimpleButton simpleButton3;
-        private SimpleButton simpleButton2;
-        private SimpleButton simpleButton1;
+        private TabPage tabBackup;
+        private SimpleButton buttonBackupEnd;
+        private SimpleButton buttonRestore;
+        private SimpleButton buttonBackup;
         private Label label4;
         private GridControl gridControl;
 
@@ -72,19 +72,19 @@ namespace CALBELIX.Bücherei
         {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(CALBELIX.Bücherei.FormSaveMdb));
             this.tabControl1 = new TabControl();
-            this.tabPage3 = new TabPage();
+            this.tabBackup = new TabPage();
             this.label4 = new Label();
-            this.simpleButton3 = new SimpleButton();
-            this.simpleButton2 = new SimpleButton();
-            this.simpleButton1 = new SimpleButton();
-            this.tabPage1 = new TabPage();
+            this.buttonBackupEnd = new SimpleButton();
+            this.buttonRestore = new SimpleButton();
+            this.buttonBackup = new SimpleButton();
+            this.tabExport = new TabPage();
             this.buttonExportEnd = new SimpleButton();
             this.buttonExport = new SimpleButton();
             this.panelControl1 = new PanelControl();
             this.labelMessage = new Label();
             this.label2 = new Label();
             this.label1 = new Label();
-            this.tabPage2 = new TabPage();
+            this.tabImport = new TabPage();
             this.buttonEnd = new SimpleButton();
             this.buttonImport = new SimpleButton();
             this.panelControl2 = new PanelControl();
@@ -92,17 +92,17 @@ namespace CALBELIX.Bücherei
             this.label3 = new Label();
             this.folderBrowserDialog = new FolderBrowserDialog();
             this.tabControl1.SuspendLayout();
-            this.tabPage3.SuspendLayout();
-            this.tabPage1.SuspendLayout();
+            this.tabBackup.SuspendLayout();
+            this.tabExport.SuspendLayout();
             this.panelControl1.BeginInit();
             this.panelControl1.SuspendLayout();
-            this.tabPage2.SuspendLayout();
+            this.tabImport.SuspendLayout();
             this.panelControl2.BeginInit();
             this.panelControl2.SuspendLayout();
             base.SuspendLayout();
-            this.tabControl1.Controls.Add(this.tabPage3);
-            this.tabControl1.Controls.Add(this.tabPage1);
-            this.tabControl1.Controls.Add(this.tabPage2);
+            this.tabControl1.Controls.Add(this.tabBackup);
+            this.tabControl1.Controls.Add(this.tabExport);
+            this.tabControl1.Controls.Add(this.tabImport);
             this.tabControl1.Dock = DockStyle.Fill;
             this.tabControl1.Font = new Font("Tahoma", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.tabControl1.Location = new Point(0, 0);
@@ -111,17 +111,17 @@ namespace CALBELIX.Bücherei
             this.tabControl1.Size = new Size(0x150, 0xbd);
             this.tabControl1.TabIndex = 2;
             this.tabControl1.SelectedIndexChanged += new EventHandler(this.tabControl1_SelectedIndexChanged);
-            this.tabPage3.Controls.Add(this.label4);
-            this.tabPage3.Controls.Add(this.simpleButton3);
-            this.tabPage3.Controls.Add(this.simpleButton2);
-            this.tabPage3.Controls.Add(this.simpleButton1);
-            this.tabPage3.Location = new Point(4, 0x16);
-            this.tabPage3.Name = "tabPage3";
-            this.tabPage3.Padding = new Padding(3);
-            this.tabPage3.Size = new Size(0x148, 0xa3);
-            this.tabPage3.TabIndex = 2;
-            this.tabPage3.Text = "Datensicherung";
-            this.tabPage3.UseVisualStyleBackColor = true;
+            this.tabBackup.Controls.Add(this.label4);
+            this.tabBackup.Controls.Add(this.buttonBackupEnd);
+            this.tabBackup.Controls.Add(this.buttonRestore);
+            this.tabBackup.Controls.Add(this.buttonBackup);
+            this.tabBackup.Location = new Point(4, 0x16);
+            this.tabBackup.Name = "tabBackup";
+            this.tabBackup.Padding = new Padding(3);
+            this.tabBackup.Size = new Size(0x148, 0xa3);
+            this.tabBackup.TabIndex = 2;
+            this.tabBackup.Text = "Datensicherung";
+            this.tabBackup.UseVisualStyleBackColor = true;
             this.label4.Location = new Point(8, 0x38);
             this.label4.Name = "label4";
             this.label4.Size = new Size(0x138, 0x30);
@@ -129,34 +129,34 @@ namespace CALBELIX.Bücherei
             this.label4.Text = "Bitte warten...";
             this.label4.TextAlign = ContentAlignment.MiddleCenter;
             this.label4.Visible = false;
-            this.simpleButton3.Location = new Point(0xc0, 0x80);
-            this.simpleButton3.Name = "simpleButton3";
-            this.simpleButton3.Size = new Size(0x80, 0x18);
-            this.simpleButton3.TabIndex = 3;
-            this.simpleButton3.Text = "Ende";
-            this.simpleButton3.Click += new EventHandler(this.simpleButton3_Click);
-            this.simpleButton2.Location = new Point(0xc0, 0x10);
-            this.simpleButton2.Name = "simpleButton2";
-            this.simpleButton2.Size = new Size(0x80, 0x18);
-            this.simpleButton2.TabIndex = 2;
-            this.simpleButton2.Text = "Datensicherung einlesen";
-            this.simpleButton2.Click += new EventHandler(this.simpleButton2_Click);
-            this.simpleButton1.Location = new Point(8, 0x10);
-            this.simpleButton1.Name = "simpleButton1";
-            this.simpleButton1.Size = new Size(0x80, 0x18);
-            this.simpleButton1.TabIndex = 1;
-            this.simpleButton1.Text = "Datensicherung erstellen";
-            this.simpleButton1.Click += new EventHandler(this.simpleButton1_Click);
-            this.tabPage1.Controls.Add(this.buttonExportEnd);
-            this.tabPage1.Controls.Add(this.buttonExport);
-            this.tabPage1.Controls.Add(this.panelControl1);
-            this.tabPage1.Font = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.tabPage1.Location = new Point(4, 0x16);
-            this.tabPage1.Name = "tabPage1";
-            this.tabPage1.Size = new Size(0x148, 0xa3);
-            this.tabPage1.TabIndex = 0;
-            this.tabPage1.Text = "     Export     ";
-            this.tabPage1.UseVisualStyleBackColor = true;
+            this.buttonBackupEnd.Location = new Point(0xc0, 0x80);
+            this.buttonBackupEnd.Name = "buttonBackupEnd";
+            this.buttonBackupEnd.Size = new Size(0x80, 0x18);
+            this.buttonBackupEnd.TabIndex = 3;
+            this.buttonBackupEnd.Text = "Ende";
+            this.buttonBackupEnd.Click += new EventHandler(this.buttonBackupEnd_Click);
+            this.buttonRestore.Location = new Point(0xc0, 0x10);
+            this.buttonRestore.Name = "buttonRestore";
+            this.buttonRestore.Size = new Size(0x80, 0x18);
+            this.buttonRestore.TabIndex = 2;
+            this.buttonRestore.Text = "Datensicherung einlesen";
+            this.buttonRestore.Click += new EventHandler(this.buttonRestore_Click);
+            this.buttonBackup.Location = new Point(8, 0x10);
+            this.buttonBackup.Name = "buttonBackup";
+            this.buttonBackup.Size = new Size(0x80, 0x18);
+            this.buttonBackup.TabIndex = 1;
+            this.buttonBackup.Text = "Datensicherung erstellen";
+            this.buttonBackup.Click += new EventHandler(this.buttonBackup_Click);
+            this.tabExport.Controls.Add(this.buttonExportEnd);
+            this.tabExport.Controls.Add(this.buttonExport);
+            this.tabExport.Controls.Add(this.panelControl1);
+            this.tabExport.Font = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.tabExport.Location = new Point(4, 0x16);
+            this.tabExport.Name = "tabExport";
+            this.tabExport.Size = new Size(0x148, 0xa3);
+            this.tabExport.TabIndex = 0;
+            this.tabExport.Text = "     Export     ";
+            this.tabExport.UseVisualStyleBackColor = true;
             this.buttonExportEnd.Location = new Point(0xc0, 0x80);
             this.buttonExportEnd.Name = "buttonExportEnd";
             this.buttonExportEnd.Size = new Size(0x80, 0x18);
@@ -195,16 +195,16 @@ namespace CALBELIX.Bücherei
             this.label1.Size = new Size(0x138, 40);
             this.label1.TabIndex = 6;
             this.label1.Text = "Wenn Sie die Daten aus dem Programm auf einem anderen Rechner weiterverarbeiten möchten, klicken Sie auf den Button \"Exportieren\".";
-            this.tabPage2.Controls.Add(this.buttonEnd);
-            this.tabPage2.Controls.Add(this.buttonImport);
-            this.tabPage2.Controls.Add(this.panelControl2);
-            this.tabPage2.Font = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.tabPage2.Location = new Point(4, 0x16);
-            this.tabPage2.Name = "tabPage2";
-            this.tabPage2.Size = new Size(0x148, 0xa3);
-            this.tabPage2.TabIndex = 1;
-            this.tabPage2.Text = "     Import     ";
-            this.tabPage2.UseVisualStyleBackColor = true;
+            this.tabImport.Controls.Add(this.buttonEnd);
+            this.tabImport.Controls.Add(this.buttonImport);
+            this.tabImport.Controls.Add(this.panelControl2);
+            this.tabImport.Font = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.tabImport.Location = new Point(4, 0x16);
+            this.tabImport.Name = "tabImport";
+            this.tabImport.Size = new Size(0x148, 0xa3);
+            this.tabImport.TabIndex = 1;
+            this.tabImport.Text = "     Import     ";
+            this.tabImport.UseVisualStyleBackColor = true;
             this.buttonEnd.Location = new Point(0xc0, 0x80);
             this.buttonEnd.Name = "buttonEnd";
             this.buttonEnd.Size = new Size(0x80, 0x18);
@@ -251,11 +251,11 @@ namespace CALBELIX.Bücherei
             this.Text = "CALBELIX-Bücherei";
             base.Load += new EventHandler(this.FormSaveMdb_Load);
             this.tabControl1.ResumeLayout(false);
-            this.tabPage3.ResumeLayout(false);
-            this.tabPage1.ResumeLayout(false);
+            this.tabBackup.ResumeLayout(false);
+            this.tabExport.ResumeLayout(false);
             this.panelControl1.EndInit();
             this.panelControl1.ResumeLayout(false);
-            this.tabPage2.ResumeLayout(false);
+            this.tabImport.ResumeLayout(false);
             this.panelControl2.EndInit();
             this.panelControl2.ResumeLayout(false);
             base.ResumeLayout(false);
@@ -337,12 +337,12 @@ namespace CALBELIX.Bücherei
         {
         }
 
-        private void simpleButton3_Click(object sender, EventArgs e)
+        private void buttonBackupEnd_Click(object sender, EventArgs e)
         {
             base.Close();
         }
 
-        private void simpleButton1_Click(object sender, EventArgs e)
+        private void buttonBackup_Click(object sender, EventArgs e)
         {
             // CreateSubKey opens the key or creates it, so a missing "Datenbankpfad" value yields
             // null and no backup is made.
@@ -370,7 +370,7 @@ namespace CALBELIX.Bücherei
             }
         }
 
-        private void simpleButton2_Click(object sender, EventArgs e)
+        private void buttonRestore_Click(object sender, EventArgs e)
         {
             string path = Path.Combine(this.core.AppPath, @"Datensicherung\bücherei.mdb");
             if (File.Exists(path))

@@ -1,10 +1,10 @@
 namespace CALBELIX.Bücherei {
     /// <summary>
     /// Wartebildschirm, den Main beim Programmstart zeigt, bis das Hauptformular geladen ist.
-    /// Main ruft label1.Update() auf, weil noch keine Nachrichtenschleife läuft.
+    /// Main ruft labelWait.Update() auf, weil noch keine Nachrichtenschleife läuft.
     /// </summary>
     public class WaitSplash : System.Windows.Forms.Form {
-        public System.Windows.Forms.Label label1;
+        public System.Windows.Forms.Label labelWait;
         private System.ComponentModel.Container components = null;
 
         public WaitSplash() {
@@ -20,21 +20,21 @@ namespace CALBELIX.Bücherei {
 
         #region Vom Windows Form-Designer generierter Code
         private void InitializeComponent() {
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelWait = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
-            // label1
+            // labelWait
             // 
-            this.label1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.label1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.label1.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label1.ForeColor = System.Drawing.Color.White;
-            this.label1.Location = new System.Drawing.Point(0, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(360, 110);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "CALBELIX-Bücherei\n\nDas Programm wird gestartet, bitte warten...";
-            this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.labelWait.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.labelWait.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.labelWait.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.labelWait.ForeColor = System.Drawing.Color.White;
+            this.labelWait.Location = new System.Drawing.Point(0, 0);
+            this.labelWait.Name = "labelWait";
+            this.labelWait.Size = new System.Drawing.Size(360, 110);
+            this.labelWait.TabIndex = 0;
+            this.labelWait.Text = "CALBELIX-Bücherei\n\nDas Programm wird gestartet, bitte warten...";
+            this.labelWait.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // WaitSplash
             // 
@@ -42,7 +42,7 @@ namespace CALBELIX.Bücherei {
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(51)))), ((int)(((byte)(102)))));
             this.ClientSize = new System.Drawing.Size(360, 110);
             this.ControlBox = false;
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelWait);
             this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "WaitSplash";
