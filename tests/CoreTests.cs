@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Part 004's Core: print jobs, backup, import and the rules of lending (needs a DISPLAY).</summary>
+    /// <summary>The library program's Core: print jobs, backup, import and the rules of lending (needs a DISPLAY).</summary>
     public class CoreTests : IDisposable
     {
         private readonly LibraryFixture fx = new LibraryFixture();

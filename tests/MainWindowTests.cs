@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Part 004's main window, started as Main starts it, and its lending jobs (needs a DISPLAY).</summary>
+    /// <summary>The library program's main window, started as Main starts it, and its lending jobs (needs a DISPLAY).</summary>
     public class MainWindowTests : IDisposable
     {
         private readonly LibraryFixture fx = new LibraryFixture();

@@ -416,7 +416,7 @@ namespace CALBELIX.Bücherei {
 			// Pending changes of each table are saved before reloading, so a reload does not
 			// discard them.
 			for (int i = 0; i < core.database.Count; i++) {
-				DBTable dt = (DBTable)core.database[i];
+				DBTable dt = core.database[i];
 				dt.Update();
 				dt.Reload();
 			}
