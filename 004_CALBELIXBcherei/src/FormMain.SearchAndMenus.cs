@@ -211,11 +211,11 @@ namespace CALBELIX.Bücherei {
 			foreach (DataColumn col in core.Students.Columns) {
 				foreach (DataRow row in core.Students.Rows) {
 					if (row.RowState != DataRowState.Deleted) {
-						bool b = row.IsNull(col);
+						bool isNull = row.IsNull(col);
 						// Each column name is listed once, even if it is null in many rows or
 						// tables.
-						if (b && cols.IndexOf(col.ColumnName) < 0) cols.Add(col.ColumnName);
-						if (b && fix) {
+						if (isNull && cols.IndexOf(col.ColumnName) < 0) cols.Add(col.ColumnName);
+						if (isNull && fix) {
 							try {
 								// BigInt columns get their default converted to UInt32 before
 								// storing.
@@ -235,10 +235,10 @@ namespace CALBELIX.Bücherei {
 			foreach (DataColumn col in core.Books.Columns) {
 				foreach (DataRow row in core.Books.Rows) {
 					if (row.RowState != DataRowState.Deleted) {
-						bool b = row.IsNull(col);
-						if (b) {
+						bool isNull = row.IsNull(col);
+						if (isNull) {
 							if (cols.IndexOf(col.ColumnName) < 0) cols.Add(col.ColumnName);
-							if (b && fix) {
+							if (isNull && fix) {
 								try {
 									if (core.BookTable[col.ColumnName].Type == System.Data.OleDb.OleDbType.BigInt) {
 										row[col.ColumnName] = Convert.ToUInt32(core.BookTable[col.ColumnName].DefaultValue);
@@ -256,10 +256,10 @@ namespace CALBELIX.Bücherei {
 			foreach (DataColumn col in core.LendStatus.Columns) {
 				foreach (DataRow row in core.LendStatus.Rows) {
 					if (row.RowState != DataRowState.Deleted) {
-						bool b = row.IsNull(col);
-						if (b) {
+						bool isNull = row.IsNull(col);
+						if (isNull) {
 							if (cols.IndexOf(col.ColumnName) < 0) cols.Add(col.ColumnName);
-							if (b && fix) {
+							if (isNull && fix) {
 								try {
 									if (core.LendTable[col.ColumnName].Type == System.Data.OleDb.OleDbType.BigInt) {
 										row[col.ColumnName] = Convert.ToUInt32(core.LendTable[col.ColumnName].DefaultValue);

@@ -92,9 +92,9 @@ namespace CALBELIX.Bücherei {
             // starts the automatic backup.
             if (settings.GetValue("AutoBackup") != null) {
 
-                bool a = Convert.ToBoolean((string) settings.GetValue("AutoBackup"));
+                bool autoBackup = Convert.ToBoolean((string) settings.GetValue("AutoBackup"));
 
-                if (a) {
+                if (autoBackup) {
                     this.core.AutoBackupInit();
                 }
             }
