@@ -35,7 +35,7 @@ namespace CALBELIX.Bücherei
             "buchausweis.lbl", "buchetikett.lbl" };
 
         private Label label1;
-        private Label label2;
+        private Label labelClasses;
         private ListBoxControl listForms;
         private CheckedListBox listClasses;
         private CheckEdit checkAll;
@@ -84,7 +84,7 @@ namespace CALBELIX.Bücherei
             }
 
             this.Text = print ? "CALBELIX-Bücherei - Drucken" : "CALBELIX-Bücherei - Formulare gestalten";
-            this.label2.Visible = print;
+            this.labelClasses.Visible = print;
             this.listClasses.Visible = print;
             this.checkAll.Visible = print;
             this.buttonPrint.Visible = print;
@@ -109,7 +109,7 @@ namespace CALBELIX.Bücherei
         private void InitializeComponent()
         {
             this.label1 = new Label();
-            this.label2 = new Label();
+            this.labelClasses = new Label();
             this.listForms = new ListBoxControl();
             this.listClasses = new CheckedListBox();
             this.checkAll = new CheckEdit();
@@ -134,12 +134,12 @@ namespace CALBELIX.Bücherei
             this.listForms.TabIndex = 1;
             this.listForms.SelectedIndexChanged += new EventHandler(this.listForms_SelectedIndexChanged);
             this.listForms.DoubleClick += new EventHandler(this.listForms_DoubleClick);
-            this.label2.BackColor = Color.Transparent;
-            this.label2.Location = new Point(0xd8, 8);
-            this.label2.Name = "label2";
-            this.label2.Size = new Size(200, 16);
-            this.label2.TabIndex = 2;
-            this.label2.Text = "Klassen:";
+            this.labelClasses.BackColor = Color.Transparent;
+            this.labelClasses.Location = new Point(0xd8, 8);
+            this.labelClasses.Name = "labelClasses";
+            this.labelClasses.Size = new Size(200, 16);
+            this.labelClasses.TabIndex = 2;
+            this.labelClasses.Text = "Klassen:";
             this.listClasses.CheckOnClick = true;
             this.listClasses.IntegralHeight = false;
             this.listClasses.Location = new Point(0xd8, 0x18);
@@ -187,7 +187,7 @@ namespace CALBELIX.Bücherei
             base.ClientSize = new Size(0x1b0, 0x108);
             base.Controls.Add(this.label1);
             base.Controls.Add(this.listForms);
-            base.Controls.Add(this.label2);
+            base.Controls.Add(this.labelClasses);
             base.Controls.Add(this.listClasses);
             base.Controls.Add(this.checkAll);
             base.Controls.Add(this.buttonPrint);
