@@ -164,7 +164,7 @@ namespace Tests
                 wizard = f;
                 Boxes.Get<OpenFileDialog>(f, "openDatabase").FilterIndex = 1;
                 Boxes.Call(f, "editDatabase_ButtonPressed");
-                Boxes.Call(f, "simpleButton1_Click");
+                Boxes.Call(f, "buttonAutoAssign_Click");
                 Boxes.Call(f, "buttonImport_Click");
                 f.Close();
             }, dialog =>

@@ -59,8 +59,8 @@ namespace CALBELIX.DBEngine
 		private System.Windows.Forms.ComboBox comboTables;
 		private System.Windows.Forms.DataGrid dataGrid;
 		private DevExpress.XtraEditors.ProgressBarControl progressBar;
-		private DevExpress.XtraEditors.SimpleButton simpleButton1;
-		private DevExpress.XtraEditors.SimpleButton simpleButton2;
+		private DevExpress.XtraEditors.SimpleButton buttonAutoAssign;
+		private DevExpress.XtraEditors.SimpleButton buttonSaveAssignment;
 		private DevExpress.XtraEditors.ComboBoxEdit comboAssignments;
 		private DevExpress.Utils.ToolTipController toolTipController1;
 		private System.Windows.Forms.LinkLabel linkHelp;
@@ -116,7 +116,7 @@ namespace CALBELIX.DBEngine
 			this.listSource = new System.Windows.Forms.ListBox();
 			this.listDest = new System.Windows.Forms.ListBox();
 			this.listAssignment = new System.Windows.Forms.ListBox();
-			this.simpleButton2 = new DevExpress.XtraEditors.SimpleButton();
+			this.buttonSaveAssignment = new DevExpress.XtraEditors.SimpleButton();
 			this.toolTipController1 = new DevExpress.Utils.ToolTipController(this.components);
 			this.comboTables = new System.Windows.Forms.ComboBox();
 			this.buttonImport = new DevExpress.XtraEditors.SimpleButton();
@@ -125,7 +125,7 @@ namespace CALBELIX.DBEngine
 			this.dataGrid = new System.Windows.Forms.DataGrid();
 			this.openDatabase = new System.Windows.Forms.OpenFileDialog();
 			this.progressBar = new DevExpress.XtraEditors.ProgressBarControl();
-			this.simpleButton1 = new DevExpress.XtraEditors.SimpleButton();
+			this.buttonAutoAssign = new DevExpress.XtraEditors.SimpleButton();
 			this.linkHelp = new System.Windows.Forms.LinkLabel();
 			this.panelInfo = new System.Windows.Forms.Panel();
 			this.label4 = new System.Windows.Forms.Label();
@@ -197,7 +197,7 @@ namespace CALBELIX.DBEngine
 			this.groupBox1.Controls.Add(this.labelAssignment);
 			this.groupBox1.Controls.Add(this.labelDest);
 			this.groupBox1.Controls.Add(this.labelSource);
-			this.groupBox1.Controls.Add(this.simpleButton2);
+			this.groupBox1.Controls.Add(this.buttonSaveAssignment);
 			this.groupBox1.Location = new System.Drawing.Point(8, 192);
 			this.groupBox1.Name = "groupBox1";
 			this.groupBox1.Size = new System.Drawing.Size(512, 216);
@@ -242,18 +242,18 @@ namespace CALBELIX.DBEngine
 			this.listAssignment.TabIndex = 13;
 			this.listAssignment.DoubleClick += new System.EventHandler(this.listAssignment_DoubleClick);
 			// 
-			// simpleButton2
+			// buttonSaveAssignment
 			// 
-			this.simpleButton2.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.simpleButton2.Appearance.Options.UseFont = true;
-			this.simpleButton2.Location = new System.Drawing.Point(344, 184);
-			this.simpleButton2.Name = "simpleButton2";
-			this.simpleButton2.Size = new System.Drawing.Size(24, 19);
-			this.simpleButton2.TabIndex = 26;
-			this.simpleButton2.Text = "...";
-			this.simpleButton2.ToolTip = "Dialog zum Speichern der Zuordnung aufrufen";
-			this.simpleButton2.ToolTipController = this.toolTipController1;
-			this.simpleButton2.Click += new System.EventHandler(this.simpleButton2_Click);
+			this.buttonSaveAssignment.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.buttonSaveAssignment.Appearance.Options.UseFont = true;
+			this.buttonSaveAssignment.Location = new System.Drawing.Point(344, 184);
+			this.buttonSaveAssignment.Name = "buttonSaveAssignment";
+			this.buttonSaveAssignment.Size = new System.Drawing.Size(24, 19);
+			this.buttonSaveAssignment.TabIndex = 26;
+			this.buttonSaveAssignment.Text = "...";
+			this.buttonSaveAssignment.ToolTip = "Dialog zum Speichern der Zuordnung aufrufen";
+			this.buttonSaveAssignment.ToolTipController = this.toolTipController1;
+			this.buttonSaveAssignment.Click += new System.EventHandler(this.buttonSaveAssignment_Click);
 			// 
 			// comboTables
 			// 
@@ -320,16 +320,16 @@ namespace CALBELIX.DBEngine
 			this.progressBar.TabIndex = 21;
 			this.progressBar.TabStop = false;
 			// 
-			// simpleButton1
+			// buttonAutoAssign
 			// 
-			this.simpleButton1.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.simpleButton1.Appearance.Options.UseFont = true;
-			this.simpleButton1.Location = new System.Drawing.Point(8, 440);
-			this.simpleButton1.Name = "simpleButton1";
-			this.simpleButton1.Size = new System.Drawing.Size(120, 24);
-			this.simpleButton1.TabIndex = 25;
-			this.simpleButton1.Text = "Autom. zuordnen";
-			this.simpleButton1.Click += new System.EventHandler(this.simpleButton1_Click);
+			this.buttonAutoAssign.Appearance.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.buttonAutoAssign.Appearance.Options.UseFont = true;
+			this.buttonAutoAssign.Location = new System.Drawing.Point(8, 440);
+			this.buttonAutoAssign.Name = "buttonAutoAssign";
+			this.buttonAutoAssign.Size = new System.Drawing.Size(120, 24);
+			this.buttonAutoAssign.TabIndex = 25;
+			this.buttonAutoAssign.Text = "Autom. zuordnen";
+			this.buttonAutoAssign.Click += new System.EventHandler(this.buttonAutoAssign_Click);
 			// 
 			// linkHelp
 			// 
@@ -414,7 +414,7 @@ namespace CALBELIX.DBEngine
 			this.Controls.Add(this.labelPreview);
 			this.Controls.Add(this.labelTable);
 			this.Controls.Add(this.labelDatabase);
-			this.Controls.Add(this.simpleButton1);
+			this.Controls.Add(this.buttonAutoAssign);
 			this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
@@ -814,7 +814,7 @@ namespace CALBELIX.DBEngine
 			return newDate;
 		}
 
-		private void simpleButton1_Click(object sender, System.EventArgs e)
+		private void buttonAutoAssign_Click(object sender, System.EventArgs e)
 		{
 			for(int i=0; i<listDest.Items.Count; i++)
 			{
@@ -903,7 +903,7 @@ namespace CALBELIX.DBEngine
 			comboAssignments.SelectedIndex = -1;
 		}
 
-		private void simpleButton2_Click(object sender, System.EventArgs e)
+		private void buttonSaveAssignment_Click(object sender, System.EventArgs e)
 		{
 			// Saving is only offered when at least one assignment exists.
 			if(listAssignment.Items.Count > 0)
