@@ -166,13 +166,13 @@ namespace Tests
         {
             fx.Lend("SN00000002", "BN00000001", DateTime.Today.AddDays(3));
             StudentInfo both = Pupil("5a", "SN00000002");
-            StudentInfo supported = both;
-            supported.entitled = false;
+            StudentInfo pupil = both;
+            pupil.entitled = false;
             Assert.Equal(5.00m, Rent(both, 50, 25));
             Assert.Equal(7.50m, Rent(both, 0, 25));
-            Assert.Equal(7.50m, Rent(supported, 50, 25));
-            supported.supported = false;
-            Assert.Equal(10m, Rent(supported, 50, 25));
+            Assert.Equal(7.50m, Rent(pupil, 50, 25));
+            pupil.supported = false;
+            Assert.Equal(10m, Rent(pupil, 50, 25));
         }
 
         private decimal Rent(StudentInfo student, decimal rabatt2, decimal rabatt3)
